@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class showInVr : MonoBehaviour
+{
+	private void Start()
+	{
+		base.gameObject.SetActive(mainscript.IsVR());
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class smellsourcescript : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class destroysame : MonoBehaviour
+{
+    public GameObject same;
+
+    private void OnDestroy() {
+        Destroy(same);
+    }
+}

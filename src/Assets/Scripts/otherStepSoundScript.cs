@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class otherStepSoundScript : MonoBehaviour
+{
+    public mainscript.walkSoundType tip;
+}

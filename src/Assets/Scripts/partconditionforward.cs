@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class partconditionforward : MonoBehaviour
+{
+    public partconditionscript condition;
+}

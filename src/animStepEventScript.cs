@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class animStepEventScript : MonoBehaviour
+{
+	public void Step()
+	{
+		this.stepscript.Step();
+	}
+
+	public stepSoundScript stepscript;
+}

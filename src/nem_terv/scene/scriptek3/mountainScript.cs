@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class mountainScript : MonoBehaviour
+{
+    public Vector2 pos;
+
+
+}
