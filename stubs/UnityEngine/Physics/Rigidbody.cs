@@ -1,0 +1,187 @@
+// Stand-in for UnityEngine.Rigidbody (Unity engine): holds its values; each fixed step it moves by its velocity and the
+// forces the code added (no gravity, no collisions).
+using System;
+
+namespace UnityEngine
+{
+    public class Rigidbody : Component
+    {
+        [NonSerialized] private Vector3 m_Velocity;
+        [NonSerialized] private Vector3 m_AngularVelocity;
+        private float m_Mass = 1f;
+        private Vector3 m_CenterOfMass;
+        private Vector3 m_InertiaTensor = Vector3.one;
+        private bool m_InertiaTensorSet;
+        [NonSerialized] private bool m_Sleeping;
+        [NonSerialized] private Vector3 m_PendingAccel, m_PendingDeltaV, m_PendingAngAccel, m_PendingDeltaW;
+
+        public float drag;
+        public float angularDrag = 0.05f;
+        public bool useGravity = true;
+        public bool isKinematic;
+        public bool detectCollisions = true;
+        public RigidbodyInterpolation interpolation = RigidbodyInterpolation.None;
+        public CollisionDetectionMode collisionDetectionMode = CollisionDetectionMode.Discrete;
+        public RigidbodyConstraints constraints = RigidbodyConstraints.None;
+        public float maxAngularVelocity = 7f;
+        public float maxDepenetrationVelocity = 1e32f;
+        public float sleepThreshold = 0.005f;
+        public int solverIterations = 6;
+        public int solverVelocityIterations = 1;
+        public Quaternion inertiaTensorRotation = Quaternion.identity;
+
+        public Vector3 velocity { get => m_Velocity; set { m_Velocity = value; m_Sleeping = false; } }
+        public Vector3 angularVelocity { get => m_AngularVelocity; set { m_AngularVelocity = value; m_Sleeping = false; } }
+        public float mass { get => m_Mass; set => m_Mass = Math.Max(value, 1e-7f); }
+
+        public bool freezeRotation
+        {
+            get => (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation;
+            set => constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation;
+        }
+
+        public Vector3 centerOfMass { get => m_CenterOfMass; set => m_CenterOfMass = value; }
+        public void ResetCenterOfMass() { m_CenterOfMass = Vector3.zero; }
+        public Vector3 worldCenterOfMass => transform.position + transform.rotation * PhysicsMath.Scale(transform.lossyScale, m_CenterOfMass);
+
+        // Unity derives the tensor from the colliders unless it is set: here a solid box of the colliders' size, taken once.
+        [NonSerialized] private Vector3 m_UnitTensor;
+        public Vector3 inertiaTensor
+        {
+            get
+            {
+                if (m_InertiaTensorSet) return m_InertiaTensor;
+                if (m_UnitTensor == Vector3.zero)
+                {
+                    bool any = false;
+                    Vector3 mn = Vector3.zero, mx = Vector3.zero;
+                    foreach (Collider c in GetComponentsInChildren<Collider>())
+                    {
+                        if (c.isTrigger || c.attachedRigidbody != this) continue;
+                        Bounds b = c.bounds;
+                        if (!any) { mn = b.min; mx = b.max; any = true; }
+                        else { mn = PhysicsMath.Min(mn, b.min); mx = PhysicsMath.Max(mx, b.max); }
+                    }
+                    Vector3 s = any ? mx - mn : Vector3.one;
+                    float x = Math.Max(s.x, 0.01f), y = Math.Max(s.y, 0.01f), z = Math.Max(s.z, 0.01f);
+                    m_UnitTensor = new Vector3(y * y + z * z, x * x + z * z, x * x + y * y) / 12f;
+                }
+                return m_UnitTensor * mass;
+            }
+            set { m_InertiaTensor = value; m_InertiaTensorSet = true; }
+        }
+        public void ResetInertiaTensor() { m_InertiaTensorSet = false; m_UnitTensor = Vector3.zero; }
+
+        public Vector3 position { get => transform.position; set => transform.position = value; }
+        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
+        public void MovePosition(Vector3 position) { transform.position = position; }
+        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
+
+        public bool IsSleeping() => m_Sleeping;
+        public void Sleep() { m_Sleeping = true; m_Velocity = Vector3.zero; m_AngularVelocity = Vector3.zero; ClearPending(); }
+        public void WakeUp() { m_Sleeping = false; }
+
+        public Vector3 GetPointVelocity(Vector3 worldPoint) => m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass);
+        public Vector3 GetRelativePointVelocity(Vector3 relativePoint) => GetPointVelocity(transform.TransformPoint(relativePoint));
+
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            if (isKinematic) return;
+            switch (mode)
+            {
+                case ForceMode.Force: m_PendingAccel += force / mass; break;
+                case ForceMode.Acceleration: m_PendingAccel += force; break;
+                case ForceMode.Impulse: m_PendingDeltaV += force / mass; break;
+                default: m_PendingDeltaV += force; break;
+            }
+            m_Sleeping = false;
+        }
+        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
+        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
+
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        {
+            if (isKinematic) return;
+            bool massless = mode == ForceMode.Acceleration || mode == ForceMode.VelocityChange;
+            Vector3 w = massless ? torque : ApplyInverseInertia(torque);
+            if (mode == ForceMode.Force || mode == ForceMode.Acceleration) m_PendingAngAccel += w; else m_PendingDeltaW += w;
+            m_Sleeping = false;
+        }
+        public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddTorque(new Vector3(x, y, z), mode);
+        public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.TransformDirection(torque), mode);
+
+        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
+        {
+            if (isKinematic) return;
+            AddForce(force, mode);
+            AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
+        }
+
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        {
+            if (isKinematic) return;
+            Vector3 center = worldCenterOfMass;
+            Vector3 from = explosionPosition - Vector3.up * upwardsModifier;
+            Vector3 d = center - from;
+            float dist = (center - explosionPosition).magnitude;
+            float scale = 1f;
+            if (explosionRadius > 0f)
+            {
+                if (dist > explosionRadius) return;
+                scale = 1f - dist / explosionRadius;
+            }
+            Vector3 dir = d.sqrMagnitude > 1e-12f ? d.normalized : Vector3.up;
+            AddForce(dir * (explosionForce * scale), mode);
+        }
+
+        private Vector3 ApplyInverseInertia(Vector3 worldTorque)
+        {
+            Quaternion frame = transform.rotation * inertiaTensorRotation;
+            Vector3 l = Quaternion.Inverse(frame) * worldTorque;
+            Vector3 I = inertiaTensor;
+            l = new Vector3(I.x > 0f ? l.x / I.x : 0f, I.y > 0f ? l.y / I.y : 0f, I.z > 0f ? l.z / I.z : 0f);
+            return frame * l;
+        }
+
+        private void ClearPending() { m_PendingAccel = m_PendingDeltaV = m_PendingAngAccel = m_PendingDeltaW = Vector3.zero; }
+
+        // The velocity the body will have after the next step's accumulated forces (used by the wheel brakes).
+        internal Vector3 PredictedVelocity(float dt) => m_Velocity + m_PendingDeltaV + m_PendingAccel * dt;
+
+        internal void Step(float dt)
+        {
+            if (isKinematic) { ClearPending(); return; }
+            m_Velocity += m_PendingDeltaV + m_PendingAccel * dt;
+            m_AngularVelocity += m_PendingDeltaW + m_PendingAngAccel * dt;
+            ClearPending();
+            m_Velocity *= Math.Max(0f, 1f - drag * dt);
+            m_AngularVelocity *= Math.Max(0f, 1f - angularDrag * dt);
+            RigidbodyConstraints c = constraints;
+            if ((c & RigidbodyConstraints.FreezePositionX) != 0) m_Velocity.x = 0f;
+            if ((c & RigidbodyConstraints.FreezePositionY) != 0) m_Velocity.y = 0f;
+            if ((c & RigidbodyConstraints.FreezePositionZ) != 0) m_Velocity.z = 0f;
+            if ((c & RigidbodyConstraints.FreezeRotationX) != 0) m_AngularVelocity.x = 0f;
+            if ((c & RigidbodyConstraints.FreezeRotationY) != 0) m_AngularVelocity.y = 0f;
+            if ((c & RigidbodyConstraints.FreezeRotationZ) != 0) m_AngularVelocity.z = 0f;
+            float w = m_AngularVelocity.magnitude;
+            if (w > maxAngularVelocity && w > 0f) { m_AngularVelocity *= maxAngularVelocity / w; w = maxAngularVelocity; }
+            if (m_Sleeping || (m_Velocity.sqrMagnitude == 0f && w == 0f)) return;
+
+            Transform t = transform;
+            Vector3 pos = t.position;
+            Quaternion rot = t.rotation;
+            Vector3 com = worldCenterOfMass;
+            Vector3 newCom = com + m_Velocity * dt;
+            if (w * dt > 1e-9f)
+            {
+                Quaternion dq = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, m_AngularVelocity / w);
+                t.rotation = dq * rot;
+                t.position = newCom + dq * (pos - com);
+            }
+            else
+            {
+                t.position = pos + (newCom - com);
+            }
+        }
+    }
+}
