@@ -341,6 +341,17 @@ public partial class fpscontroller : MonoBehaviour
 	{
 		return (Bbinoculars ? 0.1f : ((input.zoom || (pickedUp == null && input.rmb)) ? 0.4f : 1f));
 	}
+	public void GetLook()
+	{
+		BkeyLook = input.keylook;
+		LOOKX = input.lookX * settingsscript.s.S.FMouseSensXY * settingsscript.s.S.FMouseSensX * (settingsscript.s.S.BInvertMouseSensX ? -1f : 1f);
+		LOOKY = input.lookY * settingsscript.s.S.FMouseSensXY * settingsscript.s.S.FMouseSensY * (settingsscript.s.S.BInvertMouseSensY ? -1f : 1f);
+		if (BkeyLook)
+		{
+			LOOKX += (input.right - input.left) * settingsscript.s.S.FKeyLookSens * Time.deltaTime;
+			LOOKY += (input.forward - input.backward) * settingsscript.s.S.FKeyLookSens * Time.deltaTime;
+		}
+	}
 	public void Look(bool xlook, bool ylook)
 	{
 		float S = Sight();
@@ -659,6 +670,10 @@ public partial class fpscontroller : MonoBehaviour
 		}
 		wearedRenderer.make = !otherView();
 		mainscript.s.PPVSunGlasses.enabled = !otherView() && settingsscript.s.S.BEnableSunGlassesEffects;
+	}
+	public bool otherView()
+	{
+		return camView || mapView;
 	}
 	public void SwitchBackFromDropCam()
 	{

@@ -776,7 +776,7 @@ public partial class fpscontroller : MonoBehaviour
 
 	public void TakeOff(pickupable _p, bool dontPickup)
 	{
-		if (_p.wear.tipus == wearable.tipus.Nose)
+		if (_p.wear.tipus == wearableType.Nose)
 		{
 			mainscript.s.PPVSunGlasses.profile = null;
 		}

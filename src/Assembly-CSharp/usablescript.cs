@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
-using ls;
+using static ls;
 
 
 public class usablescript : MonoBehaviour {

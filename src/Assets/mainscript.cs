@@ -1,4 +1,4 @@
-using ls;
+using static ls;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +12,6 @@ using Steamworks;
 using System;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.XR.Management;
-using StixGames.GrassShader;
 public class mainscript : MonoBehaviour
 {
     public float scrollSens;
@@ -124,6 +123,13 @@ public class mainscript : MonoBehaviour
                 85,
                 100
             };
+    public enum PriorityTypes
+    {
+        Explosion,
+        EngineSound,
+        NPC,
+        NPCheat
+    }
     public bool started;
     public mainScript2 main2;
     public int nyulAlive;

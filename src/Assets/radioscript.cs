@@ -115,7 +115,7 @@ public class radioscript : MonoBehaviour
         {
             BChangeAMFM.turned = false;
             amfm = BChangeAMFM.currentTurnState == 1;
-            mainscript.PlayClipAtPoint(Cturned, SS.transform.position, turnVolume, _ignoreDeadzone: true, mainscript.AudioPriorities[4]);
+            mainscript.PlayClipAtPoint(Cturned, SS.transform.position, turnVolume, randomPitch: true, mainscript.AudioPriorities[4]);
             UpdValues();
         }
         if (ON && electronics.output > mainscript.lightTurnOffValue)
@@ -154,7 +154,7 @@ public class radioscript : MonoBehaviour
             SC.Stop();
             SC2.Stop();
         }
-        mainscript.PlayClipAtPoint(Cturned, SS.transform.position, turnVolume, _ignoreDeadzone: true, mainscript.AudioPriorities[4]);
+        mainscript.PlayClipAtPoint(Cturned, SS.transform.position, turnVolume, randomPitch: true, mainscript.AudioPriorities[4]);
     }
 
     public void SetRadio()

@@ -598,7 +598,8 @@ public class itemdatabase : MonoBehaviour {
 			car09,
 			car09P,
 			car09T,
-			car11
+			car11,
+			none
 		}
 
 		public enum i {

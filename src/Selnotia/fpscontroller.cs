@@ -394,9 +394,9 @@ public partial class fpscontroller : MonoBehaviour {
 
 		if ( RB != null ) {
 			if ( ( !releasedJump && ladder ) || !ladder ) {
-				RB.useGravity = true && !selnotia.s.settings.fly;
+				RB.useGravity = true && !kaposztaleves.s.settings.fly;
 			} else {
-				RB.useGravity = false && !selnotia.s.settings.fly;
+				RB.useGravity = false && !kaposztaleves.s.settings.fly;
 			}
 		}
 

@@ -101,7 +101,7 @@ public class mapSettingScript : MonoBehaviour
                 mainscript.s.player.BodyRot.eulerAngles = new Vector3(0, 0, 0);
             }
 
-            if (DataFromMenuScript.s.multi && !syncScript.IsHostOrSingle() && syncScript.GetSpawnType() == syncScript.SPAWN_TYPE.NORMAL)
+            if (DataFromMenuScript.s.multi && !syncScript.IsHostOrSingle() && syncScript.GetSpawnType() == SteamP2PMenuHandlerScript.startSpawnType.nearHost)
             {
                 Vector2 _p1 = UnityEngine.Random.insideUnitCircle.normalized;
                 var _p2 = new Vector3(_p1.x, 0, _p1.y) * 0.5f;

@@ -32,9 +32,9 @@ public class settingsscript : MonoBehaviour
 		public slidersettingscript[] sliders;
 		public togglesetting[] toggles;
 		public dropdownsetting[] dropdrops;
-		public void PressedReset(bool _force) {
+		public void PressedReset(bool force) {
 			for (int i=0; i<sliders.Length; i++) {
-				sliders[i].ResetToDefault(_force);
+				sliders[i].ResetToDefault(force);
 			}
 			for (int i=0; i<toggles.Length; i++) {
 				toggles[i].ResetToDefault();

@@ -1,4 +1,4 @@
-using ls;
+using static ls;
 using UnityEngine;
 
 public class tankcapscript : MonoBehaviour

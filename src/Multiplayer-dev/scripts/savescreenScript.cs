@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using TMPro;
 using System.Runtime.Serialization.Formatters.Binary;
-using ls;
+using static ls;
 using UnityEngine.UI;
 
 public class newSaveScreenScript: MonoBehaviour {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using messageType;
 
 public class busdoorscripts : MonoBehaviour
 {

@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Valve.VR;
 using System.Linq;
-using Michsky.MUIP;
 using TMPro;
-using jetbrains;
 using UnityEngine.Rendering;
 
 public partial class fpscontroller : MonoBehaviour {

@@ -493,6 +493,106 @@ namespace DorbeTix {
 		}
 
 
+		public static byte[] GetBytes(params object[] _values) {
+			int _len = 0;
+			foreach (object _o in _values) {
+				_len += GetSize(_o);
+			}
+			byte[] _bytes = new byte[_len];
+			int _currentSize = 0;
+			foreach (object _o in _values) {
+				SetValue(_bytes, _o, ref _currentSize);
+			}
+			return _bytes;
+		}
+
+
+		private static void SetBytes(byte[] _bytes, byte[] _value, ref int currentSize) {
+			Buffer.BlockCopy(_value, 0, _bytes, currentSize, _value.Length);
+			currentSize += _value.Length;
+		}
+
+
+		public static void SetValue(byte[] _bytes, object _o, ref int currentSize) {
+			if (_o.GetType().IsArray || _o is System.Collections.IList) {
+				SetBytes(_bytes, BitConverter.GetBytes(((System.Collections.IList)_o).Count), ref currentSize);
+				foreach (var obj in (System.Collections.IEnumerable)_o) {
+					SetValue(_bytes, obj, ref currentSize);
+				}
+			} else if (_o is Vector3) {
+				Vector3 v = (Vector3)_o;
+				SetBytes(_bytes, BitConverter.GetBytes(v.x), ref currentSize);
+				SetBytes(_bytes, BitConverter.GetBytes(v.y), ref currentSize);
+				SetBytes(_bytes, BitConverter.GetBytes(v.z), ref currentSize);
+			} else if (_o is Vector3d) {
+				Vector3d v = (Vector3d)_o;
+				SetBytes(_bytes, BitConverter.GetBytes(v.x), ref currentSize);
+				SetBytes(_bytes, BitConverter.GetBytes(v.y), ref currentSize);
+				SetBytes(_bytes, BitConverter.GetBytes(v.z), ref currentSize);
+			} else if (_o is Vector2) {
+				Vector2 v = (Vector2)_o;
+				SetBytes(_bytes, BitConverter.GetBytes(v.x), ref currentSize);
+				SetBytes(_bytes, BitConverter.GetBytes(v.y), ref currentSize);
+			} else if (_o is float) {
+				SetBytes(_bytes, BitConverter.GetBytes((float)_o), ref currentSize);
+			} else if (_o is int) {
+				SetBytes(_bytes, BitConverter.GetBytes((int)_o), ref currentSize);
+			} else if (_o is bool) {
+				SetBytes(_bytes, BitConverter.GetBytes((bool)_o), ref currentSize);
+			} else if (_o is double) {
+				SetBytes(_bytes, BitConverter.GetBytes((double)_o), ref currentSize);
+			} else if (_o is msgType) {
+				_bytes[currentSize] = (byte)(msgType)_o; currentSize += 1;
+			} else if (_o is CSteamID) {
+				SetBytes(_bytes, BitConverter.GetBytes((ulong)(CSteamID)_o), ref currentSize);
+			} else if (_o is ulong) {
+				SetBytes(_bytes, BitConverter.GetBytes((ulong)_o), ref currentSize);
+			} else if (_o is string) {
+				string _s = (string)_o;
+				SetBytes(_bytes, BitConverter.GetBytes(_s.Length), ref currentSize);
+				Buffer.BlockCopy(_s.ToCharArray(), 0, _bytes, currentSize, 2 * _s.Length);
+				currentSize += 2 * _s.Length;
+			} else if (_o is char) {
+				SetBytes(_bytes, BitConverter.GetBytes((char)_o), ref currentSize);
+			} else if (_o is byte) {
+				_bytes[currentSize] = (byte)_o; currentSize += 1;
+			} else if (_o is uint) {
+				SetBytes(_bytes, BitConverter.GetBytes((uint)_o), ref currentSize);
+			} else if (_o is long) {
+				SetBytes(_bytes, BitConverter.GetBytes((long)_o), ref currentSize);
+			} else if (_o is short) {
+				SetBytes(_bytes, BitConverter.GetBytes((short)_o), ref currentSize);
+			} else if (_o is ushort) {
+				SetBytes(_bytes, BitConverter.GetBytes((ushort)_o), ref currentSize);
+			} else if (_o is Color) {
+				Color c = (Color)_o;
+				SetBytes(_bytes, BitConverter.GetBytes(c.r), ref currentSize);
+				SetBytes(_bytes, BitConverter.GetBytes(c.g), ref currentSize);
+				SetBytes(_bytes, BitConverter.GetBytes(c.b), ref currentSize);
+				SetBytes(_bytes, BitConverter.GetBytes(c.a), ref currentSize);
+			} else if (_o is Quaternion) {
+				Quaternion q = (Quaternion)_o;
+				SetBytes(_bytes, BitConverter.GetBytes(q.x), ref currentSize);
+				SetBytes(_bytes, BitConverter.GetBytes(q.y), ref currentSize);
+				SetBytes(_bytes, BitConverter.GetBytes(q.z), ref currentSize);
+				SetBytes(_bytes, BitConverter.GetBytes(q.w), ref currentSize);
+			} else if (_o is Vector3Int) {
+				Vector3Int v = (Vector3Int)_o;
+				SetBytes(_bytes, BitConverter.GetBytes(v.x), ref currentSize);
+				SetBytes(_bytes, BitConverter.GetBytes(v.y), ref currentSize);
+				SetBytes(_bytes, BitConverter.GetBytes(v.z), ref currentSize);
+			} else if (_o is Vector2Int) {
+				Vector2Int v = (Vector2Int)_o;
+				SetBytes(_bytes, BitConverter.GetBytes(v.x), ref currentSize);
+				SetBytes(_bytes, BitConverter.GetBytes(v.y), ref currentSize);
+			} else if (_o is kickType) {
+				_bytes[currentSize] = (byte)(kickType)_o; currentSize += 1;
+			} else {
+				networkingScript.DebugLog("Send Unknown Variable Type: " + _o.GetType());
+			}
+		}
+
+
 		public static int CurrentSizeStart() {
 			return 1;
 		}
@@ -627,6 +727,25 @@ namespace DorbeTix {
 			GetValue(_bytes, out _obj10, ref _currentSize);
 			GetValue(_bytes, out _obj11, ref _currentSize);
 			GetValue(_bytes, out _obj12, ref _currentSize);
+		}
+		public static void Receive<T00, T01, T02, T03, T04, T05, T06, T07, T08, T09, T10, T11, T12, T13, T14, T15>(byte[] _bytes, out T00 _obj00, out T01 _obj01, out T02 _obj02, out T03 _obj03, out T04 _obj04, out T05 _obj05, out T06 _obj06, out T07 _obj07, out T08 _obj08, out T09 _obj09, out T10 _obj10, out T11 _obj11, out T12 _obj12, out T13 _obj13, out T14 _obj14, out T15 _obj15) {
+			int _currentSize = CurrentSizeStart();
+			GetValue(_bytes, out _obj00, ref _currentSize);
+			GetValue(_bytes, out _obj01, ref _currentSize);
+			GetValue(_bytes, out _obj02, ref _currentSize);
+			GetValue(_bytes, out _obj03, ref _currentSize);
+			GetValue(_bytes, out _obj04, ref _currentSize);
+			GetValue(_bytes, out _obj05, ref _currentSize);
+			GetValue(_bytes, out _obj06, ref _currentSize);
+			GetValue(_bytes, out _obj07, ref _currentSize);
+			GetValue(_bytes, out _obj08, ref _currentSize);
+			GetValue(_bytes, out _obj09, ref _currentSize);
+			GetValue(_bytes, out _obj10, ref _currentSize);
+			GetValue(_bytes, out _obj11, ref _currentSize);
+			GetValue(_bytes, out _obj12, ref _currentSize);
+			GetValue(_bytes, out _obj13, ref _currentSize);
+			GetValue(_bytes, out _obj14, ref _currentSize);
+			GetValue(_bytes, out _obj15, ref _currentSize);
 		}
 	}
 }

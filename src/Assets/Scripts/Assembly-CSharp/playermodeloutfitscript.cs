@@ -1,6 +1,5 @@
 using Steamworks;
 using System.Collections;
-using Unity.Collections;
 using UnityEngine;
 
 public class playermodeloutfitscript : MonoBehaviour

@@ -883,7 +883,7 @@ public partial class tosaveitemscript : MonoBehaviour
       {
         for (int i = 0; i < usables.Length; i++)
         {
-          usables[i].SyncMulti(syncAll: true);
+          usables[i].SyncMulti(syncinmulti: true);
         }
       }
     }
