@@ -734,7 +734,7 @@ public partial class fpscontroller : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(component);
 		}
-		P.wear.Wear(_wear: true, playerIndex);
+		P.wear.Wear(puton: true, playerIndex);
 		if (P.wear.useCenterObj)
 		{
 			P.wear.CenterObj.parent = null;
@@ -780,7 +780,7 @@ public partial class fpscontroller : MonoBehaviour
 		{
 			mainscript.s.PPVSunGlasses.profile = null;
 		}
-		_p.wear.Wear(_wear: false, -1);
+		_p.wear.Wear(puton: false, -1);
 		_p.transform.parent = null;
 		mainscript.AddRB(_p.gameObject);
 		_p.mass.Upd();

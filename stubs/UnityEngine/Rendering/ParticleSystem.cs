@@ -136,6 +136,22 @@ namespace UnityEngine
             public bool sendCollisionMessages { get => S.m_SendCollisionMessages; set => S.m_SendCollisionMessages = value; }
         }
 
+        public struct TriggerModule
+        {
+            readonly ParticleSystem m_ParticleSystem;
+            internal TriggerModule(ParticleSystem ps) { m_ParticleSystem = ps; }
+            public void SetCollider(int index, Component collider)
+            {
+                var l = m_ParticleSystem.m_TriggerColliders ??= new System.Collections.Generic.List<Component>();
+                while (l.Count <= index) l.Add(null);
+                l[index] = collider;
+            }
+            public Component GetCollider(int index) => m_ParticleSystem.m_TriggerColliders is { } l && index < l.Count ? l[index] : null;
+        }
+
+        [System.NonSerialized] internal System.Collections.Generic.List<Component> m_TriggerColliders;
+        public TriggerModule trigger => new TriggerModule(this);
+
         float m_Duration = 5f;
         bool m_Loop = true, m_PlayOnAwake = true;
         MinMaxCurve m_StartDelay = 0f, m_StartLifetime = 5f, m_StartSpeed = 5f, m_StartSize = 1f, m_StartRotation = 0f, m_GravityModifier = 0f;

@@ -368,12 +368,13 @@ public partial class syncScript {
         DataByteConverterScript.Receive(_bytes, out bool _hasVelocity);
         Vector3 velocity = Vector3.zero;
         Vector3 angularvelocity = Vector3.zero;
+        CSteamID sid; uint id; Vector3 lpos, lrot; int _ht;
         if (_hasVelocity) {
-            DataByteConverterScript.Receive(_bytes, out _hasVelocity, out CSteamID sid, out uint id,
-                out Vector3 lpos, out Vector3 lrot, out int _ht, out velocity, out angularvelocity);
+            DataByteConverterScript.Receive(_bytes, out _hasVelocity, out sid, out id,
+                out lpos, out lrot, out _ht, out velocity, out angularvelocity);
         } else {
-            DataByteConverterScript.Receive(_bytes, out _hasVelocity, out CSteamID sid, out uint id,
-                 out Vector3 lpos, out Vector3 lrot, out int _ht);
+            DataByteConverterScript.Receive(_bytes, out _hasVelocity, out sid, out id,
+                 out lpos, out lrot, out _ht);
         }
         tosaveitemscript.holdType ht = (tosaveitemscript.holdType)_ht;
         if (savedatascript.s.items.ContainsKey(id)) {

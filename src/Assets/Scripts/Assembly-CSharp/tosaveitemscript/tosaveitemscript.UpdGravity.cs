@@ -38,7 +38,7 @@ public partial class tosaveitemscript
 				P.RB.useGravity = false;
 				if (P.ragdoll != null)
 				{
-					P.ragdoll.SetGravity(_set: false);
+					P.ragdoll.SetGravity(_enabled: false);
 				}
 			}
 		}
@@ -53,7 +53,7 @@ public partial class tosaveitemscript
 				P.RB.useGravity = !P.pickedUp && !mppickedup;
 				if (P.ragdoll != null)
 				{
-					P.ragdoll.SetGravity(_set: true);
+					P.ragdoll.SetGravity(_enabled: true);
 				}
 			}
 		}
