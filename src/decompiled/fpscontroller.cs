@@ -657,8 +657,8 @@ public partial class fpscontroller : MonoBehaviour
 		{
 			interiorRB = currentInterior.transform.root.GetComponent<Rigidbody>();
 			targetVolume *= defInteriorM;
-			float[] doorValues = new float[interiorsens.T2.Length];
-			for (int i = 0; i < interiorsens.T2.Length; i++)
+			float[] doorValues = new float[interiorsens.T2.Count];
+			for (int i = 0; i < interiorsens.T2.Count; i++)
 			{
 				tempinteriorscript = interiorsens.T2[i].GetComponent<interiorscript>();
 				if (tempinteriorscript != null)

@@ -5,13 +5,7 @@ using UnityEngine;
 // several interiors at once (a car's cab and the trailer it stands in).
 public class sens2 : sens
 {
-    // fpscontroller reads T2 like an array (Length), audioBasedOnInteriorsensscript like a list (Count).
-    public class transformList : List<Transform>
-    {
-        public int Length { get { return Count; } }
-    }
-
-    public transformList T2 = new transformList();
+    public List<Transform> T2 = new List<Transform>();
 
     protected override void Sensed()
     {
