@@ -12,7 +12,7 @@ public class pathscript : MonoBehaviour
 	#region paths
 	public static string path()
 	{
-		return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/" + "TheLongDrive";
+		return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.DoNotVerify) + "/" + "TheLongDrive";
 	}
 	public static string languagePath()
 	{
