@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -24,7 +25,12 @@ namespace Player
         {
             MakePrefabs();
             if (logScript.s == null) Keep<logScript>("Log");
-            if (DorbeTix.networkingScript.s == null) Keep<DorbeTix.networkingScript>("Networking");
+            if (DorbeTix.networkingScript.s == null)
+            {
+                var net = new GameObject("Networking");
+                net.AddComponent<DorbeTix.networkingScript>().hood = net.AddComponent<DorbeTix.SteamP2PNetworkingUnderTheHoodScript>();
+                FillTree(net);
+            }
             if (SteamP2PMenuHandlerScript.ss == null) Keep<SteamP2PMenuHandlerScript>("SteamP2PMenu");
             if (SteamManager.s == null) Keep<SteamManager>("SteamManager");
 
@@ -35,21 +41,28 @@ namespace Player
             var main = Add<mainscript>(root);
             var main2 = Add<mainScript2>(root);
             var inp = Add<inputscript>(root);
-            var settings = Add<settingsscript>(canvas.gameObject, "Settings");
+            var settings = AddOff<settingsscript>(menu.gameObject, "Settings");
             var lang = Add<ls>(root);
             var save = Add<savedatascript>(root);
-            var saveScreen = Add<newSaveScreenScript>(canvas.gameObject, "SaveLoad");
-            var gamemode = Add<gamemodesettingsscript>(canvas.gameObject, "GameMode");
+            var saveScreen = AddOff<newSaveScreenScript>(menu.gameObject, "SaveLoad");
+            var gamemode = Add<gamemodesettingsscript>(menu.gameObject, "GameMode");
             var db = Add<itemdatabase>(root);
-            Add<itemPlaceRemoveScript>(root);
+            var itemPlaceRemoveScript_ = Add<itemPlaceRemoveScript>(root);
             Add<syncScript>(root);
-            Add<napszakvaltakozas>(root);
+            DayNight(Add<napszakvaltakozas>(root));
             Add<displaySelectMain>(root);
             Add<soundMainScript>(root);
             Add<buttonSoundMain>(root);
-            Add<vrHandsScript>(root);
+            var hands = Add<vrHandsScript>(root);
+            hands.vrLH = Add<vrInteractHandScript>(hands.gameObject, "vrLH");
+            hands.vrRH = Add<vrInteractHandScript>(hands.gameObject, "vrRH");
+            hands.LH = Add<handControllerInputScript>(hands.gameObject, "LH");
+            hands.RH = Add<handControllerInputScript>(hands.gameObject, "RH");
+            hands.vrLH.input = hands.LH;
+            hands.vrRH.input = hands.RH;
             Add<thumbleweedMain>(root);
-            Add<kaposztaleves>(canvas.gameObject, "Console");
+            Add<reflectionMainScript>(root);
+            Add<kaposztaleves>(menu.gameObject, "Console");
 
             menu.DFMSPrefab = dfmsPrefab;
             menu.defaultMaps = new List<GameObject> { defaultMap };
@@ -58,6 +71,24 @@ namespace Player
             menu.imageMapPrefab = imageMap;
             menu.language = lang;
             menu.saveScreen = saveScreen;
+            GameModeWidgets(gamemode, menu);
+            settings.menu = menu;
+            SettingsTabs(settings);
+            settings.playerOutfitSettings = Add<settingsplayercustomscript>(settings.gameObject, "Outfit");
+            settings.playerOutfitSettings.outfit = Outfit(settings.playerOutfitSettings.gameObject);
+            settings.keyPrefab = Add<controlsKey>(settings.gameObject, "KeyPrefab");
+            settings.keyPrefab.buttontexts = Many<TMPro.TextMeshProUGUI>(settings.keyPrefab.gameObject, "Key", 3);
+            settings.keyPrefab.buttons = Many<UnityEngine.UI.Button>(settings.keyPrefab.gameObject, "Button", 3);
+            main.itemPlaceRemove = itemPlaceRemoveScript_;
+            main.customRadio = Add<custommusicscript>(root);
+            main.sandStormSpawn = Add<sandStormSpawnScript>(root);
+            main.sandStormSpawn.minTime = 600f; main.sandStormSpawn.maxTime = 1800f; main.sandStormSpawn.radius = 500f;
+            menu.menuOverlayBGs = new[] { new Sprite() };
+            menu.menuOverlayBGsKeret = new[] { new Sprite() };
+            menu.SettingsObject = settings.gameObject;
+            menu.SaveLoadObject = saveScreen.gameObject;
+            menu.IF_Seed = menu.IFseedTMP = Child(menu.gameObject, "Seed").AddComponent<TMPro.TMP_InputField>();
+            menu.IF_Seed.onEndEdit.AddListener(_ => menu.chSeed());
             main.main2 = main2;
             main.menu = menu;
             main2.inp = inp;
@@ -67,6 +98,74 @@ namespace Player
             FillTree(root);
         }
 
+        // The game mode window's widgets in the order gamemodesettingsscript indexes them: dropdowns map, biome;
+        // toggles survival, peaceful enemies, homesick, image invert, repeat, has scale; sliders image height, pixel size,
+        // scale column, x offset, y offset, width, height.
+        static void GameModeWidgets(gamemodesettingsscript gs, menuhandler menu)
+        {
+            var g = new { gameObject = Child(gs.gameObject, "Window"), gs.dropdrops, gs.toggles, gs.sliders };
+            g.gameObject.SetActive(false);
+            // the main menu's windows, opened by OpenMenuWindow(i): 2 is the game mode window
+            for (int i = 0; i < 3; i++) menu.menuWindows.Add(new menuhandler.menuWindow { objs = new List<GameObject> { i == 2 ? g.gameObject : Child(menu.gameObject, "Window" + i) } });
+            var maps = Add<dropdownsetting>(g.gameObject, "Map");
+            maps.dtype = dropdownsetting.dropdowntype.maps;
+            maps.gsetting = gs;
+            menu.dropDownMaps = maps;
+            var biome = Add<dropdownsetting>(g.gameObject, "Biome");
+            biome.gsetting = gs;
+            g.dropdrops.AddRange(new[] { maps, biome });
+            foreach (var n in new[] { "Survival", "PeacefulEnemies", "Homesick", "ImageInvertHeight", "ImageRepeat", "ImageHasScale" })
+                g.toggles.Add(Add<togglesetting>(g.gameObject, n));
+            g.toggles[0].def = true;
+            foreach (var (n, min, max, def) in new[] { ("ImageTerrainHeight", 1f, 5000f, 1000f), ("ImagePixelSize", 0.1f, 100f, 1f),
+                ("ImageScaleColumn", 0f, 4096f, 0f), ("ImageXOffset", 0f, 8192f, 0f), ("ImageYOffset", 0f, 8192f, 0f),
+                ("ImageWidth", 0f, 8192f, 0f), ("ImageHeight", 0f, 8192f, 0f) })
+            {
+                var sl = Add<slidersettingscript>(g.gameObject, n);
+                sl.sliderMinValue = sl.minValue = min; sl.sliderMaxValue = sl.maxValue = max; sl.defValue = def;
+                g.sliders.Add(sl);
+            }
+        }
+
+        // The settings tabs' widgets, as many as settingsscript indexes; sliders as (min, max, default).
+        static void SettingsTabs(settingsscript st)
+        {
+            var w = new[] { (0f, 1f, 0f), (0f, 2f, 1f), (0f, 1f, 1f) }; // a pedal's dead zone, sensitivity, max
+            Tab(st.tabGraphics, st, "Graphics", 16, 5, (100f, 25000f, 2000f), (0f, 2000f, 500f), (10f, 300f, 60f));
+            Tab(st.tabControls, st, "Controls", 8, 0, Enumerable.Repeat((0f, 10f, 1f), 10).ToArray());
+            Tab(st.tabSteeringWheel, st, "SteeringWheel", 12, 0, new[] { (-1f, 1f, 0f) }.Concat(Enumerable.Repeat(w, 5).SelectMany(x => x)).ToArray());
+            Tab(st.tabMisc, st, "Misc", 20, 4, (0f, 1f, 1f), (30f, 120f, 70f), (30f, 120f, 70f), (0f, 5f, 1f));
+            Tab(st.tabPlayer, st, "Player", 0, 0);
+        }
+
+        static void Tab(settingsscript.tab tab, settingsscript st, string name, int toggles, int dropdowns, params (float min, float max, float def)[] sliders)
+        {
+            var g = Child(st.gameObject, name);
+            tab.obj = new[] { g };
+            tab.toggles = new togglesetting[toggles];
+            for (int i = 0; i < toggles; i++) (tab.toggles[i] = Add<togglesetting>(g, "Toggle" + i)).settings = st;
+            tab.dropdrops = new dropdownsetting[dropdowns];
+            for (int i = 0; i < dropdowns; i++) (tab.dropdrops[i] = Add<dropdownsetting>(g, "Dropdown" + i)).setting = st;
+            tab.sliders = new slidersettingscript[sliders.Length];
+            for (int i = 0; i < sliders.Length; i++)
+            {
+                var sl = tab.sliders[i] = Add<slidersettingscript>(g, "Slider" + i);
+                sl.settings = st;
+                sl.sliderMinValue = sl.minValue = sliders[i].min; sl.sliderMaxValue = sl.maxValue = sliders[i].max; sl.defValue = sliders[i].def;
+            }
+        }
+
+        // Day and night: a 30-minute day, 10-minute night, 2-minute dawn and dusk; the per-biome colours and values
+        // (desert, snow, green: napszakvaltakozas.LerpColor/LerpFloat read three) left blank.
+        static void DayNight(napszakvaltakozas n)
+        {
+            n.DayAmbientSound = Many<AudioSource>(n.gameObject, "DayAmbient", 3);
+            n.NightAmbientSound = Many<AudioSource>(n.gameObject, "NightAmbient", 3);
+            n.minute = true; n.daytime = 30f; n.nighttime = 10f; n.reggelTime = 2f; n.esteTime = 2f;
+            foreach (var f in typeof(napszakvaltakozas).GetFields())
+                if (f.FieldType == typeof(Color[]) || f.FieldType == typeof(float[])) f.SetValue(n, Array.CreateInstance(f.FieldType.GetElementType(), 3));
+        }
+
         // Objects the game keeps across scene loads (DontDestroyOnLoad in their own Awake).
         static T Keep<T>(string name) where T : Component
         {
@@ -74,6 +173,29 @@ namespace Player
             var c = g.AddComponent<T>();
             FillTree(g);
             return c;
+        }
+
+        // A player model: the two characters (man, woman) whose outfit segments the settings colour.
+        static playermodeloutfitscript Outfit(GameObject parent)
+        {
+            var o = Add<playermodeloutfitscript>(parent, "Model");
+            o.characters = new[] { Add<characterscript>(o.gameObject, "Man"), Add<characterscript>(o.gameObject, "Woman") };
+            return o;
+        }
+
+        static T[] Many<T>(GameObject parent, string name, int n) where T : Component
+        {
+            var a = new T[n];
+            for (int i = 0; i < n; i++) a[i] = Add<T>(parent, name + i);
+            return a;
+        }
+
+        // A window that the scene keeps closed until a button opens it: inactive before its component wakes.
+        static T AddOff<T>(GameObject parent, string name) where T : Component
+        {
+            var g = Child(parent, name);
+            g.SetActive(false);
+            return g.AddComponent<T>();
         }
 
         static GameObject Child(GameObject parent, string name)
@@ -159,15 +281,26 @@ namespace Player
             }
         }
 
+        // The game's own widget wrappers, which its windows hold by the dozen: blank ones like the engine's widgets.
+        static readonly Type[] Widgets = { typeof(dropdownsetting), typeof(slidersettingscript), typeof(togglesetting) };
+
         static Object Placeholder(Type t, string name, GameObject holder)
         {
+            if (Array.IndexOf(Widgets, t) >= 0)
+            {
+                var w = Child(holder, name).AddComponent(t);
+                Fill(w, w.gameObject);
+                return w;
+            }
             if (t.Assembly != Engine_) return null;
             if (t == typeof(GameObject)) return Child(holder, name);
             if (t == typeof(Transform)) return Child(holder, name).transform;
             if (typeof(Component).IsAssignableFrom(t))
             {
                 if (t.IsAbstract) return null;
-                return Child(holder, name).AddComponent(t);
+                var g = Child(holder, name);
+                if (t.Namespace == "UnityEngine.UI" || t.Namespace == "TMPro") g.AddComponent<RectTransform>(); // a UI object
+                return g.AddComponent(t);
             }
             if (t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null) return null;
             var a = (Object)Activator.CreateInstance(t);
