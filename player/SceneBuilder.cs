@@ -62,6 +62,7 @@ namespace Player
             hands.vrRH.input = hands.RH;
             Add<thumbleweedMain>(root);
             Add<reflectionMainScript>(root);
+            new GameObject("CustomSpace"); // the particle systems' simulation space, found by name
             Add<kaposztaleves>(menu.gameObject, "Console");
 
             menu.DFMSPrefab = dfmsPrefab;
@@ -216,19 +217,34 @@ namespace Player
             dfmsPrefab.AddComponent<DataFromMenuScript>();
 
             playerPrefab = Engine.NewPrefab("Player");
-            playerPrefab.AddComponent<fpscontroller>();
-            playerPrefab.AddComponent<survivalscript>();
+            PlayerParts(playerPrefab.AddComponent<fpscontroller>(), playerPrefab.AddComponent<survivalscript>());
 
             defaultMap = Engine.NewPrefab("Map");
             var map = PrefabChild(defaultMap, "MapSettings").AddComponent<mapSettingScript>();
             map.singlePlayerPrefab = playerPrefab;
             map.mapClass.map.defmapID = "default";
             map.mapClass.map.mapName = "The Long Drive";
-            map.terrainGenSettings = new List<terrainGenSettings> { PrefabChild(defaultMap, "TerrainSettings").AddComponent<terrainGenSettings>() };
-            map.terrainGen = new List<terrainGenScript> { PrefabChild(defaultMap, "Terrain").AddComponent<terrainGenScript>() };
+            var ts = PrefabChild(defaultMap, "TerrainSettings").AddComponent<terrainGenSettings>();
+            TerrainNoises(ts);
+            map.terrainGenSettings = new List<terrainGenSettings> { ts };
+            var tg = PrefabChild(defaultMap, "Terrain").AddComponent<terrainGenScript>();
+            tg.setting = ts; tg.terrainName = "Terrain"; tg.tileSize = 500f; tg.resolution = 17; tg.drawDistance = 1000f;
+            tg.hasCollider = tg.roadAffectsThis = tg.poiAffectsThis = true;
+            map.terrainGen = new List<terrainGenScript> { tg };
+            var start = PrefabChild(defaultMap, "PlayerStart").transform;
+            map.singlePlayerStart = start;
+            map.startAlign = new List<Transform> { start };
             map.roadGens = new List<roadGenScript> { PrefabChild(defaultMap, "Roads").AddComponent<roadGenScript>() };
             map.poiGens = new List<poiGenScript> { PrefabChild(defaultMap, "Pois").AddComponent<poiGenScript>() };
-            map.dungeonGen = new List<dungeonGeneratorScript> { PrefabChild(defaultMap, "Dungeon").AddComponent<dungeonGeneratorScript>() };
+            var dg = PrefabChild(defaultMap, "Dungeon").AddComponent<dungeonGeneratorScript>();
+            dg.tileSize = 4f; dg.mapSize = 4; dg.corridorLength = 6;
+            foreach (var n in new[] { "Cellar", "Corridor", "Room" }) // dungeonGeneratorScript.tileTipus
+            {
+                var tile = new dungeonGeneratorScript.tilePrefabclass();
+                Fill(tile, PrefabChild(dg.gameObject, n));
+                dg.tiles.Add(tile);
+            }
+            map.dungeonGen = new List<dungeonGeneratorScript> { dg };
             FillTree(defaultMap);
 
             mainMenuMap = Engine.NewPrefab("MainMenuMap");
@@ -248,6 +264,59 @@ namespace Player
             im.imageMapLoad = PrefabChild(imageMap, "ImageLoad").AddComponent<imageMapLoadScript>();
             FillTree(imageMap);
             FillTree(playerPrefab);
+            playerPrefab.GetComponent<fpscontroller>().spawnedRagdol = null; // made by FStart
+        }
+
+        // The terrain's shape: one layer of rolling hills (two noises, 2 km and 300 m across); four biome noises (the
+        // colour channels terrainGenSettings.Biome reads), 5 km across; snow from 250 m up.
+        static void TerrainNoises(terrainGenSettings ts)
+        {
+            terrainGenSettings.noiseSetting N(float freq, float ampl, int octaves = 2) => new terrainGenSettings.noiseSetting
+                { freq = freq, ampl = ampl, octaves = octaves, lacunarity = 2f, persistence = 0.5f, coverage = 0f, transition = 1f };
+            ts.snowMinHeight = 250d; ts.snowMaxHeight = 400d;
+            ts.terrainNoises = new[] { new terrainGenSettings.Noises { noises = new[] { N(2000f, 120f), N(300f, 12f) } } };
+            ts.biomeNoises = new terrainGenSettings.Noises[4];
+            for (int i = 0; i < 4; i++) ts.biomeNoises[i] = new terrainGenSettings.Noises { noises = new[] { N(5000f, 1f, 1) } };
+        }
+
+        // The player's parts that fpscontroller and survivalscript reach: blood, bladder and its cap, the drinking cap,
+        // heat haze, the hum's stimulus, the outfit.
+        static void PlayerParts(fpscontroller fps, survivalscript surv)
+        {
+            var p = fps.gameObject;
+            fps.survival = surv;
+            surv.player = fps;
+            surv.blood = Add<tankscript>(p, "Blood");
+            fps.bladder = Add<tankscript>(p, "Bladder");
+            fps.piss = Add<tankcapscript>(p, "Piss");
+            fps.piss.Tank = fps.bladder;
+            fps.drink = Add<tankcapscript>(p, "Drink");
+            fps.ShaderHeatHaze = Add<postprocessingscript>(p, "HeatHaze");
+            fps.humStimul = Add<stimulscript>(p, "Hum");
+            fps.humStimul.sound = true;
+            fps.humStimul.stimuls.Add(new stimul(Vector3.zero, stimulType.threat, 0f));
+            fps.outfit = Outfit(p);
+            Parts(fps, "grounded", "canwalljump", "canwalljump2", "interiorsens", "pointKefe", "playerm", "mass", "stepScript", "ppc",
+                "anim", "playercamsub", "chelptext", "wearedRenderer", "meleeWeaponHandle", "ragdolPos", "screenshot", "depthscreenshot");
+            Parts(fps.pointKefe, "slide");
+            fps.meleeWeaponHandle.player = fps;
+            fps.ppc.TemperatureValues = new float[3]; // per biome, read by napszakvaltakozas.LerpFloat
+            fps.humClips = new[] { new AudioClip() }; fps.humStartClips = new[] { new AudioClip() }; fps.humStimulValues = new[] { 1f };
+            var ragdoll = Engine.NewPrefab("Ragdoll");
+            ragdoll.AddComponent<ragdolPosScript>();
+            ragdoll.AddComponent<playermodeloutfitscript>().characters = new[] { Add<characterscript>(ragdoll, "Man"), Add<characterscript>(ragdoll, "Woman") };
+            FillTree(ragdoll);
+            fps.prefabRagdol = ragdoll;
+        }
+
+        // The named fields of a component, each given a part of its field's type (a child object with that component).
+        static void Parts(Component c, params string[] fields)
+        {
+            foreach (var n in fields)
+            {
+                var f = c.GetType().GetField(n) ?? throw new ArgumentException(c.GetType().Name + "." + n);
+                f.SetValue(c, Child(c.gameObject, n).AddComponent(f.FieldType));
+            }
         }
 
         static GameObject PrefabChild(GameObject parent, string name) => Engine.NewPrefab(name, parent.transform);
