@@ -100,6 +100,16 @@ public class poiGenScript : MonoBehaviour
             radiusOf[sp.id] = PrefabRadius(sp.id);
         }
         started = true;
+
+        // The start house (pois[1], whose fixedSpawnScript holds the start car) stands at the map's start point.
+        if (_id == 0 && itemdatabase.s != null && itemdatabase.s.pois != null && itemdatabase.s.pois.Length > 1 && itemdatabase.s.pois[1] != null)
+        {
+            Vector3d at = _mapSetting.singlePlayerStart != null ? mainscript.GlobalFromUnityPos(_mapSetting.singlePlayerStart.position) : new Vector3d(0d, 0d, 0d);
+            var home = new poiClass { prefabId = 1, posID = new Vector3d(Math.Round(at.x, 2), 0d, Math.Round(at.z, 2)), alignRadius = PrefabRadius(1), alignFalloff = alignFalloff };
+            home.pos = home.posID;
+            home.pos.y = setting != null ? setting.Height(home.posID) : 0d;
+            Add(home);
+        }
     }
 
     // How far the building's ground reaches: its terrainHeightAlignToBuildingScript markers, or alignRadius.
