@@ -12,8 +12,8 @@ namespace Player
 {
     public static partial class SceneBuilder
     {
-        static GameObject dfmsPrefab, defaultMap, mainMenuMap, bspMap, imageMap, playerPrefab, startPoi;
-        static readonly List<GameObject> items = new List<GameObject>();
+        static GameObject dfmsPrefab, defaultMap, mainMenuMap, bspMap, imageMap, playerPrefab;
+        static readonly Dictionary<FieldInfo, GameObject> dbPrefabs = new Dictionary<FieldInfo, GameObject>();
 
         public static void Register()
         {
@@ -46,7 +46,9 @@ namespace Player
             var save = Add<savedatascript>(root);
             var saveScreen = AddOff<newSaveScreenScript>(menu.gameObject, "SaveLoad");
             var gamemode = Add<gamemodesettingsscript>(menu.gameObject, "GameMode");
-            var db = Add<itemdatabase>(root);
+            var db = AddOff<itemdatabase>(root, "itemdatabase"); // its Awake builds the id tables from the prefab fields
+            foreach (var kv in dbPrefabs) kv.Key.SetValue(db, kv.Value);
+            db.gameObject.SetActive(true);
             var itemPlaceRemoveScript_ = Add<itemPlaceRemoveScript>(root);
             Add<syncScript>(root);
             DayNight(Add<napszakvaltakozas>(root));
@@ -94,7 +96,6 @@ namespace Player
             main.menu = menu;
             main2.inp = inp;
             save.saveScreen = saveScreen;
-            db.items = items.ToArray();
 
             FillTree(root);
         }
@@ -264,6 +265,9 @@ namespace Player
             im.imageMapLoad = PrefabChild(imageMap, "ImageLoad").AddComponent<imageMapLoadScript>();
             FillTree(imageMap);
             FillTree(playerPrefab);
+            // itemdatabase's prefabs (items, buildings, roads, cars): blank ones, but the start house
+            foreach (var f in typeof(itemdatabase).GetFields())
+                if (f.FieldType == typeof(GameObject)) dbPrefabs[f] = f.Name == "bkezdohaz" ? StartHouse() : Engine.NewPrefab(f.Name);
             playerPrefab.GetComponent<fpscontroller>().spawnedRagdol = null; // made by FStart
         }
 
@@ -317,6 +321,43 @@ namespace Player
                 var f = c.GetType().GetField(n) ?? throw new ArgumentException(c.GetType().Name + "." + n);
                 f.SetValue(c, Child(c.gameObject, n).AddComponent(f.FieldType));
             }
+        }
+
+        // The start house (itemdatabase.pois[1]): a poiScript whose fixed spawn holds one inactive start car per
+        // itemdatabase.CarType, 10 m in front of it; fixedSpawnScript switches on mainscript.StartCar's.
+        static GameObject StartHouse()
+        {
+            var house = Engine.NewPrefab("bkezdohaz");
+            var poi = house.AddComponent<poiScript>();
+            poi.fixedSpawn = Engine.NewPrefab("StartHouseFixedSpawn");
+            var fs = poi.fixedSpawn.AddComponent<fixedSpawnScript>();
+            fs.useStartCar = true;
+            foreach (var name in Enum.GetNames(typeof(itemdatabase.CarType)))
+            {
+                var car = PrefabChild(poi.fixedSpawn, name);
+                car.transform.localPosition = new Vector3(0f, 0f, 10f);
+                car.SetActive(false);
+                Car(car);
+                fs.startCars.Add(car);
+            }
+            FillTree(house);
+            FillTree(poi.fixedSpawn);
+            return house;
+        }
+
+        // A car: what carscript and its start reach.
+        static void Car(GameObject g)
+        {
+            g.AddComponent<Rigidbody>();
+            var c = g.AddComponent<carscript>();
+            Parts(c, "hornUsable", "ignitionUsable", "handbrakeUsable", "lightUsable");
+            // the gearbox: reverse, neutral, four forward gears (carscript indexes gears[gear + 1])
+            c.gears = new[] { -3.5f, 0f, 3.5f, 2.1f, 1.4f, 1f }.Select((r, i) =>
+            {
+                var gear = new carscript.gearc { ratio = r, freeRun = r == 0f };
+                Fill(gear, PrefabChild(g, "Gear" + i));
+                return gear;
+            }).ToArray();
         }
 
         static GameObject PrefabChild(GameObject parent, string name) => Engine.NewPrefab(name, parent.transform);
