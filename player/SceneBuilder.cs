@@ -105,27 +105,27 @@ namespace Player
         // scale column, x offset, y offset, width, height.
         static void GameModeWidgets(gamemodesettingsscript gs, menuhandler menu)
         {
-            var g = new { gameObject = Child(gs.gameObject, "Window"), gs.dropdrops, gs.toggles, gs.sliders };
-            g.gameObject.SetActive(false);
+            var win = Child(gs.gameObject, "Window");
+            win.SetActive(false);
             // the main menu's windows, opened by OpenMenuWindow(i): 2 is the game mode window
-            for (int i = 0; i < 3; i++) menu.menuWindows.Add(new menuhandler.menuWindow { objs = new List<GameObject> { i == 2 ? g.gameObject : Child(menu.gameObject, "Window" + i) } });
-            var maps = Add<dropdownsetting>(g.gameObject, "Map");
+            for (int i = 0; i < 3; i++) menu.menuWindows.Add(new menuhandler.menuWindow { objs = new List<GameObject> { i == 2 ? win : Child(menu.gameObject, "Window" + i) } });
+            var maps = Add<dropdownsetting>(win, "Map");
             maps.dtype = dropdownsetting.dropdowntype.maps;
             maps.gsetting = gs;
             menu.dropDownMaps = maps;
-            var biome = Add<dropdownsetting>(g.gameObject, "Biome");
+            var biome = Add<dropdownsetting>(win, "Biome");
             biome.gsetting = gs;
-            g.dropdrops.AddRange(new[] { maps, biome });
+            gs.dropdrops.AddRange(new[] { maps, biome });
             foreach (var n in new[] { "Survival", "PeacefulEnemies", "Homesick", "ImageInvertHeight", "ImageRepeat", "ImageHasScale" })
-                g.toggles.Add(Add<togglesetting>(g.gameObject, n));
-            g.toggles[0].def = true;
+                gs.toggles.Add(Add<togglesetting>(win, n));
+            gs.toggles[0].def = true;
             foreach (var (n, min, max, def) in new[] { ("ImageTerrainHeight", 1f, 5000f, 1000f), ("ImagePixelSize", 0.1f, 100f, 1f),
                 ("ImageScaleColumn", 0f, 4096f, 0f), ("ImageXOffset", 0f, 8192f, 0f), ("ImageYOffset", 0f, 8192f, 0f),
                 ("ImageWidth", 0f, 8192f, 0f), ("ImageHeight", 0f, 8192f, 0f) })
             {
-                var sl = Add<slidersettingscript>(g.gameObject, n);
+                var sl = Add<slidersettingscript>(win, n);
                 sl.sliderMinValue = sl.minValue = min; sl.sliderMaxValue = sl.maxValue = max; sl.defValue = def;
-                g.sliders.Add(sl);
+                gs.sliders.Add(sl);
             }
         }
 
