@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -11,8 +12,8 @@ namespace Player
 {
     public static partial class SceneBuilder
     {
-        static GameObject dfmsPrefab, defaultMap, mainMenuMap, bspMap, imageMap, playerPrefab, startPoi;
-        static readonly List<GameObject> items = new List<GameObject>();
+        static GameObject dfmsPrefab, defaultMap, mainMenuMap, bspMap, imageMap, playerPrefab;
+        static readonly Dictionary<FieldInfo, GameObject> dbPrefabs = new Dictionary<FieldInfo, GameObject>();
 
         public static void Register()
         {
@@ -24,7 +25,12 @@ namespace Player
         {
             MakePrefabs();
             if (logScript.s == null) Keep<logScript>("Log");
-            if (DorbeTix.networkingScript.s == null) Keep<DorbeTix.networkingScript>("Networking");
+            if (DorbeTix.networkingScript.s == null)
+            {
+                var net = new GameObject("Networking");
+                net.AddComponent<DorbeTix.networkingScript>().hood = net.AddComponent<DorbeTix.SteamP2PNetworkingUnderTheHoodScript>();
+                FillTree(net);
+            }
             if (SteamP2PMenuHandlerScript.ss == null) Keep<SteamP2PMenuHandlerScript>("SteamP2PMenu");
             if (SteamManager.s == null) Keep<SteamManager>("SteamManager");
 
@@ -35,21 +41,31 @@ namespace Player
             var main = Add<mainscript>(root);
             var main2 = Add<mainScript2>(root);
             var inp = Add<inputscript>(root);
-            var settings = Add<settingsscript>(canvas.gameObject, "Settings");
+            var settings = AddOff<settingsscript>(menu.gameObject, "Settings");
             var lang = Add<ls>(root);
             var save = Add<savedatascript>(root);
-            var saveScreen = Add<newSaveScreenScript>(canvas.gameObject, "SaveLoad");
-            var gamemode = Add<gamemodesettingsscript>(canvas.gameObject, "GameMode");
-            var db = Add<itemdatabase>(root);
-            Add<itemPlaceRemoveScript>(root);
+            var saveScreen = AddOff<newSaveScreenScript>(menu.gameObject, "SaveLoad");
+            var gamemode = Add<gamemodesettingsscript>(menu.gameObject, "GameMode");
+            var db = AddOff<itemdatabase>(root, "itemdatabase"); // its Awake builds the id tables from the prefab fields
+            foreach (var kv in dbPrefabs) kv.Key.SetValue(db, kv.Value);
+            db.gameObject.SetActive(true);
+            var itemPlaceRemoveScript_ = Add<itemPlaceRemoveScript>(root);
             Add<syncScript>(root);
-            Add<napszakvaltakozas>(root);
+            DayNight(Add<napszakvaltakozas>(root));
             Add<displaySelectMain>(root);
             Add<soundMainScript>(root);
             Add<buttonSoundMain>(root);
-            Add<vrHandsScript>(root);
+            var hands = Add<vrHandsScript>(root);
+            hands.vrLH = Add<vrInteractHandScript>(hands.gameObject, "vrLH");
+            hands.vrRH = Add<vrInteractHandScript>(hands.gameObject, "vrRH");
+            hands.LH = Add<handControllerInputScript>(hands.gameObject, "LH");
+            hands.RH = Add<handControllerInputScript>(hands.gameObject, "RH");
+            hands.vrLH.input = hands.LH;
+            hands.vrRH.input = hands.RH;
             Add<thumbleweedMain>(root);
-            Add<kaposztaleves>(canvas.gameObject, "Console");
+            Add<reflectionMainScript>(root);
+            new GameObject("CustomSpace"); // the particle systems' simulation space, found by name
+            Add<kaposztaleves>(menu.gameObject, "Console");
 
             menu.DFMSPrefab = dfmsPrefab;
             menu.defaultMaps = new List<GameObject> { defaultMap };
@@ -58,13 +74,98 @@ namespace Player
             menu.imageMapPrefab = imageMap;
             menu.language = lang;
             menu.saveScreen = saveScreen;
+            GameModeWidgets(gamemode, menu);
+            settings.menu = menu;
+            SettingsTabs(settings);
+            settings.playerOutfitSettings = Add<settingsplayercustomscript>(settings.gameObject, "Outfit");
+            settings.playerOutfitSettings.outfit = Outfit(settings.playerOutfitSettings.gameObject);
+            settings.keyPrefab = Add<controlsKey>(settings.gameObject, "KeyPrefab");
+            settings.keyPrefab.buttontexts = Many<TMPro.TextMeshProUGUI>(settings.keyPrefab.gameObject, "Key", 3);
+            settings.keyPrefab.buttons = Many<UnityEngine.UI.Button>(settings.keyPrefab.gameObject, "Button", 3);
+            main.itemPlaceRemove = itemPlaceRemoveScript_;
+            main.customRadio = Add<custommusicscript>(root);
+            main.sandStormSpawn = Add<sandStormSpawnScript>(root);
+            main.sandStormSpawn.minTime = 600f; main.sandStormSpawn.maxTime = 1800f; main.sandStormSpawn.radius = 500f;
+            menu.menuOverlayBGs = new[] { new Sprite() };
+            menu.menuOverlayBGsKeret = new[] { new Sprite() };
+            menu.SettingsObject = settings.gameObject;
+            menu.SaveLoadObject = saveScreen.gameObject;
+            menu.IF_Seed = menu.IFseedTMP = Child(menu.gameObject, "Seed").AddComponent<TMPro.TMP_InputField>();
+            menu.IF_Seed.onEndEdit.AddListener(_ => menu.chSeed());
             main.main2 = main2;
             main.menu = menu;
             main2.inp = inp;
             save.saveScreen = saveScreen;
-            db.items = items.ToArray();
 
             FillTree(root);
+        }
+
+        // The game mode window's widgets in the order gamemodesettingsscript indexes them: dropdowns map, biome;
+        // toggles survival, peaceful enemies, homesick, image invert, repeat, has scale; sliders image height, pixel size,
+        // scale column, x offset, y offset, width, height.
+        static void GameModeWidgets(gamemodesettingsscript gs, menuhandler menu)
+        {
+            var win = Child(gs.gameObject, "Window");
+            win.SetActive(false);
+            // the main menu's windows, opened by OpenMenuWindow(i): 2 is the game mode window
+            for (int i = 0; i < 3; i++) menu.menuWindows.Add(new menuhandler.menuWindow { objs = new List<GameObject> { i == 2 ? win : Child(menu.gameObject, "Window" + i) } });
+            var maps = Add<dropdownsetting>(win, "Map");
+            maps.dtype = dropdownsetting.dropdowntype.maps;
+            maps.gsetting = gs;
+            menu.dropDownMaps = maps;
+            var biome = Add<dropdownsetting>(win, "Biome");
+            biome.gsetting = gs;
+            gs.dropdrops.AddRange(new[] { maps, biome });
+            foreach (var n in new[] { "Survival", "PeacefulEnemies", "Homesick", "ImageInvertHeight", "ImageRepeat", "ImageHasScale" })
+                gs.toggles.Add(Add<togglesetting>(win, n));
+            gs.toggles[0].def = true;
+            foreach (var (n, min, max, def) in new[] { ("ImageTerrainHeight", 1f, 5000f, 1000f), ("ImagePixelSize", 0.1f, 100f, 1f),
+                ("ImageScaleColumn", 0f, 4096f, 0f), ("ImageXOffset", 0f, 8192f, 0f), ("ImageYOffset", 0f, 8192f, 0f),
+                ("ImageWidth", 0f, 8192f, 0f), ("ImageHeight", 0f, 8192f, 0f) })
+            {
+                var sl = Add<slidersettingscript>(win, n);
+                sl.sliderMinValue = sl.minValue = min; sl.sliderMaxValue = sl.maxValue = max; sl.defValue = def;
+                gs.sliders.Add(sl);
+            }
+        }
+
+        // The settings tabs' widgets, as many as settingsscript indexes; sliders as (min, max, default).
+        static void SettingsTabs(settingsscript st)
+        {
+            var w = new[] { (0f, 1f, 0f), (0f, 2f, 1f), (0f, 1f, 1f) }; // a pedal's dead zone, sensitivity, max
+            Tab(st.tabGraphics, st, "Graphics", 16, 5, (100f, 25000f, 2000f), (0f, 2000f, 500f), (10f, 300f, 60f));
+            Tab(st.tabControls, st, "Controls", 8, 0, Enumerable.Repeat((0f, 10f, 1f), 10).ToArray());
+            Tab(st.tabSteeringWheel, st, "SteeringWheel", 12, 0, new[] { (-1f, 1f, 0f) }.Concat(Enumerable.Repeat(w, 5).SelectMany(x => x)).ToArray());
+            Tab(st.tabMisc, st, "Misc", 20, 4, (0f, 1f, 1f), (30f, 120f, 70f), (30f, 120f, 70f), (0f, 5f, 1f));
+            Tab(st.tabPlayer, st, "Player", 0, 0);
+        }
+
+        static void Tab(settingsscript.tab tab, settingsscript st, string name, int toggles, int dropdowns, params (float min, float max, float def)[] sliders)
+        {
+            var g = Child(st.gameObject, name);
+            tab.obj = new[] { g };
+            tab.toggles = new togglesetting[toggles];
+            for (int i = 0; i < toggles; i++) (tab.toggles[i] = Add<togglesetting>(g, "Toggle" + i)).settings = st;
+            tab.dropdrops = new dropdownsetting[dropdowns];
+            for (int i = 0; i < dropdowns; i++) (tab.dropdrops[i] = Add<dropdownsetting>(g, "Dropdown" + i)).setting = st;
+            tab.sliders = new slidersettingscript[sliders.Length];
+            for (int i = 0; i < sliders.Length; i++)
+            {
+                var sl = tab.sliders[i] = Add<slidersettingscript>(g, "Slider" + i);
+                sl.settings = st;
+                sl.sliderMinValue = sl.minValue = sliders[i].min; sl.sliderMaxValue = sl.maxValue = sliders[i].max; sl.defValue = sliders[i].def;
+            }
+        }
+
+        // Day and night: a 30-minute day, 10-minute night, 2-minute dawn and dusk; the per-biome colours and values
+        // (desert, snow, green: napszakvaltakozas.LerpColor/LerpFloat read three) left blank.
+        static void DayNight(napszakvaltakozas n)
+        {
+            n.DayAmbientSound = Many<AudioSource>(n.gameObject, "DayAmbient", 3);
+            n.NightAmbientSound = Many<AudioSource>(n.gameObject, "NightAmbient", 3);
+            n.minute = true; n.daytime = 30f; n.nighttime = 10f; n.reggelTime = 2f; n.esteTime = 2f;
+            foreach (var f in typeof(napszakvaltakozas).GetFields())
+                if (f.FieldType == typeof(Color[]) || f.FieldType == typeof(float[])) f.SetValue(n, Array.CreateInstance(f.FieldType.GetElementType(), 3));
         }
 
         // Objects the game keeps across scene loads (DontDestroyOnLoad in their own Awake).
@@ -74,6 +175,29 @@ namespace Player
             var c = g.AddComponent<T>();
             FillTree(g);
             return c;
+        }
+
+        // A player model: the two characters (man, woman) whose outfit segments the settings colour.
+        static playermodeloutfitscript Outfit(GameObject parent)
+        {
+            var o = Add<playermodeloutfitscript>(parent, "Model");
+            o.characters = new[] { Add<characterscript>(o.gameObject, "Man"), Add<characterscript>(o.gameObject, "Woman") };
+            return o;
+        }
+
+        static T[] Many<T>(GameObject parent, string name, int n) where T : Component
+        {
+            var a = new T[n];
+            for (int i = 0; i < n; i++) a[i] = Add<T>(parent, name + i);
+            return a;
+        }
+
+        // A window that the scene keeps closed until a button opens it: inactive before its component wakes.
+        static T AddOff<T>(GameObject parent, string name) where T : Component
+        {
+            var g = Child(parent, name);
+            g.SetActive(false);
+            return g.AddComponent<T>();
         }
 
         static GameObject Child(GameObject parent, string name)
@@ -94,19 +218,34 @@ namespace Player
             dfmsPrefab.AddComponent<DataFromMenuScript>();
 
             playerPrefab = Engine.NewPrefab("Player");
-            playerPrefab.AddComponent<fpscontroller>();
-            playerPrefab.AddComponent<survivalscript>();
+            PlayerParts(playerPrefab.AddComponent<fpscontroller>(), playerPrefab.AddComponent<survivalscript>());
 
             defaultMap = Engine.NewPrefab("Map");
             var map = PrefabChild(defaultMap, "MapSettings").AddComponent<mapSettingScript>();
             map.singlePlayerPrefab = playerPrefab;
             map.mapClass.map.defmapID = "default";
             map.mapClass.map.mapName = "The Long Drive";
-            map.terrainGenSettings = new List<terrainGenSettings> { PrefabChild(defaultMap, "TerrainSettings").AddComponent<terrainGenSettings>() };
-            map.terrainGen = new List<terrainGenScript> { PrefabChild(defaultMap, "Terrain").AddComponent<terrainGenScript>() };
+            var ts = PrefabChild(defaultMap, "TerrainSettings").AddComponent<terrainGenSettings>();
+            TerrainNoises(ts);
+            map.terrainGenSettings = new List<terrainGenSettings> { ts };
+            var tg = PrefabChild(defaultMap, "Terrain").AddComponent<terrainGenScript>();
+            tg.setting = ts; tg.terrainName = "Terrain"; tg.tileSize = 500f; tg.resolution = 17; tg.drawDistance = 1000f;
+            tg.hasCollider = tg.roadAffectsThis = tg.poiAffectsThis = true;
+            map.terrainGen = new List<terrainGenScript> { tg };
+            var start = PrefabChild(defaultMap, "PlayerStart").transform;
+            map.singlePlayerStart = start;
+            map.startAlign = new List<Transform> { start };
             map.roadGens = new List<roadGenScript> { PrefabChild(defaultMap, "Roads").AddComponent<roadGenScript>() };
             map.poiGens = new List<poiGenScript> { PrefabChild(defaultMap, "Pois").AddComponent<poiGenScript>() };
-            map.dungeonGen = new List<dungeonGeneratorScript> { PrefabChild(defaultMap, "Dungeon").AddComponent<dungeonGeneratorScript>() };
+            var dg = PrefabChild(defaultMap, "Dungeon").AddComponent<dungeonGeneratorScript>();
+            dg.tileSize = 4f; dg.mapSize = 4; dg.corridorLength = 6;
+            foreach (var n in new[] { "Cellar", "Corridor", "Room" }) // dungeonGeneratorScript.tileTipus
+            {
+                var tile = new dungeonGeneratorScript.tilePrefabclass();
+                Fill(tile, PrefabChild(dg.gameObject, n));
+                dg.tiles.Add(tile);
+            }
+            map.dungeonGen = new List<dungeonGeneratorScript> { dg };
             FillTree(defaultMap);
 
             mainMenuMap = Engine.NewPrefab("MainMenuMap");
@@ -126,6 +265,99 @@ namespace Player
             im.imageMapLoad = PrefabChild(imageMap, "ImageLoad").AddComponent<imageMapLoadScript>();
             FillTree(imageMap);
             FillTree(playerPrefab);
+            // itemdatabase's prefabs (items, buildings, roads, cars): blank ones, but the start house
+            foreach (var f in typeof(itemdatabase).GetFields())
+                if (f.FieldType == typeof(GameObject)) dbPrefabs[f] = f.Name == "bkezdohaz" ? StartHouse() : Engine.NewPrefab(f.Name);
+            playerPrefab.GetComponent<fpscontroller>().spawnedRagdol = null; // made by FStart
+        }
+
+        // The terrain's shape: one layer of rolling hills (two noises, 2 km and 300 m across); four biome noises (the
+        // colour channels terrainGenSettings.Biome reads), 5 km across; snow from 250 m up.
+        static void TerrainNoises(terrainGenSettings ts)
+        {
+            terrainGenSettings.noiseSetting N(float freq, float ampl, int octaves = 2) => new terrainGenSettings.noiseSetting
+                { freq = freq, ampl = ampl, octaves = octaves, lacunarity = 2f, persistence = 0.5f, coverage = 0f, transition = 1f };
+            ts.snowMinHeight = 250d; ts.snowMaxHeight = 400d;
+            ts.terrainNoises = new[] { new terrainGenSettings.Noises { noises = new[] { N(2000f, 120f), N(300f, 12f) } } };
+            ts.biomeNoises = new terrainGenSettings.Noises[4];
+            for (int i = 0; i < 4; i++) ts.biomeNoises[i] = new terrainGenSettings.Noises { noises = new[] { N(5000f, 1f, 1) } };
+        }
+
+        // The player's parts that fpscontroller and survivalscript reach: blood, bladder and its cap, the drinking cap,
+        // heat haze, the hum's stimulus, the outfit.
+        static void PlayerParts(fpscontroller fps, survivalscript surv)
+        {
+            var p = fps.gameObject;
+            fps.survival = surv;
+            surv.player = fps;
+            surv.blood = Add<tankscript>(p, "Blood");
+            fps.bladder = Add<tankscript>(p, "Bladder");
+            fps.piss = Add<tankcapscript>(p, "Piss");
+            fps.piss.Tank = fps.bladder;
+            fps.drink = Add<tankcapscript>(p, "Drink");
+            fps.ShaderHeatHaze = Add<postprocessingscript>(p, "HeatHaze");
+            fps.humStimul = Add<stimulscript>(p, "Hum");
+            fps.humStimul.sound = true;
+            fps.humStimul.stimuls.Add(new stimul(Vector3.zero, stimulType.threat, 0f));
+            fps.outfit = Outfit(p);
+            Parts(fps, "grounded", "canwalljump", "canwalljump2", "interiorsens", "pointKefe", "playerm", "mass", "stepScript", "ppc",
+                "anim", "playercamsub", "chelptext", "wearedRenderer", "meleeWeaponHandle", "ragdolPos", "screenshot", "depthscreenshot");
+            Parts(fps.pointKefe, "slide");
+            fps.meleeWeaponHandle.player = fps;
+            fps.ppc.TemperatureValues = new float[3]; // per biome, read by napszakvaltakozas.LerpFloat
+            fps.humClips = new[] { new AudioClip() }; fps.humStartClips = new[] { new AudioClip() }; fps.humStimulValues = new[] { 1f };
+            var ragdoll = Engine.NewPrefab("Ragdoll");
+            ragdoll.AddComponent<ragdolPosScript>();
+            ragdoll.AddComponent<playermodeloutfitscript>().characters = new[] { Add<characterscript>(ragdoll, "Man"), Add<characterscript>(ragdoll, "Woman") };
+            FillTree(ragdoll);
+            fps.prefabRagdol = ragdoll;
+        }
+
+        // The named fields of a component, each given a part of its field's type (a child object with that component).
+        static void Parts(Component c, params string[] fields)
+        {
+            foreach (var n in fields)
+            {
+                var f = c.GetType().GetField(n) ?? throw new ArgumentException(c.GetType().Name + "." + n);
+                f.SetValue(c, Child(c.gameObject, n).AddComponent(f.FieldType));
+            }
+        }
+
+        // The start house (itemdatabase.pois[1]): a poiScript whose fixed spawn holds one inactive start car per
+        // itemdatabase.CarType, 10 m in front of it; fixedSpawnScript switches on mainscript.StartCar's.
+        static GameObject StartHouse()
+        {
+            var house = Engine.NewPrefab("bkezdohaz");
+            var poi = house.AddComponent<poiScript>();
+            poi.fixedSpawn = Engine.NewPrefab("StartHouseFixedSpawn");
+            var fs = poi.fixedSpawn.AddComponent<fixedSpawnScript>();
+            fs.useStartCar = true;
+            foreach (var name in Enum.GetNames(typeof(itemdatabase.CarType)))
+            {
+                var car = PrefabChild(poi.fixedSpawn, name);
+                car.transform.localPosition = new Vector3(0f, 0f, 10f);
+                car.SetActive(false);
+                Car(car);
+                fs.startCars.Add(car);
+            }
+            FillTree(house);
+            FillTree(poi.fixedSpawn);
+            return house;
+        }
+
+        // A car: what carscript and its start reach.
+        static void Car(GameObject g)
+        {
+            g.AddComponent<Rigidbody>();
+            var c = g.AddComponent<carscript>();
+            Parts(c, "hornUsable", "ignitionUsable", "handbrakeUsable", "lightUsable");
+            // the gearbox: reverse, neutral, four forward gears (carscript indexes gears[gear + 1])
+            c.gears = new[] { -3.5f, 0f, 3.5f, 2.1f, 1.4f, 1f }.Select((r, i) =>
+            {
+                var gear = new carscript.gearc { ratio = r, freeRun = r == 0f };
+                Fill(gear, PrefabChild(g, "Gear" + i));
+                return gear;
+            }).ToArray();
         }
 
         static GameObject PrefabChild(GameObject parent, string name) => Engine.NewPrefab(name, parent.transform);
@@ -159,15 +391,26 @@ namespace Player
             }
         }
 
+        // The game's own widget wrappers, which its windows hold by the dozen: blank ones like the engine's widgets.
+        static readonly Type[] Widgets = { typeof(dropdownsetting), typeof(slidersettingscript), typeof(togglesetting) };
+
         static Object Placeholder(Type t, string name, GameObject holder)
         {
+            if (Array.IndexOf(Widgets, t) >= 0)
+            {
+                var w = Child(holder, name).AddComponent(t);
+                Fill(w, w.gameObject);
+                return w;
+            }
             if (t.Assembly != Engine_) return null;
             if (t == typeof(GameObject)) return Child(holder, name);
             if (t == typeof(Transform)) return Child(holder, name).transform;
             if (typeof(Component).IsAssignableFrom(t))
             {
                 if (t.IsAbstract) return null;
-                return Child(holder, name).AddComponent(t);
+                var g = Child(holder, name);
+                if (t.Namespace == "UnityEngine.UI" || t.Namespace == "TMPro") g.AddComponent<RectTransform>(); // a UI object
+                return g.AddComponent(t);
             }
             if (t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null) return null;
             var a = (Object)Activator.CreateInstance(t);
