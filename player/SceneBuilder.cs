@@ -74,6 +74,7 @@ namespace Player
             menu.imageMapPrefab = imageMap;
             menu.language = lang;
             menu.saveScreen = saveScreen;
+            SaveScreen(saveScreen);
             GameModeWidgets(gamemode, menu);
             settings.menu = menu;
             SettingsTabs(settings);
@@ -219,6 +220,7 @@ namespace Player
 
             playerPrefab = Engine.NewPrefab("Player");
             PlayerParts(playerPrefab.AddComponent<fpscontroller>(), playerPrefab.AddComponent<survivalscript>());
+            PlayerInventory(playerPrefab.GetComponent<fpscontroller>());
 
             defaultMap = Engine.NewPrefab("Map");
             var map = PrefabChild(defaultMap, "MapSettings").AddComponent<mapSettingScript>();
