@@ -1,5 +1,6 @@
 // Stand-in for Unity's scene file, the save screen's part: the save window's widgets and the player's inventory slots.
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -71,6 +72,49 @@ namespace Player
             Btn(g, "Yes", yes);
             Btn(g, "No", no);
             return g;
+        }
+
+        // The start cars as saved items: each start car in the start house's fixed spawn, and itemdatabase's prefab of
+        // its car id (itemdatabase.carTypeToCarID), which a load spawns again, carry a tosaveitemscript with that id.
+        static void SaveableStartCars()
+        {
+            var probe = Engine.NewPrefab("ItemIds").AddComponent<itemdatabase>(); // the ids as itemdatabase's Awake tables them
+            foreach (var kv in dbPrefabs) kv.Key.SetValue(probe, kv.Value);
+            probe.ItemInit();
+            probe.CarTypeInit();
+            var house = dbPrefabs.First(kv => kv.Key.Name == "bkezdohaz").Value;
+            var startCars = house.GetComponent<poiScript>().fixedSpawn.GetComponent<fixedSpawnScript>().startCars;
+            for (int i = 0; i < startCars.Count; i++)
+            {
+                int id = probe.carTypeToCarID[i];
+                var field = dbPrefabs.FirstOrDefault(kv => kv.Value == probe.items[id]).Key;
+                if (field != null && field.Name != "gerror") // not yet a car
+                {
+                    var car = Engine.NewPrefab(field.Name);
+                    Car(car);
+                    FillTree(car);
+                    ToSave(car, id);
+                    dbPrefabs[field] = car;
+                }
+                ToSave(startCars[i], id).manualStart = true;
+            }
+        }
+
+        static tosaveitemscript ToSave(GameObject car, int id)
+        {
+            var t = car.AddComponent<tosaveitemscript>();
+            t.id = id;
+            t.car = car.GetComponent<carscript>();
+            t.RB = car.GetComponent<Rigidbody>();
+            t.usables = car.GetComponentsInChildren<usablescript>(true);
+            return t;
+        }
+
+        // How far from the player items are placed from the save, frozen, unfrozen and put away into it (within the
+        // terrain's 1 km draw distance).
+        static void ItemStreaming(itemPlaceRemoveScript ip)
+        {
+            ip.itemSpawnDist = 500f; ip.itemUnFreezeDist = 400f; ip.itemFreezeDist = 450f; ip.itemRemoveDist = 1000f;
         }
 
         // The player's four inventory slots, empty (fpscontroller.InvStore and InvSwitchTo index them).

@@ -50,6 +50,7 @@ namespace Player
             foreach (var kv in dbPrefabs) kv.Key.SetValue(db, kv.Value);
             db.gameObject.SetActive(true);
             var itemPlaceRemoveScript_ = Add<itemPlaceRemoveScript>(root);
+            ItemStreaming(itemPlaceRemoveScript_);
             Add<syncScript>(root);
             DayNight(Add<napszakvaltakozas>(root));
             Add<displaySelectMain>(root);
@@ -270,6 +271,7 @@ namespace Player
             // itemdatabase's prefabs (items, buildings, roads, cars): blank ones, but the start house
             foreach (var f in typeof(itemdatabase).GetFields())
                 if (f.FieldType == typeof(GameObject)) dbPrefabs[f] = f.Name == "bkezdohaz" ? StartHouse() : Engine.NewPrefab(f.Name);
+            SaveableStartCars();
             playerPrefab.GetComponent<fpscontroller>().spawnedRagdol = null; // made by FStart
         }
 
