@@ -217,7 +217,7 @@ namespace Player
         {
             if (dfmsPrefab != null) return;
             dfmsPrefab = Engine.NewPrefab("DataFromMenu");
-            dfmsPrefab.AddComponent<DataFromMenuScript>();
+            dfmsPrefab.AddComponent<DataFromMenuScript>().startcar = itemdatabase.CarType.none; // no car chosen: a new game rolls one
 
             playerPrefab = Engine.NewPrefab("Player");
             PlayerParts(playerPrefab.AddComponent<fpscontroller>(), playerPrefab.AddComponent<survivalscript>());
