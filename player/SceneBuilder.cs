@@ -31,7 +31,7 @@ namespace Player
                 net.AddComponent<DorbeTix.networkingScript>().hood = net.AddComponent<DorbeTix.SteamP2PNetworkingUnderTheHoodScript>();
                 FillTree(net);
             }
-            if (SteamP2PMenuHandlerScript.ss == null) Keep<SteamP2PMenuHandlerScript>("SteamP2PMenu");
+            if (SteamP2PMenuHandlerScript.ss == null) MultiplayerWindow();
             if (SteamManager.s == null) Keep<SteamManager>("SteamManager");
 
             var root = new GameObject("Main");
@@ -98,6 +98,7 @@ namespace Player
             save.saveScreen = saveScreen;
 
             FillTree(root);
+            Multiplayer(menu);
         }
 
         // The game mode window's widgets in the order gamemodesettingsscript indexes them: dropdowns map, biome;
