@@ -416,13 +416,17 @@ public class settingsplayercustomscript : MonoBehaviour
         dropdownCharacter.ResetToDefault();
         outfitToSave = new outfitclass();
         outfitToSave.player1Characters = new Character[outfit.characters.Length];
+        outfitToSave.player2Characters = new Character[outfit.characters.Length];
         for (int i = 0; i < outfitToSave.player1Characters.Length; i++)
         {
             outfitToSave.player1Characters[i] = new Character();
             outfitToSave.player1Characters[i].segments = new Value[outfit.characters[i].ch.segments.Length];
+            outfitToSave.player2Characters[i] = new Character();
+            outfitToSave.player2Characters[i].segments = new Value[outfit.characters[i].ch.segments.Length];
             for (int j = 0; j < outfitToSave.player1Characters[i].segments.Length; j++)
             {
                 outfitToSave.player1Characters[i].segments[j] = new Value();
+                outfitToSave.player2Characters[i].segments[j] = new Value();
             }
         }
         outfitToSave.enabledCharacter = dropdownPlayerModel.dropdown.value;
