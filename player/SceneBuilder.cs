@@ -96,6 +96,7 @@ namespace Player
             main.menu = menu;
             main2.inp = inp;
             save.saveScreen = saveScreen;
+            SettingsScreen(root, settings, gamemode);
 
             FillTree(root);
         }
