@@ -98,6 +98,7 @@ namespace Player
             main.menu = menu;
             main2.inp = inp;
             save.saveScreen = saveScreen;
+            SettingsScreen(root, settings, gamemode);
 
             FillTree(root);
             Multiplayer(menu);
