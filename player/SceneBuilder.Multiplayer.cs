@@ -108,7 +108,7 @@ namespace Player
             var p = Engine.NewPrefab("MPPlayer");
             var mp = p.AddComponent<mpplayerscript>();
             mp.outfit = p.AddComponent<playermodeloutfitscript>();
-            mp.outfit.characters = new[] { Add<characterscript>(p, "Man"), Add<characterscript>(p, "Woman") };
+            Characters(mp.outfit);
             mp.mass = p.AddComponent<massScript>();
             mp.mass.SetMass(80f);
             Add<helptextscript>(p, "Name");
