@@ -93,14 +93,34 @@ public class seatscript : MonoBehaviour
         return !inUse && !inUseMulti;
     }
 
+    // The local player sits down: in a driver's seat he drives its car (driverSeat0: pedals, gears, steering;
+    // driverSeat1: steering, ignition, lights, horn, carscript.GetPlayerInput).
     public void GetIn()
     {
         inUse = true;
+        Drive(true);
     }
 
     public void GetOut()
     {
         inUse = false;
+        Drive(false);
+    }
+
+    private void Drive(bool _in)
+    {
+        if (Car == null)
+        {
+            return;
+        }
+        if (driverSeat0)
+        {
+            Car.driving = Car.isPlayerDriving = _in;
+        }
+        if (driverSeat1)
+        {
+            Car.driving2 = Car.isPlayerDriving2 = _in;
+        }
     }
 
     // The sitting player is parented under the seat: the vehicle's mass (massScript sums its children) changes.
