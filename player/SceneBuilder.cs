@@ -83,6 +83,7 @@ namespace Player
             settings.keyPrefab.buttontexts = Many<TMPro.TextMeshProUGUI>(settings.keyPrefab.gameObject, "Key", 3);
             settings.keyPrefab.buttons = Many<UnityEngine.UI.Button>(settings.keyPrefab.gameObject, "Button", 3);
             main.itemPlaceRemove = itemPlaceRemoveScript_;
+            DriveNumbers(main);
             main.customRadio = Add<custommusicscript>(root);
             main.sandStormSpawn = Add<sandStormSpawnScript>(root);
             main.sandStormSpawn.minTime = 600f; main.sandStormSpawn.maxTime = 1800f; main.sandStormSpawn.radius = 500f;
@@ -265,6 +266,7 @@ namespace Player
             im.imageMapLoad = PrefabChild(imageMap, "ImageLoad").AddComponent<imageMapLoadScript>();
             FillTree(imageMap);
             FillTree(playerPrefab);
+            OwnSensors(playerPrefab);
             // itemdatabase's prefabs (items, buildings, roads, cars): blank ones, but the start house
             foreach (var f in typeof(itemdatabase).GetFields())
                 if (f.FieldType == typeof(GameObject)) dbPrefabs[f] = f.Name == "bkezdohaz" ? StartHouse() : Engine.NewPrefab(f.Name);
@@ -303,6 +305,7 @@ namespace Player
             Parts(fps, "grounded", "canwalljump", "canwalljump2", "interiorsens", "pointKefe", "playerm", "mass", "stepScript", "ppc",
                 "anim", "playercamsub", "chelptext", "wearedRenderer", "meleeWeaponHandle", "ragdolPos", "screenshot", "depthscreenshot");
             Parts(fps.pointKefe, "slide");
+            PlayerBody(fps);
             fps.meleeWeaponHandle.player = fps;
             fps.ppc.TemperatureValues = new float[3]; // per biome, read by napszakvaltakozas.LerpFloat
             fps.humClips = new[] { new AudioClip() }; fps.humStartClips = new[] { new AudioClip() }; fps.humStimulValues = new[] { 1f };
@@ -358,6 +361,7 @@ namespace Player
                 Fill(gear, PrefabChild(g, "Gear" + i));
                 return gear;
             }).ToArray();
+            CarParts(g, c);
         }
 
         static GameObject PrefabChild(GameObject parent, string name) => Engine.NewPrefab(name, parent.transform);
