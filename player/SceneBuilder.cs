@@ -83,7 +83,7 @@ namespace Player
             settings.keyPrefab.buttontexts = Many<TMPro.TextMeshProUGUI>(settings.keyPrefab.gameObject, "Key", 3);
             settings.keyPrefab.buttons = Many<UnityEngine.UI.Button>(settings.keyPrefab.gameObject, "Button", 3);
             main.itemPlaceRemove = itemPlaceRemoveScript_;
-            DriveNumbers(main);
+            MainNumbers(main);
             main.customRadio = Add<custommusicscript>(root);
             main.sandStormSpawn = Add<sandStormSpawnScript>(root);
             main.sandStormSpawn.minTime = 600f; main.sandStormSpawn.maxTime = 1800f; main.sandStormSpawn.radius = 500f;
