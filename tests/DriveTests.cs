@@ -1,0 +1,42 @@
+using UnityEngine;
+using Xunit;
+
+// Driving the start car with the keyboard: walk to it, sit in, start the engine, first gear, gas.
+public class DriveTests : GameTest
+{
+    static void Key(KeyCode k, int frames)
+    {
+        Input.Hold(k, frames);
+        Engine.Frames(frames + 1);
+    }
+
+    [Fact]
+    public void TheStartCarDrivesOffWithThePlayerInIt()
+    {
+        Player.SceneBuilder.Register();
+        Engine.Frames(3);
+        menuhandler.s.PressedStart();
+        Engine.Frames(30);
+        var player = mainscript.s.player;
+
+        Key(KeyCode.W, 130); // walk up to the car, 10 m ahead
+        Engine.Frames(50);
+        Key(KeyCode.E, 1); // sit in the driver's seat
+        var car = player.Car;
+        Assert.NotNull(car);
+        Assert.True(car.isPlayerDriving);
+
+        Key(KeyCode.I, 40); // hold the ignition: the starter turns the engine over
+        Assert.True(car.Engine.running);
+        Input.Hold(KeyCode.LeftControl, 12); // clutch down, then first gear
+        Engine.Frames(6);
+        Key(KeyCode.Alpha1, 1);
+        Engine.Frames(6);
+        Assert.Equal(1, car.gear);
+
+        Vector3 start = car.transform.position;
+        Key(KeyCode.W, 100);
+        Assert.True(Vector3.Dot(car.transform.position - start, car.transform.forward) > 3f);
+        Assert.True(player.transform.IsChildOf(car.transform)); // the player rides along in the seat
+    }
+}
