@@ -88,6 +88,7 @@ namespace Player
             main.customRadio = Add<custommusicscript>(root);
             main.sandStormSpawn = Add<sandStormSpawnScript>(root);
             main.sandStormSpawn.minTime = 600f; main.sandStormSpawn.maxTime = 1800f; main.sandStormSpawn.radius = 500f;
+            World(root, db);
             menu.menuOverlayBGs = new[] { new Sprite() };
             menu.menuOverlayBGsKeret = new[] { new Sprite() };
             menu.SettingsObject = settings.gameObject;
