@@ -225,6 +225,7 @@ namespace Player
 
             playerPrefab = Engine.NewPrefab("Player");
             PlayerParts(playerPrefab.AddComponent<fpscontroller>(), playerPrefab.AddComponent<survivalscript>());
+            playerPrefab.AddComponent<visszarako>(); // moved back with the world when the floating origin shifts
             PlayerInventory(playerPrefab.GetComponent<fpscontroller>());
 
             defaultMap = Engine.NewPrefab("Map");
@@ -359,6 +360,7 @@ namespace Player
         static void Car(GameObject g)
         {
             g.AddComponent<Rigidbody>();
+            g.AddComponent<visszarako>();
             var c = g.AddComponent<carscript>();
             Parts(c, "hornUsable", "ignitionUsable", "handbrakeUsable", "lightUsable");
             // the gearbox: reverse, neutral, four forward gears (carscript indexes gears[gear + 1])
