@@ -86,6 +86,7 @@ namespace Player
             settings.keyPrefab.buttons = Many<UnityEngine.UI.Button>(settings.keyPrefab.gameObject, "Button", 3);
             main.itemPlaceRemove = itemPlaceRemoveScript_;
             MainNumbers(main);
+            Radio(main);
             main.customRadio = Add<custommusicscript>(root);
             main.sandStormSpawn = Add<sandStormSpawnScript>(root);
             main.sandStormSpawn.minTime = 600f; main.sandStormSpawn.maxTime = 1800f; main.sandStormSpawn.radius = 500f;
