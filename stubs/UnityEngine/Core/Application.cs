@@ -26,6 +26,7 @@ namespace UnityEngine
             logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
         }
         internal static void RaiseQuitting() => quitting?.Invoke();
+        internal static void ResetEvents() { logMessageReceived = null; logMessageReceivedThreaded = null; quitting = null; }
 
         public static string dataPath
         {

@@ -204,6 +204,8 @@ namespace UnityEngine
             QuitRequested = false;
             FrameTime = 0.02f;
             Application.OpenedURLs.Clear();
+            Application.ResetEvents(); // a new run: the old scripts' log handlers are gone with them
+            Input.EngineReset();
             Changed();
         }
 
