@@ -86,6 +86,7 @@ namespace Player
             settings.keyPrefab.buttons = Many<UnityEngine.UI.Button>(settings.keyPrefab.gameObject, "Button", 3);
             main.itemPlaceRemove = itemPlaceRemoveScript_;
             MainNumbers(main);
+            ItemNumbers(main);
             main.customRadio = Add<custommusicscript>(root);
             main.sandStormSpawn = Add<sandStormSpawnScript>(root);
             main.sandStormSpawn.minTime = 600f; main.sandStormSpawn.maxTime = 1800f; main.sandStormSpawn.radius = 500f;
@@ -276,6 +277,7 @@ namespace Player
             foreach (var f in typeof(itemdatabase).GetFields())
                 if (f.FieldType == typeof(GameObject)) dbPrefabs[f] = f.Name == "bkezdohaz" ? StartHouse() : Engine.NewPrefab(f.Name);
             SaveableStartCars();
+            Items();
             playerPrefab.GetComponent<fpscontroller>().spawnedRagdol = null; // made by FStart
         }
 
