@@ -1,0 +1,119 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The start house's loot, as a player meets it: the spawner places it, the pickup key takes and throws it, the
+// mouse button eats the bread, loads and fires the revolver and pours the jerrycan into the car.
+public class ItemJobTests : GameTest
+{
+    static fpscontroller NewGame()
+    {
+        Player.SceneBuilder.Register();
+        Engine.Frames(3);
+        menuhandler.s.IF_Seed.text = "12345";
+        menuhandler.s.IF_Seed.onEndEdit.Invoke("12345");
+        menuhandler.s.PressedStart();
+        Engine.Frames(30);
+        return mainscript.s.player;
+    }
+
+    static void Key(KeyCode k, int frames = 1)
+    {
+        Input.Hold(k, frames);
+        Engine.Frames(frames + 1);
+    }
+
+    // Mouse look, a few degrees a frame (the player keeps hold of what he carries).
+    static void Look(string axis, float degrees)
+    {
+        int n = Mathf.CeilToInt(Mathf.Abs(degrees) / 6f);
+        Input.SetAxis(axis, degrees / n, n);
+        Engine.Frames(n + 1);
+    }
+
+    static T Loot<T>(string name) where T : Component
+        => Object.FindObjectsOfType<T>().Single(c => c.gameObject.name == name + "(Clone)");
+
+    [Fact]
+    public void TheStartHouseSpawnersPlaceTheirLoot()
+    {
+        var player = NewGame();
+        foreach (var (name, id) in new[] { ("zsemle", 225), ("magnum", 64), ("revolverammo", 213), ("gascan", 72) })
+        {
+            var item = Loot<tosaveitemscript>(name);
+            Assert.Equal(id, item.id);
+            Assert.True(item.started); // in the save data
+            Assert.InRange(Vector3.Distance(item.transform.position, player.transform.position), 1f, 1.5f);
+        }
+    }
+
+    [Fact]
+    public void TheBreadIsPickedUpWithFAndThrown()
+    {
+        var player = NewGame();
+        var bread = Loot<pickupable>("zsemle");
+        Look("Mouse Y", -51f); // down at the bread before the player
+        Key(KeyCode.F, 2);
+        Assert.Same(bread, player.pickedUp);
+        Engine.Frames(5);
+        Vector3 held = bread.transform.position;
+        Key(KeyCode.F, 40); // hold F: the throw gathers force, let go: thrown
+        Assert.Null(player.pickedUp);
+        Engine.Frames(30);
+        Assert.True(bread.transform.position.z - held.z > 3f);
+    }
+
+    [Fact]
+    public void TheBreadIsEatenBiteByBite()
+    {
+        var player = NewGame();
+        var bread = Loot<ediblescript>("zsemle");
+        Look("Mouse Y", -51f);
+        Key(KeyCode.F, 2);
+        int bite = bread.index;
+        Key(KeyCode.Mouse0);
+        Assert.Equal(bite + 1, bread.index);
+        Assert.Equal(bread.foodValue / bread.parts.Length, player.survival.toEat);
+    }
+
+    [Fact]
+    public void TheRevolverIsLoadedFromTheBoxAndFired()
+    {
+        var player = NewGame();
+        var gun = Loot<weaponscript>("magnum");
+        var box = Loot<ammoscript>("revolverammo");
+        Look("Mouse X", 90f); // the revolver lies to the right, the rounds to the left
+        Look("Mouse Y", -51f);
+        Key(KeyCode.F, 2);
+        Assert.Same(gun.P, player.pickedUp);
+        Look("Mouse X", -180f);
+        for (int i = 0; i < 3; i++) Key(KeyCode.R); // a round a press
+        Assert.Equal(3f, gun.ammo.GetAmmo());
+        Assert.Equal(9f, box.GetAmmo());
+        Key(KeyCode.Mouse0);
+        Assert.Equal(2f, gun.ammo.GetAmmo());
+        Assert.True(gun.ActuallyShotTime > 0f);
+    }
+
+    [Fact]
+    public void TheJerrycanPoursPetrolIntoTheCar()
+    {
+        var player = NewGame();
+        var can = Loot<tankscript>("gascan");
+        Look("Mouse X", 180f); // the jerrycan is behind
+        Look("Mouse Y", -51f);
+        Key(KeyCode.F, 2);
+        Look("Mouse Y", 40f);
+        Look("Mouse X", 180f);
+        var car = Object.FindObjectsOfType<carscript>().Single(); // 10 m ahead, its filler cap at the back
+        while (car.transform.position.z - player.transform.position.z > 2.9f) Key(KeyCode.W, 5); // the can's weight slows him
+        Engine.Frames(30); // come to a stop, look down at the cap
+        Vector3 eye = player.Cam.transform.position, cap = car.transform.Find("FuelCap").position;
+        Look("Mouse Y", player.FyRot - Mathf.Atan2(eye.y - cap.y, cap.z - eye.z) * Mathf.Rad2Deg);
+        var tank = car.GetComponent<tankscript>();
+        float before = tank.F.GetAmount(), inCan = can.F.GetAmount();
+        Key(KeyCode.Mouse0, 120);
+        Assert.True(tank.F.GetAmount() - before > 0.5f);
+        Assert.Equal(inCan - can.F.GetAmount(), tank.F.GetAmount() - before, 3);
+    }
+}
