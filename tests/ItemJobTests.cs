@@ -74,6 +74,8 @@ public class ItemJobTests : GameTest
         Key(KeyCode.Mouse0);
         Assert.Equal(bite + 1, bread.index);
         Assert.Equal(bread.foodValue / bread.parts.Length, player.survival.toEat);
+        while (bread != null) Key(KeyCode.Mouse0); // the last bite: the bread is gone and the hand is free again
+        Assert.True((object)player.pickedUp == null);
     }
 
     [Fact]

@@ -280,6 +280,31 @@ public class pickupable : MonoBehaviour
         SyncInventory();
     }
 
+    // Destroyed while held (the last bite of a food): the local player's hands and inventory let go of it.
+    private void OnDestroy()
+    {
+        fpscontroller pl = mainscript.s != null ? mainscript.s.player : null;
+        if (pl == null || !gameObject.scene.isLoaded)
+        {
+            return;
+        }
+        if (pl.pickedUp == this)
+        {
+            pl.Drop(true);
+        }
+        if (pl.inHandP == this)
+        {
+            pl.inHandP = null;
+        }
+        for (int i = 0; i < pl.inventory.Count; i++)
+        {
+            if (pl.inventory[i] == this)
+            {
+                pl.inventory[i] = null;
+            }
+        }
+    }
+
     // The item is going away (breakablescript.Break): the local player lets go of it however he holds it.
     public void Drop2()
     {
