@@ -281,6 +281,7 @@ namespace Player
                 if (f.FieldType == typeof(GameObject)) dbPrefabs[f] = f.Name == "bkezdohaz" ? StartHouse() : Engine.NewPrefab(f.Name);
             SaveableStartCars();
             Items();
+            Devices();
             playerPrefab.GetComponent<fpscontroller>().spawnedRagdol = null; // made by FStart
         }
 

@@ -1,0 +1,61 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The start house's devices, as a player meets them: looked at, switched on and used with the keys and the mouse.
+public class DeviceTests : GameTest
+{
+    static fpscontroller NewGame()
+    {
+        Player.SceneBuilder.Register();
+        Engine.Frames(3);
+        menuhandler.s.IF_Seed.text = "12345";
+        menuhandler.s.IF_Seed.onEndEdit.Invoke("12345");
+        menuhandler.s.PressedStart();
+        Engine.Frames(30);
+        return mainscript.s.player;
+    }
+
+    static void Key(KeyCode k, int frames = 1)
+    {
+        Input.Hold(k, frames);
+        Engine.Frames(frames + 1);
+    }
+
+    static void Look(string axis, float degrees)
+    {
+        int n = Mathf.CeilToInt(Mathf.Abs(degrees) / 6f);
+        Input.SetAxis(axis, degrees / n, n);
+        Engine.Frames(n + 1);
+    }
+
+    // A keyboard's typing: each character's key down for a frame, the character in Input.inputString.
+    static void Type(string text)
+    {
+        foreach (char c in text)
+        {
+            Input.Hold(c == '\n' ? KeyCode.Return : (KeyCode)c, 1);
+            Input.TypeString(c.ToString());
+            Engine.Frames(2);
+        }
+    }
+
+    [Fact]
+    public void TheComputerRunsATypedProgram()
+    {
+        var player = NewGame();
+        var computer = Object.FindObjectsOfType<computerscript>().Single(); // front-left, on the floor
+        Look("Mouse X", -45f);
+        Look("Mouse Y", -37f);
+        Key(KeyCode.R); // on
+        Key(KeyCode.Mouse0); // at its keyboard
+        Assert.True(player.input.usingComputer);
+        Type("10 print hello\n20 print world\nrun\n");
+        Engine.Frames(10);
+        Assert.Equal(new[] { "hello", "world" }, computer.program.Values.Select(l => l.Substring(5).Trim()).ToArray());
+        var lines = computer.ScreenText.text.Split('\n').Select(l => l.Trim()).ToList();
+        int run = lines.IndexOf("run");
+        Assert.Equal(new[] { "hello", "world" }, lines.Skip(run + 1).Take(2).ToArray());
+        Assert.Same(computer.output, computer.display.input); // the display shows the computer's picture
+    }
+}
