@@ -1,5 +1,7 @@
 // Stand-in for Unity's scene file, the start house's devices: the home computer with its display (fixed in the house:
-// itemdatabase has no computer), built from the project's classes with the parts computerscript and displayscript reach.
+// itemdatabase has no computer) and the music box (itemdatabase's, from its own spawner, as the loot), built from the
+// project's classes with the parts their code reaches.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -12,6 +14,28 @@ namespace Player
             var house = dbPrefabs[typeof(itemdatabase).GetField("bkezdohaz")];
             // front-left of the player, clear of the loot
             Computer(house, new Vector3(-1.2f, 0f, 1.2f));
+            MusicBox();
+            Loot(house, "musicbox", new Vector3(1.2f, 0.1f, 1.2f)); // front-right
+        }
+
+        // A music box (itemdatabase.i.musicbox): its crank turned with the left mouse button held and the mouse moved in
+        // circles plays the note program in Data/musicbox.txt, or its own ("Boci, boci tarka"): a note, its octave and
+        // its length in beats.
+        static void MusicBox()
+        {
+            var g = Item("musicbox", new Vector3(0.15f, 0.12f, 0.1f), 0.5f);
+            var m = g.AddComponent<musicboxscript>();
+            var u = m.use = g.AddComponent<usablescript>();
+            u.rotateAble = true; u.rotateText = ls.w.crank;
+            g.GetComponent<tosaveitemscript>().usables = new[] { u };
+            m.notes = new List<musicboxscript.noteinprogram>();
+            m.rots = new musicboxscript.rot[0];
+            m.readFromFile = true;
+            m.sensModifier = 0.05f; m.pauseTime = 0.5f; m.volume = 1f;
+            m.clip = AudioClip.Create("MusicBoxNote", 22050, 1, 44100, false);
+            m.defprogram = new List<string> { "/ Boci, boci tarka", "C41 E41 C41 E41 G42 G42", "C41 E41 C41 E41 G42 G42",
+                "C51 B41 A41 G41 F42 A42", "G41 F41 E41 D41 C42 C42" };
+            FillTree(g);
         }
 
         // A home computer on the floor, its display on top: R (looking at it) switches it on and off, the left mouse

@@ -58,4 +58,21 @@ public class DeviceTests : GameTest
         Assert.Equal(new[] { "hello", "world" }, lines.Skip(run + 1).Take(2).ToArray());
         Assert.Same(computer.output, computer.display.input); // the display shows the computer's picture
     }
+
+    [Fact]
+    public void TheMusicBoxPlaysWhenItsCrankIsTurned()
+    {
+        NewGame();
+        var box = Object.FindObjectsOfType<musicboxscript>().Single(); // front-right, from its spawner
+        Look("Mouse X", 45f);
+        Look("Mouse Y", -42f);
+        Input.Hold(KeyCode.Mouse0, 40); // hold the crank and move the mouse in circles
+        for (int i = 0; i < 24; i++)
+        {
+            Input.SetAxis(i % 2 == 0 ? "Mouse X" : "Mouse Y", i % 4 < 2 ? 3f : -3f, 1);
+            Engine.Frames(1);
+        }
+        Assert.True(box.currentTime > 0.5f);
+        Assert.NotEmpty(box.GetComponents<AudioSource>()); // the notes passed ring out
+    }
 }
