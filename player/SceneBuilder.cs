@@ -88,6 +88,7 @@ namespace Player
             MainNumbers(main);
             Radio(main);
             ItemNumbers(main);
+            SurvivalScene(main);
             main.customRadio = Add<custommusicscript>(root);
             main.sandStormSpawn = Add<sandStormSpawnScript>(root);
             main.sandStormSpawn.minTime = 600f; main.sandStormSpawn.maxTime = 1800f; main.sandStormSpawn.radius = 500f;
@@ -281,6 +282,7 @@ namespace Player
                 if (f.FieldType == typeof(GameObject)) dbPrefabs[f] = f.Name == "bkezdohaz" ? StartHouse() : Engine.NewPrefab(f.Name);
             SaveableStartCars();
             Items();
+            SurvivalPrefabs();
             playerPrefab.GetComponent<fpscontroller>().spawnedRagdol = null; // made by FStart
         }
 
