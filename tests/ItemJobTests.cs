@@ -71,9 +71,11 @@ public class ItemJobTests : GameTest
         Look("Mouse Y", -51f);
         Key(KeyCode.F, 2);
         int bite = bread.index;
+        float food = player.survival.food;
         Key(KeyCode.Mouse0);
         Assert.Equal(bite + 1, bread.index);
-        Assert.Equal(bread.foodValue / bread.parts.Length, player.survival.toEat);
+        // the bite goes to the stomach (toEat) and from there, bit by bit, into food
+        Assert.Equal(bread.foodValue / bread.parts.Length, player.survival.toEat + player.survival.food - food, 1);
         while (bread != null) Key(KeyCode.Mouse0); // the last bite: the bread is gone and the hand is free again
         Assert.True((object)player.pickedUp == null);
     }
