@@ -88,6 +88,7 @@ namespace Player
             MainNumbers(main);
             Radio(main);
             ItemNumbers(main);
+            SurvivalScene(main);
             main.customRadio = Add<custommusicscript>(root);
             main.sandStormSpawn = Add<sandStormSpawnScript>(root);
             main.sandStormSpawn.minTime = 600f; main.sandStormSpawn.maxTime = 1800f; main.sandStormSpawn.radius = 500f;
@@ -282,6 +283,7 @@ namespace Player
             SaveableStartCars();
             Items();
             Devices();
+            SurvivalPrefabs();
             playerPrefab.GetComponent<fpscontroller>().spawnedRagdol = null; // made by FStart
         }
 
