@@ -103,6 +103,7 @@ namespace Player
             main2.inp = inp;
             save.saveScreen = saveScreen;
             SettingsScreen(root, settings, gamemode);
+            Vr(main, main2, canvas, hands);
 
             FillTree(root);
             Multiplayer(menu);
