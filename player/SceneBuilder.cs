@@ -275,6 +275,7 @@ namespace Player
             im.singlePlayerPrefab = playerPrefab;
             im.imageMapLoad = PrefabChild(imageMap, "ImageLoad").AddComponent<imageMapLoadScript>();
             FillTree(imageMap);
+            PlayerDisplays(playerPrefab.GetComponent<fpscontroller>());
             FillTree(playerPrefab);
             OwnSensors(playerPrefab);
             // itemdatabase's prefabs (items, buildings, roads, cars): blank ones, but the start house

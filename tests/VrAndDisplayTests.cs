@@ -6,16 +6,11 @@ using Xunit;
 // VR and displays as the start builds them (Player.SceneBuilder), used through the settings screen and the game's handlers.
 public class VrAndDisplayTests : GameTest
 {
-    static settingsscript StartAndOpenSettings(int tab)
+    static void Start()
     {
         Engine.Reset();
         Player.SceneBuilder.Register();
         Engine.Frames(3);
-        menuhandler.s.PressedSettings();
-        Engine.Frames(1);
-        settingsscript.s.PressedTab(tab);
-        Engine.Frames(1);
-        return settingsscript.s;
     }
 
     // No headset comes up (the XR stand-in): the menu stays usable and its emergency canvas turns VR off again.
@@ -27,7 +22,11 @@ public class VrAndDisplayTests : GameTest
         Application.logMessageReceived += log;
         try
         {
-            StartAndOpenSettings(3).tabMisc.toggles[19].toggle.OnPointerClick(null); // VR
+            Start();
+            menuhandler.s.PressedSettings();
+            Engine.Frames(1);
+            settingsscript.s.PressedTab(3);
+            settingsscript.s.tabMisc.toggles[19].toggle.OnPointerClick(null); // VR
             settingsscript.s.PBack();
             Engine.Frames(2);
             Assert.True(mainscript.IsVR());
@@ -40,5 +39,21 @@ public class VrAndDisplayTests : GameTest
             Assert.Empty(exceptions);
         }
         finally { Application.logMessageReceived -= log; }
+    }
+
+    // The small drop camera (its key, F4) on the stand-in's one display: displaySelectMain sends it to the display picked
+    // for it, the main one, where it is a corner picture.
+    [Fact]
+    public void TheDropCameraIsACornerPictureOnTheOneDisplay()
+    {
+        Start();
+        menuhandler.s.PressedStart();
+        Engine.Frames(5);
+        Input.Hold(KeyCode.F4);
+        Engine.Frames(2);
+        var drop = mainscript.s.player.hiddenCam.GetComponent<displaycameratestscript>();
+        Assert.True(drop.gameObject.activeSelf);
+        Assert.Contains(drop, displaySelectMain.s.camDisplays);
+        Assert.Equal(drop.MainRect, drop.cam[0].rect);
     }
 }
