@@ -104,6 +104,7 @@ namespace Player
             main2.inp = inp;
             save.saveScreen = saveScreen;
             SettingsScreen(root, settings, gamemode);
+            Vr(main, main2, canvas, hands);
 
             FillTree(root);
             Multiplayer(menu);
@@ -275,6 +276,7 @@ namespace Player
             im.singlePlayerPrefab = playerPrefab;
             im.imageMapLoad = PrefabChild(imageMap, "ImageLoad").AddComponent<imageMapLoadScript>();
             FillTree(imageMap);
+            PlayerDisplays(playerPrefab.GetComponent<fpscontroller>());
             FillTree(playerPrefab);
             OwnSensors(playerPrefab);
             // itemdatabase's prefabs (items, buildings, roads, cars): blank ones, but the start house
