@@ -279,6 +279,7 @@ namespace Player
             foreach (var f in typeof(itemdatabase).GetFields())
                 if (f.FieldType == typeof(GameObject)) dbPrefabs[f] = f.Name == "bkezdohaz" ? StartHouse() : Engine.NewPrefab(f.Name);
             SaveableStartCars();
+            Creatures(defaultMap, playerPrefab);
             playerPrefab.GetComponent<fpscontroller>().spawnedRagdol = null; // made by FStart
         }
 
