@@ -1,0 +1,58 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The creatures and ambience of a game started as the start builds it (Player.SceneBuilder): the map's tumbleweeds,
+// and what the night brings (the creature behind the player, the horror sound).
+public class CreatureJobTests : GameTest
+{
+    static void NewGame()
+    {
+        Player.SceneBuilder.Register();
+        Engine.Frames(3);
+        menuhandler.s.IF_Seed.onEndEdit.Invoke("12345");
+        menuhandler.s.PressedStart();
+        Engine.Frames(30);
+    }
+
+    // The map's spawner puts tumbleweeds on the ground near the player; the wind rolls them away from where they came.
+    [Fact]
+    public void TumbleweedsSpawnNearThePlayerAndTheWindRollsThem()
+    {
+        NewGame();
+        Engine.Frames(1000);
+        var weeds = Object.FindObjectsOfType<thumbleweedScript>();
+        Assert.NotEmpty(weeds);
+        var player = mainscript.s.player.transform.position;
+        foreach (var w in weeds)
+        {
+            Assert.Contains(w, menuhandler.s.currentMainMap.thumbleweeds[0].thumbleweeds);
+            Assert.InRange((w.transform.position - player).magnitude, 20f, 200f);
+        }
+        Assert.Contains(weeds, w => (w.transform.position - w.GetComponent<tosaveitemscript>().startPos).magnitude > 1f);
+    }
+
+    // On the night its spawner (and mainscript) picked, the creature comes 20 to 40 m behind the player, facing him; the horror sound plays.
+    [Fact]
+    public void OnItsNightACreatureComesBehindThePlayerAndTheHorrorSoundPlays()
+    {
+        NewGame();
+        var spawner = mainscript.s.player.GetComponentInChildren<fedospawnscript>();
+        spawner.selectedNight = 1;
+        spawner.chance = 1f;
+        typeof(mainscript).GetField("selectedNight", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mainscript.s, 1); // the horror's night
+        settingsscript.s.S.BDevMode = true;
+        Input.Hold(KeyCode.F3, 600);
+        for (int i = 0; i < 600 && !napszakvaltakozas.s.este; i++) Engine.Frames(1);
+        Engine.Frames(2);
+
+        var fedo = Object.FindObjectOfType<fedoscript>();
+        Assert.NotNull(fedo);
+        var player = mainscript.s.player.transform;
+        Assert.Same(spawner.transform, fedo.spawner);
+        Assert.InRange(player.position.z - fedo.transform.position.z, 20f, 40f);
+        Assert.True(Vector3.Angle(fedo.transform.forward, player.position - fedo.transform.position) < 1f);
+        Assert.True(mainscript.s.player.Shorror.isPlaying);
+    }
+}
