@@ -286,6 +286,7 @@ namespace Player
             Items();
             Devices();
             SurvivalPrefabs();
+            Creatures(defaultMap, playerPrefab);
             playerPrefab.GetComponent<fpscontroller>().spawnedRagdol = null; // made by FStart
         }
 

@@ -206,6 +206,7 @@ namespace UnityEngine
             Application.OpenedURLs.Clear();
             Application.ResetEvents(); // a new run: the old scripts' log handlers are gone with them
             Input.EngineReset();
+            Random.InitState(0);
             Changed();
         }
 
