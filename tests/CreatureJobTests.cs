@@ -7,15 +7,6 @@ using Object = UnityEngine.Object;
 // and what the night brings (the creature behind the player, the horror sound).
 public class CreatureJobTests : GameTest
 {
-    static void NewGame()
-    {
-        Player.SceneBuilder.Register();
-        Engine.Frames(3);
-        menuhandler.s.IF_Seed.onEndEdit.Invoke("12345");
-        menuhandler.s.PressedStart();
-        Engine.Frames(30);
-    }
-
     // The map's spawner puts tumbleweeds on the ground near the player; the wind rolls them away from where they came.
     [Fact]
     public void TumbleweedsSpawnNearThePlayerAndTheWindRollsThem()

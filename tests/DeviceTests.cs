@@ -5,30 +5,6 @@ using Xunit;
 // The start house's devices, as a player meets them: looked at, switched on and used with the keys and the mouse.
 public class DeviceTests : GameTest
 {
-    static fpscontroller NewGame()
-    {
-        Player.SceneBuilder.Register();
-        Engine.Frames(3);
-        menuhandler.s.IF_Seed.text = "12345";
-        menuhandler.s.IF_Seed.onEndEdit.Invoke("12345");
-        menuhandler.s.PressedStart();
-        Engine.Frames(30);
-        return mainscript.s.player;
-    }
-
-    static void Key(KeyCode k, int frames = 1)
-    {
-        Input.Hold(k, frames);
-        Engine.Frames(frames + 1);
-    }
-
-    static void Look(string axis, float degrees)
-    {
-        int n = Mathf.CeilToInt(Mathf.Abs(degrees) / 6f);
-        Input.SetAxis(axis, degrees / n, n);
-        Engine.Frames(n + 1);
-    }
-
     // A keyboard's typing: each character's key down for a frame, the character in Input.inputString.
     static void Type(string text)
     {

@@ -4,12 +4,6 @@ using Xunit;
 // Driving the start car with the keyboard: walk to it, sit in, start the engine, first gear, gas.
 public class DriveTests : GameTest
 {
-    static void Key(KeyCode k, int frames)
-    {
-        Input.Hold(k, frames);
-        Engine.Frames(frames + 1);
-    }
-
     [Fact]
     public void TheStartCarDrivesOffWithThePlayerInIt()
     {

@@ -6,31 +6,6 @@ using Xunit;
 // mouse button eats the bread, loads and fires the revolver and pours the jerrycan into the car.
 public class ItemJobTests : GameTest
 {
-    static fpscontroller NewGame()
-    {
-        Player.SceneBuilder.Register();
-        Engine.Frames(3);
-        menuhandler.s.IF_Seed.text = "12345";
-        menuhandler.s.IF_Seed.onEndEdit.Invoke("12345");
-        menuhandler.s.PressedStart();
-        Engine.Frames(30);
-        return mainscript.s.player;
-    }
-
-    static void Key(KeyCode k, int frames = 1)
-    {
-        Input.Hold(k, frames);
-        Engine.Frames(frames + 1);
-    }
-
-    // Mouse look, a few degrees a frame (the player keeps hold of what he carries).
-    static void Look(string axis, float degrees)
-    {
-        int n = Mathf.CeilToInt(Mathf.Abs(degrees) / 6f);
-        Input.SetAxis(axis, degrees / n, n);
-        Engine.Frames(n + 1);
-    }
-
     static T Loot<T>(string name) where T : Component
         => Object.FindObjectsOfType<T>().Single(c => c.gameObject.name == name + "(Clone)");
 

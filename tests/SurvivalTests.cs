@@ -4,21 +4,6 @@ using Xunit;
 // The player's needs, death and HUD as the start builds them (Player.SceneBuilder), through the keyboard.
 public class SurvivalTests : GameTest
 {
-    static fpscontroller NewGame()
-    {
-        Player.SceneBuilder.Register();
-        Engine.Frames(3);
-        menuhandler.s.PressedStart();
-        Engine.Frames(30);
-        return mainscript.s.player;
-    }
-
-    static void Key(KeyCode k, int frames)
-    {
-        Input.Hold(k, frames);
-        Engine.Frames(frames + 1);
-    }
-
     // With the game mode's survival on (the window's default), food and water go down, water fills the bladder,
     // and holding P empties it.
     [Fact]

@@ -18,6 +18,33 @@ public abstract class GameTest : IDisposable
         Engine.Reset();
     }
 
+    // A new game from the main menu, as a player starts one: the seed typed into the seed field, then Start.
+    protected static fpscontroller NewGame(string seed = "12345")
+    {
+        Player.SceneBuilder.Register();
+        Engine.Frames(3);
+        menuhandler.s.IF_Seed.text = seed;
+        menuhandler.s.IF_Seed.onEndEdit.Invoke(seed);
+        menuhandler.s.PressedStart();
+        Engine.Frames(30);
+        return mainscript.s.player;
+    }
+
+    // A key held for some frames, then let go.
+    protected static void Key(KeyCode k, int frames = 1)
+    {
+        Input.Hold(k, frames);
+        Engine.Frames(frames + 1);
+    }
+
+    // Mouse look, a few degrees a frame.
+    protected static void Look(string axis, float degrees)
+    {
+        int n = Mathf.CeilToInt(Mathf.Abs(degrees) / 6f);
+        Input.SetAxis(axis, degrees / n, n);
+        Engine.Frames(n + 1);
+    }
+
     public virtual void Dispose()
     {
         Engine.Reset();

@@ -10,15 +10,6 @@ public class WorldJobTests : GameTest
 {
     string Dir => Path.Combine(Home, "Documents", "TheLongDrive");
 
-    static void NewGame()
-    {
-        Player.SceneBuilder.Register();
-        Engine.Frames(3);
-        menuhandler.s.IF_Seed.onEndEdit.Invoke("12345");
-        menuhandler.s.PressedStart();
-        Engine.Frames(30);
-    }
-
     static void PauseMenu()
     {
         Input.Hold(KeyCode.Escape);
