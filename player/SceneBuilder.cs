@@ -104,6 +104,7 @@ namespace Player
             main2.inp = inp;
             save.saveScreen = saveScreen;
             SettingsScreen(root, settings, gamemode);
+            Menu(menu, settings);
             Vr(main, main2, canvas, hands);
 
             FillTree(root);
