@@ -1,0 +1,47 @@
+// Stand-in for Unity's scene file, the gear's part: the sunglasses and the hat (itemdatabase.i.sunglasses, .hat), worn
+// from the hand with Tab (fpscontroller.Wear) and taken off with X (TakeOff), the player's places for them and the
+// sunglasses' tint.
+using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
+
+namespace Player
+{
+    public static partial class SceneBuilder
+    {
+        static void Gear()
+        {
+            var fps = playerPrefab.GetComponent<fpscontroller>();
+            // one place on the head per wearableType (Head, Nose, Mouth), and the slots the worn items take
+            var n = System.Enum.GetNames(typeof(wearableType));
+            fps.TWearablePos = new Transform[n.Length];
+            fps.weared = new pickupable[n.Length];
+            for (int i = 0; i < n.Length; i++)
+            {
+                fps.TWearablePos[i] = Child(fps.Th.gameObject, "Wear" + n[i]).transform;
+                fps.TWearablePos[i].localPosition = new Vector3(0f, i == 0 ? 0.12f : -0.03f * i, i == 0 ? 0f : 0.1f);
+            }
+            var house = dbPrefabs[typeof(itemdatabase).GetField("bkezdohaz")];
+            var glasses = Wearable("sunglasses", wearableType.Nose, new Vector3(0.14f, 0.05f, 0.05f));
+            var sg = glasses.AddComponent<szbglasscript>();
+            sg.w = glasses.GetComponent<wearable>();
+            sg.PP = ScriptableObject.CreateInstance<PostProcessProfile>(); // the tint while worn
+            FillTree(glasses);
+            FillTree(Wearable("hat", wearableType.Head, new Vector3(0.3f, 0.12f, 0.3f)));
+            // ahead on the diagonals: the sunglasses to the front right, the hat to the front left
+            Loot(house, "sunglasses", new Vector3(0.85f, 0.1f, 0.85f));
+            Loot(house, "hat", new Vector3(-0.85f, 0.1f, 0.85f));
+        }
+
+        // A wearable item: its collider off while worn; held in the left hand only (not equipped in the right), so Tab wears it.
+        static GameObject Wearable(string name, wearableType slot, Vector3 size)
+        {
+            var g = Item(name, size, 0.1f);
+            var w = g.AddComponent<wearable>();
+            w.tipus = slot;
+            w.c = new Collider[] { g.GetComponent<BoxCollider>() };
+            w.Renderers = new Renderer[0];
+            g.GetComponent<pickupable>().canHoldRightHand = false;
+            return g;
+        }
+    }
+}
