@@ -30,7 +30,28 @@ namespace Player
             // ahead on the diagonals: the sunglasses to the front right, the hat to the front left
             Loot(house, "sunglasses", new Vector3(0.85f, 0.1f, 0.85f));
             Loot(house, "hat", new Vector3(-0.85f, 0.1f, 0.85f));
+            foreach (var car in house.GetComponent<poiScript>().fixedSpawn.GetComponent<fixedSpawnScript>().startCars) Trunk(car);
+            foreach (var g in dbPrefabs.Values) if (g.GetComponent<carscript>() != null) Trunk(g);
         }
+
+        // The car's trunk at its back: a physics lock (mountStuff) on its space that holds what is left there still (when the
+        // settings' physics lock takes in the vehicle's belongings) till it is picked up again.
+        static void Trunk(GameObject car)
+        {
+            var m = Add<mountStuff>(car, "Trunk");
+            m.sType = mountStuff.storageType.trunk;
+            m.col = m.gameObject.AddComponent<BoxCollider>();
+            m.col.enabled = false; // only its space is scanned, not hit
+            m.col.transform.localPosition = new Vector3(0f, 0.85f, -1.7f);
+            m.col.size = new Vector3(1.2f, 0.4f, 0.8f);
+            m.slot = new partslotscript[0]; m.susable = new usablescript[0];
+            m.parentTosave = car.GetComponent<tosaveitemscript>();
+            if (m.parentTosave != null) (m.parentTosave.physLocks ??= new System.Collections.Generic.List<mountStuff>()).Add(m);
+            Fill(m, m.gameObject);
+        }
+
+        // mainscript's layers the physics locks scan for things in their space: all but the player's.
+        static void CargoLayers(mainscript main) => main.mountLayerMask = NotPlayer;
 
         // A wearable item: its collider off while worn; held in the left hand only (not equipped in the right), so Tab wears it.
         static GameObject Wearable(string name, wearableType slot, Vector3 size)

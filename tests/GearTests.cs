@@ -25,4 +25,39 @@ public class GearTests : GameTest
         Assert.NotSame(glasses.wear.sunglass.PP, mainscript.s.PPVSunGlasses.profile);
         Assert.Same(glasses, player.pickedUp); // back in the hand
     }
+
+    [Fact]
+    public void TheBreadLaidInTheTrunkIsHeldThereTillPickedUp()
+    {
+        Player.SceneBuilder.Register();
+        Engine.Frames(3);
+        menuhandler.s.PressedSettings();
+        Engine.Frames(1);
+        settingsscript.s.PressedTab(3);
+        Engine.Frames(1);
+        settingsscript.s.tabMisc.dropdrops[2].dropdown.value = 2; // physics lock: the belongings in the vehicle
+        settingsscript.s.PBack();
+        var player = NewGame();
+        var bread = Object.FindObjectsOfType<pickupable>().Single(p => p.gameObject.name == "zsemle(Clone)");
+        Look("Mouse Y", -51f); // the bread before the player
+        Key(KeyCode.F, 2);
+        Look("Mouse Y", 40f);
+        var car = Object.FindObjectsOfType<carscript>().Single(); // 10 m ahead, the trunk at its back
+        var trunk = car.GetComponentInChildren<mountStuff>();
+        while (trunk.transform.position.z - player.transform.position.z > 1.5f) Key(KeyCode.W, 5);
+        Engine.Frames(30);
+        Look("Mouse Y", -30f); // the bread held above the trunk
+        Engine.Frames(30);
+        Key(KeyCode.F); // let go over the trunk
+        Assert.Null(player.pickedUp);
+        Engine.Frames(200);
+        Assert.Same(trunk.transform, bread.transform.parent);
+        Assert.Contains(bread, trunk.stored);
+        Assert.Null(bread.GetComponent<Rigidbody>());
+        Key(KeyCode.F, 2); // take it out
+        Assert.Same(bread, player.pickedUp);
+        Assert.DoesNotContain(bread, trunk.stored);
+        Assert.NotNull(bread.GetComponent<Rigidbody>());
+    }
 }
+
