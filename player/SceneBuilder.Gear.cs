@@ -1,6 +1,6 @@
 // Stand-in for Unity's scene file, the gear's part: the sunglasses and the hat (itemdatabase.i.sunglasses, .hat), worn
 // from the hand with Tab (fpscontroller.Wear) and taken off with X (TakeOff), the player's places for them and the
-// sunglasses' tint.
+// sunglasses' tint; the binoculars; the cars' trunk.
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 
@@ -30,6 +30,8 @@ namespace Player
             // ahead on the diagonals: the sunglasses to the front right, the hat to the front left
             Loot(house, "sunglasses", new Vector3(0.85f, 0.1f, 0.85f));
             Loot(house, "hat", new Vector3(-0.85f, 0.1f, 0.85f));
+            Binoculars();
+            Loot(house, "binoculars", new Vector3(0.85f, 0.1f, -0.85f)); // behind to the right
             foreach (var car in house.GetComponent<poiScript>().fixedSpawn.GetComponent<fixedSpawnScript>().startCars) Trunk(car);
             foreach (var g in dbPrefabs.Values) if (g.GetComponent<carscript>() != null) Trunk(g);
         }
@@ -48,6 +50,26 @@ namespace Player
             m.parentTosave = car.GetComponent<tosaveitemscript>();
             if (m.parentTosave != null) (m.parentTosave.physLocks ??= new System.Collections.Generic.List<mountStuff>()).Add(m);
             Fill(m, m.gameObject);
+        }
+
+        // Binoculars (itemdatabase.i.binoculars): held up to the eyes with the mouse button, the view is their camera's, narrowed
+        // to 5-10 degrees as they are focused (the wheel) from far to near; the depth of field follows the focus.
+        static void Binoculars()
+        {
+            var g = Item("binoculars", new Vector3(0.18f, 0.07f, 0.15f), 0.8f);
+            var t = g.AddComponent<tavcsoscript>();
+            t.makeInvisible = Add<makeinvisible>(g, "Invisible");
+            t.makeInvisible.R = new System.Collections.Generic.List<Renderer>();
+            t.eyeDist = 0.065f;
+            t.tavcsoProfile = ScriptableObject.CreateInstance<PostProcessProfile>();
+            t.tavcsoProfile.AddSettings<DepthOfField>(); t.tavcsoProfile.AddSettings<Vignette>();
+            t.minfocusDistance = 5f; t.maxfocusDistance = 1000f; t.focusDistance = 1000f; t.focusDistanceSens = 100f;
+            t.minfov = 5f; t.maxfov = 10f; t.fov = t.currentFov = 10f;
+            t.CamR = Add<Camera>(g, "CamR");
+            t.CamR.transform.localPosition = new Vector3(0f, 0f, 0.08f);
+            t.defRt = new RenderTexture(256, 256, 24);
+            t.R = new Renderer[0];
+            FillTree(g);
         }
 
         // mainscript's layers the physics locks scan for things in their space: all but the player's.

@@ -59,5 +59,25 @@ public class GearTests : GameTest
         Assert.DoesNotContain(bread, trunk.stored);
         Assert.NotNull(bread.GetComponent<Rigidbody>());
     }
-}
 
+    [Fact]
+    public void TheBinocularsNarrowTheViewWhileHeldUp()
+    {
+        var player = NewGame();
+        var binoculars = Object.FindObjectsOfType<tavcsoscript>().Single();
+        Look("Mouse X", 135f); // behind to the right
+        Look("Mouse Y", -51f);
+        Key(KeyCode.F, 2);
+        Assert.Same(binoculars.GetComponent<pickupable>(), player.pickedUp);
+        Look("Mouse Y", 51f);
+        float fov = player.Cam.fieldOfView;
+        Input.Hold(KeyCode.Mouse0, 10);
+        Engine.Frames(5);
+        Assert.True(player.Bbinoculars);
+        Assert.Equal(binoculars.currentFov, player.Cam.fieldOfView);
+        Assert.True(player.Cam.fieldOfView < fov / 4f);
+        Engine.Frames(10); // let go: the plain view again
+        Assert.False(player.Bbinoculars);
+        Assert.Equal(fov, player.Cam.fieldOfView, 1);
+    }
+}
