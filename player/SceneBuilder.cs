@@ -88,6 +88,7 @@ namespace Player
             MainNumbers(main);
             Radio(main);
             ItemNumbers(main);
+            CargoLayers(main);
             SurvivalScene(main);
             main.customRadio = Add<custommusicscript>(root);
             main.sandStormSpawn = Add<sandStormSpawnScript>(root);
@@ -285,6 +286,7 @@ namespace Player
                 if (f.FieldType == typeof(GameObject)) dbPrefabs[f] = f.Name == "bkezdohaz" ? StartHouse() : Engine.NewPrefab(f.Name);
             SaveableStartCars();
             Items();
+            Gear();
             Devices();
             SurvivalPrefabs();
             Creatures(defaultMap, playerPrefab);
