@@ -284,6 +284,7 @@ namespace Player
                 if (f.FieldType == typeof(GameObject)) dbPrefabs[f] = f.Name == "bkezdohaz" ? StartHouse() : Engine.NewPrefab(f.Name);
             SaveableStartCars();
             Items();
+            Workshop();
             Devices();
             SurvivalPrefabs();
             Creatures(defaultMap, playerPrefab);

@@ -1,0 +1,36 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The workshop's jobs, as a player does them at the start car: F takes a wheel off into the hand, F at the empty slot puts it back.
+public class WorkshopTests : GameTest
+{
+    static void LookAt(fpscontroller player, Vector3 at)
+    {
+        Vector3 eye = player.Cam.transform.position, d = at - eye;
+        Look("Mouse X", Mathf.DeltaAngle(player.Cam.transform.eulerAngles.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg));
+        eye = player.Cam.transform.position; d = at - eye;
+        Look("Mouse Y", player.FyRot - Mathf.Atan2(-d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg);
+    }
+
+    [Fact]
+    public void AWheelComesOffTheCarAndGoesBack()
+    {
+        var player = NewGame();
+        var car = Object.FindObjectsOfType<carscript>().Single(); // 10 m ahead, its back to the player
+        while (car.transform.position.z - player.transform.position.z > 3.5f) Key(KeyCode.W, 5);
+        Engine.Frames(30);
+        var slot = car.DrivenWheelSlots[0];
+        var wheel = slot.part;
+        Assert.NotNull(wheel);
+        LookAt(player, slot.transform.position);
+        Key(KeyCode.F, 2);
+        Assert.Null(slot.part);
+        Assert.Same(wheel.p, player.pickedUp);
+        Engine.Frames(10);
+        Key(KeyCode.F, 2); // let go at the empty slot: it goes back on
+        Assert.Same(wheel, slot.part);
+        Assert.Same(slot, wheel.slot);
+        Assert.True((object)player.pickedUp == null);
+    }
+}
