@@ -88,6 +88,7 @@ namespace Player
             MainNumbers(main);
             Radio(main);
             ItemNumbers(main);
+            WorkshopNumbers(main);
             SurvivalScene(main);
             main.customRadio = Add<custommusicscript>(root);
             main.sandStormSpawn = Add<sandStormSpawnScript>(root);

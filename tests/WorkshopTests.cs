@@ -33,4 +33,25 @@ public class WorkshopTests : GameTest
         Assert.Same(slot, wheel.slot);
         Assert.True((object)player.pickedUp == null);
     }
+
+    [Fact]
+    public void TheSprayCanPaintsAWheel()
+    {
+        var player = NewGame();
+        var can = Object.FindObjectsOfType<sprayscript>().Single();
+        LookAt(player, can.transform.position); // behind to the right
+        Key(KeyCode.F, 2);
+        Assert.Same(can.P, player.pickedUp);
+        Key(KeyCode.Tab); // into the right hand
+        LookAt(player, player.transform.position + new Vector3(0f, 1.6f, 5f));
+        var car = Object.FindObjectsOfType<carscript>().Single();
+        while (car.transform.position.z - player.transform.position.z > 3.2f) Key(KeyCode.W, 5);
+        Engine.Frames(30);
+        var rim = car.DrivenWheelSlots[0].part.condition;
+        Color before = rim.color;
+        LookAt(player, rim.transform.position);
+        Key(KeyCode.Mouse0, 60);
+        Assert.True(rim.color.r - before.r > 0.2f && before.g - rim.color.g > 0.2f); // redder
+        Assert.True(can.ammo.GetAmmo() < 100f);
+    }
 }
