@@ -20,7 +20,19 @@ namespace Player
         {
             m.conditionmaterials ??= new System.Collections.Generic.List<mainscript.conditionmaterial>();
             m.repairValueDecrease = 0.5f;
+            // the explosion an explosive leaves (mainscript.GetExplosionType): its push, 1 m across at a full can's paint
+            if (explosion == null)
+            {
+                explosion = Engine.NewPrefab("ExplosionRed");
+                var e = explosion.AddComponent<explosionscript>();
+                e.explosionForce = 2f; e.multiplier = 1f;
+                e.Source = explosion.AddComponent<AudioSource>();
+                e.particle = Add<ParticleSystem>(explosion, "Fire");
+            }
+            m.ExplosionRed = explosion;
         }
+
+        static GameObject explosion;
 
         // A can of spray paint (itemdatabase.i.spraypaint01), red, full: held down, the left mouse button sprays what the
         // eyes look at within 3 m (held in the right hand; else where its nozzle points), and the paint's colour creeps onto a part that takes paint.
@@ -46,6 +58,9 @@ namespace Player
             s.text = ls.w.paint;
             var t = g.GetComponent<tosaveitemscript>();
             t.ammo = s.ammo; s.ammo.tosave = t; t.colors = new[] { s.color };
+            // a shot bursts it, in its paint's colour, the harder the fuller
+            var x = g.AddComponent<explosivescript>();
+            x.ccolor = s.color; x.ammo = s.ammo; x.minAmmo = 1f; x.forceNeeded = 0f; x.explodeForce = 0.01f;
             FillTree(g);
         }
 

@@ -54,4 +54,25 @@ public class WorkshopTests : GameTest
         Assert.True(rim.color.r - before.r > 0.2f && before.g - rim.color.g > 0.2f); // redder
         Assert.True(can.ammo.GetAmmo() < 100f);
     }
+
+    [Fact]
+    public void AShotBurstsTheSprayCan()
+    {
+        var player = NewGame();
+        var gun = Object.FindObjectsOfType<weaponscript>().Single();
+        Look("Mouse X", 90f); // the revolver lies to the right, the rounds to the left
+        Look("Mouse Y", -51f);
+        Key(KeyCode.F, 2);
+        Look("Mouse X", -180f);
+        Key(KeyCode.R);
+        Key(KeyCode.Tab); // into the right hand: it shoots where the eyes look
+        var can = Object.FindObjectsOfType<explosivescript>().Single();
+        LookAt(player, can.transform.position); // behind to the right
+        Key(KeyCode.Mouse0);
+        Engine.Frames(2);
+        Assert.True(can == null);
+        var blast = Object.FindObjectsOfType<explosionscript>().Single();
+        Assert.Equal(Color.red, blast.particle.main.startColor.color);
+    }
 }
+
