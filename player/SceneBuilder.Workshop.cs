@@ -1,5 +1,6 @@
 // Stand-in for Unity's scene file, the workshop's part: what taking a car's wheel off and putting it back reaches
-// (fpscontroller: F at a mounted part dismounts it into the hand, F let go at an empty slot mounts the held part).
+// (fpscontroller: F at a mounted part dismounts it into the hand, F let go at an empty slot mounts the held part), the
+// wheels' paint, a can of spray paint in the start house that paints them, and the burst of that can when shot.
 using UnityEngine;
 
 namespace Player
@@ -35,7 +36,8 @@ namespace Player
         static GameObject explosion;
 
         // A can of spray paint (itemdatabase.i.spraypaint01), red, full: held down, the left mouse button sprays what the
-        // eyes look at within 3 m (held in the right hand; else where its nozzle points), and the paint's colour creeps onto a part that takes paint.
+        // eyes look at within 3 m (held in the right hand; else where its nozzle points), and the paint's colour creeps
+        // onto a part that takes paint.
         static void SprayCan()
         {
             var g = Item("spraypaint01", new Vector3(0.07f, 0.2f, 0.07f), 0.4f);
