@@ -13,7 +13,7 @@ namespace Player
             foreach (var car in house.GetComponent<poiScript>().fixedSpawn.GetComponent<fixedSpawnScript>().startCars) Wheels(car);
             foreach (var g in dbPrefabs.Values) if (g.GetComponent<carscript>() != null) Wheels(g);
             SprayCan();
-            Loot(house, "spraypaint01", new Vector3(1.2f, 0.1f, -1.2f)); // behind to the right
+            Loot(house, "spraypaint01", new Vector3(-1.2f, 0.1f, -1.2f)); // behind to the left
         }
 
         // mainscript's part that painting and repairing reach: the condition materials by kind (none: each part keeps its own).

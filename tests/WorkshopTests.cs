@@ -39,7 +39,7 @@ public class WorkshopTests : GameTest
     {
         var player = NewGame();
         var can = Object.FindObjectsOfType<sprayscript>().Single();
-        LookAt(player, can.transform.position); // behind to the right
+        LookAt(player, can.transform.position); // behind to the left
         Key(KeyCode.F, 2);
         Assert.Same(can.P, player.pickedUp);
         Key(KeyCode.Tab); // into the right hand
@@ -67,7 +67,7 @@ public class WorkshopTests : GameTest
         Key(KeyCode.R);
         Key(KeyCode.Tab); // into the right hand: it shoots where the eyes look
         var can = Object.FindObjectsOfType<explosivescript>().Single();
-        LookAt(player, can.transform.position); // behind to the right
+        LookAt(player, can.transform.position); // behind to the left
         Key(KeyCode.Mouse0);
         Engine.Frames(2);
         Assert.True(can == null);
