@@ -89,6 +89,7 @@ namespace Player
             Radio(main);
             ItemNumbers(main);
             CargoLayers(main);
+            WorkshopNumbers(main);
             SurvivalScene(main);
             main.customRadio = Add<custommusicscript>(root);
             main.sandStormSpawn = Add<sandStormSpawnScript>(root);
@@ -287,6 +288,7 @@ namespace Player
             SaveableStartCars();
             Items();
             Gear();
+            Workshop();
             Devices();
             SurvivalPrefabs();
             Creatures(defaultMap, playerPrefab);
