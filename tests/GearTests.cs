@@ -31,10 +31,7 @@ public class GearTests : GameTest
     {
         Player.SceneBuilder.Register();
         Engine.Frames(3);
-        menuhandler.s.PressedSettings();
-        Engine.Frames(1);
-        settingsscript.s.PressedTab(3);
-        Engine.Frames(1);
+        OpenSettings(3);
         settingsscript.s.tabMisc.dropdrops[2].dropdown.value = 2; // physics lock: the belongings in the vehicle
         settingsscript.s.PBack();
         var player = NewGame();

@@ -73,10 +73,7 @@ public class RadioTests : GameTest
         WriteWav(Path.Combine(dir, "song.wav"), 8000, 8000); // 1 s
         Player.SceneBuilder.Register();
         Frames(3);
-        menuhandler.s.PressedSettings();
-        Frames(1);
-        settingsscript.s.PressedTab(3);
-        Frames(1);
+        OpenSettings(3);
         settingsscript.s.tabMisc.toggles[16].toggle.OnPointerClick(null); // custom radio on
         settingsscript.s.PBack();
         menuhandler.s.PressedStart();

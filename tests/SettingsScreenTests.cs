@@ -15,15 +15,6 @@ public class SettingsScreenTests : GameTest
         Engine.Frames(3);
     }
 
-    static settingsscript OpenSettings(int tab)
-    {
-        menuhandler.s.PressedSettings();
-        Engine.Frames(1); // the screen's Start closes every tab
-        settingsscript.s.PressedTab(tab);
-        Engine.Frames(1);
-        return settingsscript.s;
-    }
-
     [Fact]
     public void GameModeTogglesAreSavedAndTheNextStartHasThem()
     {

@@ -26,10 +26,7 @@ public class SurvivalTests : GameTest
     {
         Player.SceneBuilder.Register();
         Engine.Frames(3);
-        menuhandler.s.PressedSettings();
-        Engine.Frames(1);
-        settingsscript.s.PressedTab(3);
-        Engine.Frames(1);
+        OpenSettings(3);
         settingsscript.s.tabMisc.toggles[18].toggle.OnPointerClick(null);
         settingsscript.s.PBack();
         menuhandler.s.PressedStart();

@@ -30,6 +30,16 @@ public abstract class GameTest : IDisposable
         return mainscript.s.player;
     }
 
+    // The settings screen opened from the menu at one of its tabs.
+    protected static settingsscript OpenSettings(int tab)
+    {
+        menuhandler.s.PressedSettings();
+        Engine.Frames(1); // the screen's Start closes every tab
+        settingsscript.s.PressedTab(tab);
+        Engine.Frames(1);
+        return settingsscript.s;
+    }
+
     // A key held for some frames, then let go.
     protected static void Key(KeyCode k, int frames = 1)
     {

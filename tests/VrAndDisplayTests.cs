@@ -23,9 +23,7 @@ public class VrAndDisplayTests : GameTest
         try
         {
             Start();
-            menuhandler.s.PressedSettings();
-            Engine.Frames(1);
-            settingsscript.s.PressedTab(3);
+            OpenSettings(3);
             settingsscript.s.tabMisc.toggles[19].toggle.OnPointerClick(null); // VR
             settingsscript.s.PBack();
             Engine.Frames(2);

@@ -26,10 +26,7 @@ public class WorldJobTests : GameTest
         float dayTemp = n.temp;
         var daySun = n.Sun.transform.rotation;
         PauseMenu();
-        menuhandler.s.PressedSettings();
-        Engine.Frames(1);
-        settingsscript.s.PressedTab(3);
-        Engine.Frames(1);
+        OpenSettings(3);
         settingsscript.s.tabMisc.toggles[18].toggle.OnPointerClick(null); // developer mode
         settingsscript.s.PBack();
         menuhandler.s.PressedContinue();
