@@ -28,6 +28,7 @@ namespace Player
                     if (type == LogType.Exception && !string.IsNullOrEmpty(stackTrace)) Console.Error.WriteLine(stackTrace);
                 };
 
+            UnityEngine.Random.InitState(Environment.TickCount); // each run starts from the clock, as Unity's does
             SceneBuilder.Register();
             Commands.RunFrames(5);
 

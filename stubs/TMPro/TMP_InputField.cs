@@ -1,4 +1,4 @@
-// Stand-in for TextMeshPro's input field (TMPro TMP_InputField): holds its text (character limit), focus, onValueChanged/onEndEdit/onSubmit/onSelect/onDeselect.
+// Stand-in for TextMeshPro's input field (TMPro TMP_InputField): holds its text (character limit), focus (lost when disabled), onValueChanged/onEndEdit/onSubmit/onSelect/onDeselect.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -61,6 +61,7 @@ namespace TMPro
             onEndEdit.Invoke(text);
             onDeselect.Invoke(text);
         }
+        protected virtual void OnDisable() => DeactivateInputField(); // an input field gives up the keyboard when disabled
         public override void Select() { base.Select(); ActivateInputField(); }
         public override void OnSelect(BaseEventData eventData) => ActivateInputField();
         public override void OnDeselect(BaseEventData eventData) => DeactivateInputField();

@@ -18,7 +18,7 @@ namespace UnityEngine
         internal bool m_destroyed;
         internal bool m_dying;
         internal bool m_pendingDestroy;
-        internal string m_name;
+        internal string m_name = "";
 
         public HideFlags hideFlags { get; set; }
 
