@@ -1,19 +1,35 @@
-// Stand-in for UnityEngine.XR.Management (XR Plug-in Management): no XR loader exists, so the manager starts nothing
-// and reports no active loader.
+// Stand-in for UnityEngine.XR.Management (XR Plug-in Management). The loader finds a headset only when the setting
+// TLD_XR_HEADSET=1 attaches the stand-in one (XR.cs); starting the subsystems then makes it active, stopping them or
+// deinitialising the loader makes it inactive again. Without it the manager starts nothing and reports no loader.
+using System;
+
 namespace UnityEngine.XR.Management
 {
     public abstract class XRLoader : ScriptableObject { }
 
+    sealed class StandInHeadsetLoader : XRLoader { }
+
     public sealed class XRManagerSettings : ScriptableObject
     {
+        XRLoader m_Loader;
+
         public bool automaticLoading { get; set; }
         public bool automaticRunning { get; set; }
-        public XRLoader activeLoader => null;
-        public bool isInitializationComplete => false;
-        public void InitializeLoaderSync() { }
-        public void StartSubsystems() { }
-        public void StopSubsystems() { }
-        public void DeinitializeLoader() { }
+        public XRLoader activeLoader => m_Loader;
+        public bool isInitializationComplete => m_Loader != null;
+
+        public void InitializeLoaderSync()
+        {
+            if (m_Loader == null && Environment.GetEnvironmentVariable("TLD_XR_HEADSET") == "1")
+                m_Loader = new StandInHeadsetLoader { name = "Stand-in headset loader" };
+        }
+        public void StartSubsystems() => XRSettings.s_Active = m_Loader != null;
+        public void StopSubsystems() => XRSettings.s_Active = false;
+        public void DeinitializeLoader()
+        {
+            StopSubsystems();
+            m_Loader = null;
+        }
     }
 
     public sealed class XRGeneralSettings : ScriptableObject
