@@ -1,9 +1,14 @@
-// Stand-in for Unity's scene file, the VR parts: the hands' controller transforms and lasers, the UI canvas that
-// mainScript2 moves into the world in VR, and the emergency canvas (shown in the pause menu while VR is on) whose
-// buttons turn VR off or try it again. The displays: the cameras and the canvas that displaySelectMain sends to the
-// displays picked in the settings (the player's view, the small drop camera).
+// Stand-in for Unity's scene file, the VR parts: the hands' controllers (left and right, each with its tracked "Real"
+// transform, laser and five fingers that trigger and grip close), the UI canvas that mainScript2 moves into the world in
+// VR, the multiplayer window's canvas mimicking it there, the main menu's Start button with the collider the lasers hit,
+// the main menu map's camera rig that mainScript2 finds by name, and the emergency canvas (shown in the pause menu while
+// VR is on) whose buttons turn VR off or try it again. The displays: the cameras and the canvas that displaySelectMain
+// sends to the displays picked in the settings (the player's view, the small drop camera).
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SpatialTracking;
 using UnityEngine.UI;
+using UnityEngine.XR;
 
 namespace Player
 {
@@ -17,11 +22,30 @@ namespace Player
             dc.canv = new[] { canvas };
             foreach (var h in new[] { hands.LH, hands.RH })
             {
+                bool left = h == hands.LH;
+                h.hand = left ? XRNode.LeftHand : XRNode.RightHand;
                 h.real = Child(h.gameObject, "Real").transform;
+                h.real.gameObject.AddComponent<TrackedPoseDriver>().SetPoseSource(TrackedPoseDriver.DeviceType.GenericXRController,
+                    left ? TrackedPoseDriver.TrackedPose.LeftPose : TrackedPoseDriver.TrackedPose.RightPose);
                 h.laser = Add<laserScript>(h.gameObject, "Laser");
                 h.laser.laserStart = h.real;
                 h.laserT = h.laser.transform;
+                h.graphics = Child(h.real.gameObject, "Graphics").transform;
+                h.fingers = new List<vrFingerScript>(); // thumb (the buttons), index (trigger), middle, ring, little (grip)
+                for (int i = 0; i < 5; i++)
+                {
+                    var f = Add<vrFingerScript>(h.graphics.gameObject, "Finger" + i);
+                    f.fingerJoints = new List<vrFingerScript.vrFingerJointClass> { new vrFingerScript.vrFingerJointClass {
+                        T = Child(f.gameObject, "Joint").transform, ignorePos = true, closeRot = new Vector3(80f, 0f, 0f),
+                        posCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f), rotCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f) } };
+                    h.fingers.Add(f);
+                }
             }
+            // in VR the multiplayer window's canvas takes the main canvas's place, a centimetre in front of it
+            main2.mpcanvasmimic = Add<CanvasMimic>(main2.gameObject, "MultiplayerCanvasMimic");
+            main2.mpcanvasmimic.sourceCanvas = canvas;
+            main2.mpcanvasmimic.sortingOrderOffset = 1;
+            main2.mpcanvasmimic.worldPosOffset = -0.01f;
             var em = Child(main.gameObject, "EmergencyCanvas");
             em.AddComponent<Canvas>();
             em.SetActive(false);
@@ -31,6 +55,35 @@ namespace Player
                 b.onClick.AddPersistentListener(main, n);
             }
             main.emergencyCanvas = em;
+        }
+
+        // Made after the placeholders: mainScript2 finds its camera and canvas places itself (the player's in a game, by
+        // name in the main menu map), the mimic gets its target canvas when used, and the Start button's collider has no
+        // scroll mask.
+        static void VrAfterFill(mainscript main, mainScript2 main2)
+        {
+            (main2.cam, main2.canvPosGame, main2.canvPosMenu, main2.fixcamPos) = (null, null, null, null);
+            main2.mpcanvasmimic.targetCanvas = null; // the multiplayer window's, handed on when it opens
+            // the main menu's Start button, left of the canvas's middle, with the box the lasers hit sized to its rect
+            var list = main.menu.Menu ??= Child(main.menu.gameObject, "Menu");
+            var start = Child(list, "Start");
+            var rt = start.AddComponent<RectTransform>();
+            rt.sizeDelta = new Vector2(400f, 80f);
+            rt.localPosition = new Vector3(-600f, 0f, 0f);
+            start.AddComponent<Button>().onClick.AddPersistentListener(main.menu, nameof(menuhandler.PressedStart));
+            start.AddComponent<colliderResizeToRect>();
+            main.menu.menuMainMenu.Add(start);
+        }
+
+        // The main menu map's VR rig: the tracked camera ("Main Camera") in its tracking space, which mainScript2 turns
+        // and moves onto FixVRCamPos; the menu canvas 1.5 m in front (VRCanvPosMenu), facing away from the camera.
+        static void VrMenuRig(GameObject map)
+        {
+            var cam = Child(Child(map, "VRRig"), "Main Camera");
+            cam.AddComponent<Camera>();
+            cam.AddComponent<TrackedPoseDriver>().SetPoseSource(TrackedPoseDriver.DeviceType.GenericXRDevice, TrackedPoseDriver.TrackedPose.Center);
+            Child(map, "FixVRCamPos");
+            Child(map, "VRCanvPosMenu").transform.localPosition = new Vector3(0f, 0f, 1.5f);
         }
 
         // The player's view goes to the main display; the small drop camera (off until its key) to its own display,

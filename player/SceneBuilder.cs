@@ -110,6 +110,7 @@ namespace Player
             Vr(main, main2, canvas, hands);
 
             FillTree(root);
+            VrAfterFill(main, main2);
             Multiplayer(menu);
         }
 
@@ -266,6 +267,7 @@ namespace Player
             mainMenuMap = Engine.NewPrefab("MainMenuMap");
             PrefabChild(mainMenuMap, "Character").AddComponent<playermodeloutfitscript>();
             PrefabChild(mainMenuMap, "Ik").AddComponent<menuIkScript>();
+            VrMenuRig(mainMenuMap);
             FillTree(mainMenuMap);
 
             bspMap = Engine.NewPrefab("BspMap");

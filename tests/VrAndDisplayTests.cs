@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -37,6 +38,65 @@ public class VrAndDisplayTests : GameTest
             Assert.Empty(exceptions);
         }
         finally { Application.logMessageReceived -= log; }
+    }
+
+    // VR turned on in the settings with the stand-in headset attached, back at the main menu.
+    static void VrWithTheHeadset()
+    {
+        Environment.SetEnvironmentVariable("TLD_XR_HEADSET", "1");
+        Start();
+        OpenSettings(3);
+        settingsscript.s.tabMisc.toggles[19].toggle.OnPointerClick(null); // VR
+        settingsscript.s.PBack();
+        Engine.Frames(2);
+        Assert.True(UnityEngine.XR.XRSettings.isDeviceActive);
+    }
+
+    public override void Dispose()
+    {
+        Environment.SetEnvironmentVariable("TLD_XR_HEADSET", null);
+        base.Dispose();
+    }
+
+    // The right hand turned 9° left points its laser at the main menu's Start button; the trigger pressed and let go
+    // there starts a new game.
+    [Fact]
+    public void TheRightHandsLaserOnTheStartButtonStartsANewGame()
+    {
+        VrWithTheHeadset();
+        Input.HoldButton("RightHand TriggerButton");
+        Engine.Frames(1);
+        Input.SetAxis("RightHand DeviceRotation Y", -9f, 3);
+        Engine.Frames(5);
+        Assert.False(DataFromMenuScript.s.mainmenu);
+        Assert.NotNull(mainscript.s.player);
+    }
+
+    // The grip held closes the right hand's middle, ring and little fingers; the left hand stays open.
+    [Fact]
+    public void TheGripClosesTheHandsFingers()
+    {
+        VrWithTheHeadset();
+        Input.SetAxis("RightHand Grip", 1f, 30);
+        Engine.Frames(30);
+        var right = vrHandsScript.s.RH.fingers;
+        Assert.True(right[2].value > 0.95f && right[4].value > 0.95f);
+        Assert.Equal(0f, right[1].value);
+        Assert.Equal(0f, vrHandsScript.s.LH.fingers[2].value);
+        Assert.True(Quaternion.Angle(right[2].fingerJoints[0].T.localRotation, Quaternion.Euler(80f, 0f, 0f)) < 5f);
+    }
+
+    // In VR the multiplayer window (T in the main menu) takes the place of the main canvas in the world, just in front.
+    [Fact]
+    public void InVrTheMultiplayerWindowTakesTheMainCanvassPlace()
+    {
+        VrWithTheHeadset();
+        Key(KeyCode.T);
+        var mp = SteamP2PMenuHandlerScript.ss.canv;
+        var main = mainScript2.s.canv;
+        Assert.Equal(RenderMode.WorldSpace, mp.renderMode);
+        Assert.Equal(main.transform.rotation, mp.transform.rotation);
+        Assert.True(Vector3.Distance(main.transform.position, mp.transform.position) < 0.05f);
     }
 
     // The small drop camera (its key, F4) on the stand-in's one display: displaySelectMain sends it to the display picked
