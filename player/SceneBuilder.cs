@@ -66,7 +66,7 @@ namespace Player
             Add<thumbleweedMain>(root);
             Add<reflectionMainScript>(root);
             new GameObject("CustomSpace"); // the particle systems' simulation space, found by name
-            Add<kaposztaleves>(menu.gameObject, "Console");
+            DevConsole(Add<kaposztaleves>(menu.gameObject, "Console"), main);
 
             menu.DFMSPrefab = dfmsPrefab;
             menu.defaultMaps = new List<GameObject> { defaultMap };
@@ -367,6 +367,7 @@ namespace Player
                 Car(car);
                 fs.startCars.Add(car);
             }
+            DevBacon(house);
             FillTree(house);
             FillTree(poi.fixedSpawn);
             return house;

@@ -7,7 +7,9 @@ using UnityEngine.UI;
 // The developer console. openKey (in developer mode) opens and closes it; it lists what was written to it (the
 // errors logScript passes on, the answers to commands) and takes typed commands: "<setting> [on|off]" switches or sets
 // one of its settings by name, "help" lists them, "clear" empties the list. Typing comes from its input field (whose
-// submit calls Command) or, without one, from the keyboard's typed characters while it is open.
+// submit calls Command) or, without one, from the keyboard's typed characters while it is open. Its spawn list holds a
+// button for each item the save knows (spawnButtonScript); the filter field shows the ones whose name matches, and a
+// button spawns its item in front of the player as cheated stuff (which developer mode's X deletes and U buries).
 public class kaposztaleves : MonoBehaviour
 {
     public static kaposztaleves s;
@@ -37,6 +39,10 @@ public class kaposztaleves : MonoBehaviour
     public string typed = "";
     public List<cheatedStuff> cheatedStuffs = new List<cheatedStuff>();
     public List<developerBaconScript> devBacons = new List<developerBaconScript>();
+    public spawnButtonScript spawnButtonPrefab;
+    public Transform spawnButtonParent;
+    public InputField spawnFilter;
+    public List<spawnButtonScript> spawnButtons = new List<spawnButtonScript>();
 
     public const int maxLines = 200;
     static readonly List<string> lines = new List<string>();
@@ -56,8 +62,48 @@ public class kaposztaleves : MonoBehaviour
             inputField.onSubmit.RemoveListener(Command);
             inputField.onSubmit.AddListener(Command);
         }
+        if (spawnFilter != null)
+        {
+            spawnFilter.onValueChanged.RemoveListener(Filter);
+            spawnFilter.onValueChanged.AddListener(Filter);
+        }
+        MakeSpawnButtons();
         Apply("bacon", false);
         UpdUI();
+    }
+
+    void MakeSpawnButtons()
+    {
+        if (spawnButtonPrefab == null || spawnButtons.Count > 0) return;
+        GameObject[] items = itemdatabase.s.items;
+        for (int id = 1; id < items.Length; id++)
+        {
+            if (items[id] == itemdatabase.s.gerror || items[id].GetComponentInChildren<tosaveitemscript>(true) == null) continue;
+            spawnButtonScript b = Instantiate(spawnButtonPrefab, spawnButtonParent);
+            b.id = id;
+            b.text.text = items[id].name;
+            b.searchtags.Add(items[id].name);
+            b.searchtags.Add(((itemdatabase.i)id).ToString());
+            b.button.onClick.AddListener(() => Spawn(b.id));
+            spawnButtons.Add(b);
+        }
+    }
+
+    // What the filter field's change calls: the matching buttons show, with their item's picture.
+    public void Filter(string _filter)
+    {
+        foreach (spawnButtonScript b in spawnButtons)
+        {
+            bool match = b.MatchFilter(_filter ?? "");
+            b.gameObject.SetActive(match);
+            if (match) b.MakeIcon();
+        }
+    }
+
+    public void Spawn(int _id)
+    {
+        mainscript.s.Spawn(itemdatabase.s.Item(_id)).AddComponent<cheatedStuff>();
+        WriteToConsole("spawned " + itemdatabase.s.Item(_id).name);
     }
 
     public static void WriteToConsole(string _text)
@@ -95,6 +141,7 @@ public class kaposztaleves : MonoBehaviour
             isOpen = !isOpen;
             typed = "";
             if (isOpen && inputField != null) inputField.ActivateInputField();
+            if (isOpen) Filter(spawnFilter != null ? spawnFilter.text : "");
         }
         else if (isOpen && inputField == null)
         {
