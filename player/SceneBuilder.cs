@@ -66,7 +66,7 @@ namespace Player
             Add<thumbleweedMain>(root);
             Add<reflectionMainScript>(root);
             new GameObject("CustomSpace"); // the particle systems' simulation space, found by name
-            Add<kaposztaleves>(menu.gameObject, "Console");
+            DevConsole(Add<kaposztaleves>(menu.gameObject, "Console"), main);
 
             menu.DFMSPrefab = dfmsPrefab;
             menu.defaultMaps = new List<GameObject> { defaultMap };
@@ -110,6 +110,7 @@ namespace Player
             Vr(main, main2, canvas, hands);
 
             FillTree(root);
+            VrAfterFill(main, main2);
             Multiplayer(menu);
         }
 
@@ -266,6 +267,7 @@ namespace Player
             mainMenuMap = Engine.NewPrefab("MainMenuMap");
             PrefabChild(mainMenuMap, "Character").AddComponent<playermodeloutfitscript>();
             PrefabChild(mainMenuMap, "Ik").AddComponent<menuIkScript>();
+            VrMenuRig(mainMenuMap);
             FillTree(mainMenuMap);
 
             bspMap = Engine.NewPrefab("BspMap");
@@ -365,6 +367,7 @@ namespace Player
                 Car(car);
                 fs.startCars.Add(car);
             }
+            DevBacon(house);
             FillTree(house);
             FillTree(poi.fixedSpawn);
             return house;
