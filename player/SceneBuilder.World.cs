@@ -1,4 +1,6 @@
-// Stand-in for the scene's world settings: the day/night cycle's inspector values and the sandstorm prefab.
+// Stand-in for the scene's world settings: the day/night cycle's inspector values, the sandstorm prefab, the one-shot
+// sound as a stimulus the creatures hear, the bird prefab, and the serial speedometer (speedWriteScript: with usb.txt
+// naming a serial port it writes the car's speed there, a byte a frame; without it it stays off).
 using UnityEngine;
 
 namespace Player
@@ -11,7 +13,16 @@ namespace Player
         {
             DayNightValues(root.GetComponentInChildren<napszakvaltakozas>());
             db.storms = new[] { Storm() };
+            var main = root.GetComponentInChildren<mainscript>();
+            Stimulus(main.Audio);
+            if (birdPrefab == null) birdPrefab = Bird();
+            main.randomFlyerPrefab = birdPrefab;
+            // 0 to 255 over a 360° dial of 240 km/h (1.5° per km/h)
+            var sw = Add<speedWriteScript>(root, "Speedometer");
+            sw.angleMultiplier = 1.5f; sw.minWrite = 0f; sw.maxWrite = 255f;
         }
+
+        static GameObject birdPrefab;
 
         // The sun's path (degrees: rises at -10, noon around 90, sets at 190; the moon from 10 to 170), the light and
         // exposure, the temperatures per biome (desert, snow, green: °C by day, by night, added at noon), the heat haze

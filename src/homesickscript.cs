@@ -58,6 +58,8 @@ public class homesickscript : MonoBehaviour {
 	IEnumerator CheckClosest(){
 		while(enabled){
 			yield return new WaitForSeconds(1);
+			Vector3d p=mainscript.GlobalFromUnityPos(mainscript.s.player.transform.position);
+			if(Vector3d.Distance(p,prevPos)>nextDist)GenerateHome(p.x,p.y-startPosRot.pos.y,p.z,0f);
 			DoCheckClosest();
 		}
 	}
@@ -65,7 +67,8 @@ public class homesickscript : MonoBehaviour {
 		double savedDist=double.MaxValue;
 		int closest= -1;
 		for(int i=0;i<homeCoords.Count;i++){
-			double checkingDist=mainscript.s.player.transform.position.x*mainscript.s.player.transform.position.x+mainscript.s.player.transform.position.z*mainscript.s.player.transform.position.z;
+			Vector3d d=mainscript.GlobalFromUnityPos(mainscript.s.player.transform.position)-homeCoords[i].pos;
+			double checkingDist=d.x*d.x+d.z*d.z;
 			if(checkingDist<savedDist){
 				savedDist=checkingDist;
 				closest=i;
@@ -81,6 +84,7 @@ public class homesickscript : MonoBehaviour {
 			offsetPos.x=homeCoords [closest].pos.x+firstHomeOffset.x;
 			offsetPos.y=homeCoords [closest].pos.y+firstHomeOffset.y;
 			offsetPos.z=homeCoords [closest].pos.z+firstHomeOffset.z;
+			MoveTo.SetPositionAndRotation(mainscript.UnityPosFromGlobal(offsetPos),Quaternion.Euler(startPosRot.rot.x,startPosRot.rot.y+homeCoords[closest].rot.y,startPosRot.rot.z));
 		}
 
 	}

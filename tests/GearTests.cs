@@ -35,7 +35,7 @@ public class GearTests : GameTest
         settingsscript.s.tabMisc.dropdrops[2].dropdown.value = 2; // physics lock: the belongings in the vehicle
         settingsscript.s.PBack();
         var player = NewGame();
-        var bread = Object.FindObjectsOfType<pickupable>().Single(p => p.gameObject.name == "zsemle(Clone)");
+        var bread = Object.FindObjectsOfType<pickupable>().Single(p => p.gameObject.name == "zsemle(Clone)" && Vector3.Distance(p.transform.position, mainscript.s.player.transform.position) < 20f); // the start house's
         Look("Mouse Y", -51f); // the bread before the player
         Key(KeyCode.F, 2);
         Look("Mouse Y", 40f);

@@ -7,7 +7,7 @@ using Xunit;
 public class ItemJobTests : GameTest
 {
     static T Loot<T>(string name) where T : Component
-        => Object.FindObjectsOfType<T>().Single(c => c.gameObject.name == name + "(Clone)");
+        => Object.FindObjectsOfType<T>().Single(c => c.gameObject.name == name + "(Clone)" && Vector3.Distance(c.transform.position, mainscript.s.player.transform.position) < 20f); // the start house's, not a roadside building's
 
     [Fact]
     public void TheStartHouseSpawnersPlaceTheirLoot()

@@ -150,7 +150,7 @@ public class sensoryscript : MonoBehaviour
                     {
                         if (_s.value > minHearValue)
                         {
-                            stimuls.Add(new stimul(collider.transform.position, _s.tipus, _s.value * hearModifier * Mathf.InverseLerp(0, hearDistance, dist)));
+                            stimuls.Add(new stimul(collider.transform.position, _s.tipus, _s.value * hearModifier * Mathf.InverseLerp(hearDistance, 0, dist)));
 
                         }
 

@@ -141,18 +141,46 @@ public class vultureAI : MonoBehaviour
     }
     public void AISearchPlace()
     {
+        selectedSmell = null;
+        selectedPos = down;
+        T.position = selectedPos;
+        go = turn = true;
+        fly = false;
+        if (height < minDist)
+        {
+            stateSearchPlace = false;
+            stateSleep = napszakvaltakozas.s.este;
+        }
     }
     public void AISearchFood()
     {
+        stateSit = false;
+        if (selectedSmell == null) AIScan(true);
+        go = turn = fly = true;
+        if (selectedSmell == null)
+        {
+            T.position = transform.position + (transform.forward + transform.right * dirplusM) * flyDist + Vector3.up * (flyHeight - height);
+            return;
+        }
+        T.position = selectedSmell.transform.position;
+        if (Vector3.Distance(T.position, transform.position) < minDist) stateEat = true;
     }
     public void AIEat()
     {
+        go = turn = fly = false;
+        if (selectedSmell == null) stateEat = false;
+        else T.position = selectedSmell.transform.position;
     }
     public void AISleep()
     {
+        go = turn = fly = false;
+        if (!napszakvaltakozas.s.este) stateSleep = false;
     }
     public void AISit()
     {
+        stateSit = true;
+        go = turn = fly = false;
+        T.position = transform.position + transform.forward;
     }
     public void AIScan(bool food)
     {

@@ -298,7 +298,7 @@ public class poiGenScript : MonoBehaviour
                 i--;
                 continue;
             }
-            bool near = ChunkDist(p.posID, around) <= chunkRadius + 1;
+            bool near = ChunkDist(mainscript.GlobalFromUnityPos(p.obj.transform.position), around) <= chunkRadius + 1;
             if (p.obj.activeSelf != near) p.obj.SetActive(near);
         }
 

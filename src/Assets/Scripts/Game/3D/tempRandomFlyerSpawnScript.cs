@@ -19,5 +19,9 @@ public class tempRandomFlyerSpawnScript : MonoBehaviour
     public IEnumerator Spawn()
     {
         yield return new WaitForSeconds(0.1f);
+        if (randomFlyerOnHalloween && !forceRandomFlyer && !mainscript.CheckHoliday(mainscript.holiday.halloween)) yield break;
+        Random r = new Random();
+        Vector3 d = Quaternion.Euler(0f, (float)r.NextDouble() * 360f, 0f) * Vector3.forward * Mathf.Lerp(rangeHorizontalMin, rangeHorizontalMax, (float)r.NextDouble());
+        Instantiate(mainscript.s.randomFlyerPrefab, transform.position + d + Vector3.up * (offsetty + (float)r.NextDouble() * rangeVertical), Quaternion.identity);
     }
 }
