@@ -31,6 +31,11 @@ namespace Player
             fps.maxHumVolume = 1f; fps.humVolumeSens = 0.05f; fps.humLerp = 5f;
             Stimulus(fps.humStimul.gameObject);
             fps.skyCamera.gameObject.AddComponent<makeskystuffvisible>(); // the sun and moon drawn around the sky camera
+            // the model's eyes swell to 1.8 times their size while the player zooms (in a second), and back
+            var eyes = Add<bulgingeyesScript>(fps.outfit.gameObject, "Eyes");
+            eyes.T = new[] { Child(eyes.gameObject, "EyeL").transform, Child(eyes.gameObject, "EyeR").transform };
+            eyes.startScale = Vector3.one; eyes.endScale = Vector3.one * 1.8f; eyes.speedF = eyes.speedB = 5f;
+            eyes.animx = eyes.animy = eyes.animz = AnimationCurve.Linear(0f, 0f, 1f, 1f);
             dbPrefabs[typeof(itemdatabase).GetField(nameof(itemdatabase.gmunkas01))] = Npc();
             dbPrefabs[typeof(itemdatabase).GetField(nameof(itemdatabase.cnyul))] = Rabbit();
             Vulture(map);
