@@ -2,7 +2,8 @@
 // with its tumbleweed prefab (also itemdatabase.gthumbleweed, so a saved one comes back), the player's night spawner
 // (fedospawnscript) with the creature it brings (fedoscript), and the player's horror sound; the NPC (gmunkas01, item
 // category humanmonster) and the rabbit (cnyul), which the roadside buildings' spawners hand out, the vulture over the
-// map, the bird (mainscript.randomFlyerPrefab), and the player's hum as a stimulus the creatures' senses hear.
+// map, the bird (mainscript.randomFlyerPrefab), the player's hum as a stimulus the creatures' senses hear, his model's
+// bulging eyes and the sky camera's makeskystuffvisible.
 using UnityEngine;
 
 namespace Player

@@ -223,7 +223,7 @@ public class mapSettingScript : MonoBehaviour
             DataFromMenuScript.s.SetLoad(false);
             firstRun = true;
             homesickscript home = FindObjectOfType<homesickscript>();
-            if (home != null && gamemodesettingsscript.s.S.map.homesickMode == 2)
+            if (home != null && poiGens.Count > 0 && gamemodesettingsscript.s.S.map.homesickMode == 2)
             {
                 foreach (var c in poiGens[0].chunks.Values) foreach (var p in c.pois.Values) if (p.prefabId == 1 && p.obj != null) home.FirstHome = home.MoveTo = p.obj.transform;
                 home.FStart();
