@@ -292,7 +292,6 @@ namespace Player
             Devices();
             SurvivalPrefabs();
             Creatures(defaultMap, playerPrefab);
-            playerPrefab.GetComponent<fpscontroller>().spawnedRagdol = null; // made by FStart
         }
 
         // The terrain's shape: one layer of rolling hills (two noises, 2 km and 300 m across); four biome noises (the
@@ -409,13 +408,52 @@ namespace Player
                 var v = f.GetValue(target);
                 if (typeof(Object).IsAssignableFrom(t))
                 {
-                    if (v is Object o && o != null) continue;
+                    if (v is Object o && o != null || SelfFilled.Contains(f)) continue;
                     var p = Placeholder(t, f.Name, holder);
                     if (p != null) f.SetValue(target, p);
                 }
                 else if (t.IsClass && t.GetCustomAttribute<SerializableAttribute>() != null && v != null && t.Assembly != Engine_ && !(v is IList))
                     Fill(v, holder);
             }
+        }
+
+        // Fields the game's code fills itself: one that a method tests for null and sets (if (parent == null) parent = ...)
+        // stays null, as Unity leaves a field that the scene does not assign. Read from the methods' IL.
+        static HashSet<FieldInfo> selfFilled;
+        static HashSet<FieldInfo> SelfFilled => selfFilled ??= FindSelfFilled();
+
+        static HashSet<FieldInfo> FindSelfFilled()
+        {
+            var ops = typeof(System.Reflection.Emit.OpCodes).GetFields().Select(x => (System.Reflection.Emit.OpCode)x.GetValue(null)).ToDictionary(o => o.Value);
+            var found = new HashSet<FieldInfo>();
+            var flags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            foreach (var type in typeof(mainscript).Assembly.GetTypes())
+                foreach (var m in type.GetMethods(flags).Cast<MethodBase>().Concat(type.GetConstructors(flags)))
+                {
+                    var il = m.GetMethodBody()?.GetILAsByteArray();
+                    if (il == null) continue;
+                    var code = new List<(short op, int arg)>();
+                    for (int i = 0; i < il.Length;)
+                    {
+                        short v = il[i++];
+                        if (v == 0xFE) v = (short)(0xFE00 | il[i++]);
+                        var ot = ops[v].OperandType.ToString();
+                        int size = ot == "InlineNone" ? 0 : ot == "InlineVar" ? 2 : ot == "InlineI8" || ot == "InlineR" ? 8 : ot == "ShortInlineR" ? 4
+                            : ot == "InlineSwitch" ? 4 + 4 * BitConverter.ToInt32(il, i) : ot.StartsWith("Short") ? 1 : 4;
+                        code.Add((v, size == 4 ? BitConverter.ToInt32(il, i) : 0));
+                        i += size;
+                    }
+                    Type[] ta = type.IsGenericType ? type.GetGenericArguments() : null, ma = m.IsGenericMethod ? m.GetGenericArguments() : null;
+                    FieldInfo F(int k) => m.Module.ResolveField(code[k].arg, ta, ma); // ldfld 0x7B, stfld 0x7D
+                    string Call(int k) => k < code.Count && code[k].op == 0x28 ? m.Module.ResolveMethod(code[k].arg, ta, ma).Name : null;
+                    var tested = new HashSet<FieldInfo>();
+                    for (int k = 0; k < code.Count; k++)
+                        if (code[k].op == 0x7B && (Call(k + 1) == "op_Implicit" || k + 2 < code.Count && code[k + 1].op == 0x14 && Call(k + 2) is "op_Equality" or "op_Inequality"))
+                            tested.Add(F(k)); // ldfld F; (ldnull; F == null) or (bool)F
+                    for (int k = 0; k < code.Count; k++)
+                        if (code[k].op == 0x7D && tested.Contains(F(k))) found.Add(F(k));
+                }
+            return found;
         }
 
         // The game's own widget wrappers, which its windows hold by the dozen: blank ones like the engine's widgets.
