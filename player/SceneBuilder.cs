@@ -134,7 +134,7 @@ namespace Player
             gs.toggles[0].def = true;
             foreach (var (n, min, max, def) in new[] { ("ImageTerrainHeight", 1f, 5000f, 1000f), ("ImagePixelSize", 0.1f, 100f, 1f),
                 ("ImageScaleColumn", 0f, 4096f, 0f), ("ImageXOffset", 0f, 8192f, 0f), ("ImageYOffset", 0f, 8192f, 0f),
-                ("ImageWidth", 0f, 8192f, 0f), ("ImageHeight", 0f, 8192f, 0f) })
+                ("ImageWidth", 0f, 8192f, 8192f), ("ImageHeight", 0f, 8192f, 8192f) }) // the whole image
             {
                 var sl = Add<slidersettingscript>(win, n);
                 sl.sliderMinValue = sl.minValue = min; sl.sliderMaxValue = sl.maxValue = max; sl.defValue = def;
@@ -240,16 +240,7 @@ namespace Player
             map.singlePlayerPrefab = playerPrefab;
             map.mapClass.map.defmapID = "default";
             map.mapClass.map.mapName = "The Long Drive";
-            var ts = PrefabChild(defaultMap, "TerrainSettings").AddComponent<terrainGenSettings>();
-            TerrainNoises(ts);
-            map.terrainGenSettings = new List<terrainGenSettings> { ts };
-            var tg = PrefabChild(defaultMap, "Terrain").AddComponent<terrainGenScript>();
-            tg.setting = ts; tg.terrainName = "Terrain"; tg.tileSize = 500f; tg.resolution = 17; tg.drawDistance = 1000f;
-            tg.hasCollider = tg.roadAffectsThis = tg.poiAffectsThis = true;
-            map.terrainGen = new List<terrainGenScript> { tg };
-            var start = PrefabChild(defaultMap, "PlayerStart").transform;
-            map.singlePlayerStart = start;
-            map.startAlign = new List<Transform> { start };
+            MapTerrain(defaultMap, map);
             map.roadGens = new List<roadGenScript> { PrefabChild(defaultMap, "Roads").AddComponent<roadGenScript>() };
             map.poiGens = new List<poiGenScript> { PrefabChild(defaultMap, "Pois").AddComponent<poiGenScript>() };
             var dg = PrefabChild(defaultMap, "Dungeon").AddComponent<dungeonGeneratorScript>();
@@ -278,6 +269,7 @@ namespace Player
             var im = PrefabChild(imageMap, "MapSettings").AddComponent<mapSettingScript>();
             im.singlePlayerPrefab = playerPrefab;
             im.imageMapLoad = PrefabChild(imageMap, "ImageLoad").AddComponent<imageMapLoadScript>();
+            MapTerrain(imageMap, im); // the terrain's height and biome read the image (terrainGenSettings.Height, Biome)
             FillTree(imageMap);
             PlayerDisplays(playerPrefab.GetComponent<fpscontroller>());
             FillTree(playerPrefab);
@@ -292,6 +284,21 @@ namespace Player
             Devices();
             SurvivalPrefabs();
             Creatures(defaultMap, playerPrefab);
+        }
+
+        // A map's terrain (tiles of 500 m, drawn 1 km around the player) and the player's start, set on the terrain.
+        static void MapTerrain(GameObject mapPrefab, mapSettingScript map)
+        {
+            var ts = PrefabChild(mapPrefab, "TerrainSettings").AddComponent<terrainGenSettings>();
+            TerrainNoises(ts);
+            map.terrainGenSettings = new List<terrainGenSettings> { ts };
+            var tg = PrefabChild(mapPrefab, "Terrain").AddComponent<terrainGenScript>();
+            tg.setting = ts; tg.terrainName = "Terrain"; tg.tileSize = 500f; tg.resolution = 17; tg.drawDistance = 1000f;
+            tg.hasCollider = tg.roadAffectsThis = tg.poiAffectsThis = true;
+            map.terrainGen = new List<terrainGenScript> { tg };
+            var start = PrefabChild(mapPrefab, "PlayerStart").transform;
+            map.singlePlayerStart = start;
+            map.startAlign = new List<Transform> { start };
         }
 
         // The terrain's shape: one layer of rolling hills (two noises, 2 km and 300 m across); four biome noises (the
