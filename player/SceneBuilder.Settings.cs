@@ -26,6 +26,18 @@ namespace Player
             lang.menu = Child(st.menu.gameObject, "Language").AddComponent<TMP_Dropdown>();
             lang.menu.onValueChanged.AddPersistentListener(lang, nameof(ls.SelectedLanguage));
 
+            // the settings' defaults, the toggles' and defS's alike: graphics on but the fps limit, depth of field and
+            // antialiasing; autosave, help texts and crosshair on; no head bob, no wheel (its axes Joy1-5)
+            foreach (int i in new[] { 1, 2, 3, 4, 6, 7, 8, 9, 11, 12, 13, 14, 15 }) st.tabGraphics.toggles[i].def = true;
+            foreach (int i in new[] { 0, 5, 6 }) st.tabMisc.toggles[i].def = true;
+            st.defS = new settingsscript.setting
+            {
+                BVsync = true, BEnableShadows = true, BMirrors = true, BPostProcessing = true, BEnableSunGlassesEffects = true,
+                BReflection = true, BGrass = true, BSmoke = true, BFog = true, BFarTerrain = true, BHeatHaze = true, BCloudShadow = true,
+                BSkyObjs = true, BAutoSave = true, BHelp = true, BCrosshair = true,
+                CSSteer = "Joy1", CSGas = "Joy2", CSBrake = "Joy3", CSClutch = "Joy4", CSHandBrake = "Joy5",
+            };
+
             // dropdowns: (type, option words, default); resolution, fullscreen and display change the resolution
             var w = new System.Func<ls.w[], int[]>(a => a.Select(x => (int)x).ToArray());
             Options(st.tabGraphics.dropdrops[0], dropdownsetting.dropdowntype.resolution, null, 0).forceChangeRes = true;
@@ -38,8 +50,8 @@ namespace Player
             Options(st.tabMisc.dropdrops[2], 0, w(new[] { ls.w.none, ls.w.physLockGloveRacks, ls.w.physLockTrunk, ls.w.physLockPassenger }), 0);
             Options(st.tabMisc.dropdrops[3], 0, w(new[] { ls.w.off, ls.w.anaglyph, ls.w.sbsLR, ls.w.sbsRL, ls.w.depthR }), 0); // S3D m3DType
 
-            // the outfit editor: hue, brightness and saturation sliders (0-100), player model and character dropdowns,
-            // the segment button prefab (label, on/off toggle) that UpdButtons copies once per segment
+            // the outfit editor: hue, brightness and saturation sliders (0-100), the player model (off, hidden in first person,
+            // on) and character dropdowns, the segment button prefab (label, on/off toggle) that UpdButtons copies per segment
             var panel = sp.gameObject;
             var sliders = new[] { "Color", "Brightness", "Saturation" }.Select(n =>
             {
@@ -49,7 +61,7 @@ namespace Player
                 return sl;
             }).ToArray();
             (sp.ColorSlider, sp.BrightnessSlider, sp.SaturationSlider) = (sliders[0], sliders[1], sliders[2]);
-            sp.dropdownPlayerModel = Options(Add<dropdownsetting>(panel, "PlayerModel"), 0, w(new[] { ls.w.playermodelDisableInFps, ls.w.on }), 0);
+            sp.dropdownPlayerModel = Options(Add<dropdownsetting>(panel, "PlayerModel"), 0, w(new[] { ls.w.off, ls.w.playermodelDisableInFps, ls.w.on }), 1);
             sp.dropdownCharacter = Add<dropdownsetting>(panel, "Character");
             sp.dropdownCharacter.dtype = dropdownsetting.dropdowntype.strings;
             sp.dropdownCharacter.stringWords = new[] { "Man", "Woman" };
