@@ -97,11 +97,11 @@ namespace Player
         }
 
         // The main scene's numbers that driving, the map view and sleeping read: top speed, engine temperatures and consumption, the
-        // wheel hubs' sizes (mainscript.kerekagyTypes: car, bus, bike); hold V 1 s to fall asleep, sleep 10 s with the
-        // day's clock and the survival needs going 30 times as fast, then wait 10 s before the next sleep.
+        // wheel hubs' sizes (mainscript.kerekagyTypes: car, bus, bike); hold V 1 s to fall asleep, sleep 10 s while 10 minutes
+        // of the day pass (the clock and the survival needs 60 times as fast), then wait 10 s before the next sleep.
         static void MainNumbers(mainscript m)
         {
-            m.sleepGain = 1f; m.sleepRealTime = 5f; m.sleepModifierDef = 30f; m.minTimeBeforeSleep = 10f;
+            m.sleepGain = 1f; m.sleepRealTime = 5f; m.sleepTimeInGame = 600f; m.minTimeBeforeSleep = 10f;
             // the map view (M, seated): the camera rises in 0.5 s to 30-300 m (scroll) over the car, looking down
             m.mapCamViewTimeAdd = 2f; m.mapCamViewMinHeight = 30f; m.mapCamViewMaxHeight = 300f; m.mapCamViewChange = 0.1f;
             m.mapCamViewMinLean = 10f; m.mapCamViewMaxLean = 100f; m.mapCamViewMinLeanSpeed = 5f; m.mapCamViewMaxLeanSpeed = 50f;

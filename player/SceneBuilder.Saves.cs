@@ -110,6 +110,12 @@ namespace Player
             return t;
         }
 
+        // Autosave (on by default in the settings): every 5 minutes, once the player has stood 5 s where a save may be made.
+        static void AutoSave(mainscript m)
+        {
+            m.autoSaveInterval = 300f; m.canAutosaveTime = 5f;
+        }
+
         // How far from the player items are placed from the save, frozen, unfrozen and put away into it (within the
         // terrain's 1 km draw distance).
         static void ItemStreaming(itemPlaceRemoveScript ip)

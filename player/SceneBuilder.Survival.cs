@@ -1,5 +1,6 @@
 // Stand-in for Unity's scene file: what survival, the body's noises and dying reach. The survival needs' inspector
-// numbers, the turd and the player's ragdoll as itemdatabase's saved items, the sounds soundMainScript plays.
+// numbers, the player's own (drinking, ladders, the target marker, explosions), the turd and the player's ragdoll as
+// itemdatabase's saved items, the sounds soundMainScript plays, the HUD's survival bars and inventory slots.
 using UnityEngine;
 
 namespace Player
@@ -21,6 +22,13 @@ namespace Player
             sv.waterDamage = 2f; sv.foodDamage = 1f; sv.delaySpeed = 1f; sv.sleepModifier = 1f;
             sv.blood.F.maxC = sv.maxHp;
             fps.piss.noAngle = true; fps.piss.radius = 1f; // pours while P is held: 0.08 l/s (tankcapscript.FStart: flowA from radius)
+            sv.carFluidsDamage = 50f; // hp per litre of fuel or oil drunk
+            fps.drinkModifier = 1f; fps.inventorySwapGain = 2f; fps.seatPushForce = 500f; fps.FladderSpeed = 2f;
+            fps.targetLayer = NotPlayer; // T: the target marker on what the player looks at
+            // explosions reach the player through his body's colliders: deaf for a while (back in 20 s), dead from 30 up
+            foreach (var c in fps.C) c.gameObject.AddComponent<fpscontrollerholder>().player = fps;
+            fps.minForceToDieFromExplosion = 30f; fps.hearLossModifier = 0.02f; fps.hearRegen = 0.05f;
+            fps.earRingingGain = 1f; fps.earRingingRegen = 0.1f;
             fps.fartBurpRatio = 0.5f; fps.fartShitRatio = 0.5f;
             fps.minFartVolume = fps.minBurpVolume = 0.5f; fps.maxFartVolume = fps.maxBurpVolume = 1f;
             fps.minFartPitch = fps.minBurpPitch = 0.8f; fps.maxFartPitch = fps.maxBurpPitch = 1.2f;
@@ -59,6 +67,27 @@ namespace Player
             for (int i = 0; i < 3; i++)
                 sounds.clips[i] = new soundMainScript.audios { clips = new[] { AudioClip.Create(((soundenum)i).ToString(), 22050, 1, 44100, false) } };
             main.woundHealTime = 30f;
+            // the survival bars from 0 to the player's maximums (the bladder's 2 l); the four inventory slots shown for 2 s
+            // after a change, the selected one white
+            var menu = root.GetComponentInChildren<menuhandler>(true);
+            var sv = playerPrefab.GetComponent<survivalscript>();
+            (menu.SHp, menu.SFood, menu.SWater, menu.SShit, menu.SPiss) = (Bar(menu, "SHp", sv.maxHp), Bar(menu, "SFood", sv.maxFood),
+                Bar(menu, "SWater", sv.maxWater), Bar(menu, "SShit", sv.maxShit), Bar(menu, "SPiss", sv.player.bladder.F.maxC));
+            main.InventoryTime = 2f;
+            main.InvSelected = Color.white; main.InvUnSelected = new Color(0.5f, 0.5f, 0.5f, 0.5f);
+            menu.GInventory = Child(menu.gameObject, "GInventory");
+            for (int i = 0; i < 4; i++)
+            {
+                var slot = Child(menu.GInventory, "Slot" + i);
+                menu.inventory.Add(new menuhandler.InvImg { B = Add<UnityEngine.UI.Image>(slot, "B"), F = Add<UnityEngine.UI.Image>(slot, "F") });
+            }
+        }
+
+        static UnityEngine.UI.Slider Bar(menuhandler menu, string name, float max)
+        {
+            var s = Add<UnityEngine.UI.Slider>(menu.gameObject, name);
+            s.maxValue = max;
+            return s;
         }
     }
 }

@@ -91,6 +91,7 @@ namespace Player
             CargoLayers(main);
             WorkshopNumbers(main);
             SurvivalScene(main);
+            AutoSave(main);
             main.customRadio = Add<custommusicscript>(root);
             main.sandStormSpawn = Add<sandStormSpawnScript>(root);
             main.sandStormSpawn.minTime = 600f; main.sandStormSpawn.maxTime = 1800f; main.sandStormSpawn.radius = 500f;
@@ -329,7 +330,8 @@ namespace Player
             fps.humStimul = Add<stimulscript>(p, "Hum");
             fps.humStimul.sound = true;
             fps.humStimul.stimuls.Add(new stimul(Vector3.zero, stimulType.threat, 0f));
-            fps.outfit = Outfit(p);
+            fps.CharacterRoot = Child(p, "CharacterRoot").transform; // the model that fpscontroller shows or hides
+            fps.outfit = Outfit(fps.CharacterRoot.gameObject);
             Parts(fps, "grounded", "canwalljump", "canwalljump2", "interiorsens", "pointKefe", "playerm", "mass", "stepScript", "ppc",
                 "anim", "playercamsub", "chelptext", "wearedRenderer", "meleeWeaponHandle", "ragdolPos", "screenshot", "depthscreenshot");
             Parts(fps.pointKefe, "slide");

@@ -28,4 +28,51 @@ public class SceneNumbersTests : GameTest
         Assert.InRange(Ground(50f), 750f, 950f);
         Assert.InRange(mainscript.s.player.transform.position.y, 450f, 550f);
     }
+
+    // Autosave waits its interval: nothing is saved in the first seconds of play; once that long has passed, it saves.
+    [Fact]
+    public void AutosaveWaitsItsInterval()
+    {
+        NewGame();
+        Engine.Frames(500);
+        string saves = Path.Combine(Home, "Documents", "TheLongDrive", "Saves");
+        Assert.False(Directory.Exists(saves) && Directory.GetFiles(saves, "*autosave*").Length > 0);
+        mainscript.s.lastSaved -= mainscript.s.autoSaveInterval; // as if the interval had passed
+        Engine.Frames(3);
+        Assert.NotEmpty(Directory.GetFiles(saves, "*autosave*"));
+    }
+
+    // The target key puts the marker where the player looks: on the ground before him. (T, its default, also opens the
+    // multiplayer window, which takes the keys: the target gets Y as its second key in the controls tab.)
+    [Fact]
+    public void TheTargetMarkerLandsOnTheGround()
+    {
+        Player.SceneBuilder.Register();
+        Engine.Frames(3);
+        OpenSettings(1).keys[(int)inputscript.IN.target].buttons[1].OnPointerClick(null);
+        Input.Hold(KeyCode.Y);
+        Engine.Frames(1);
+        settingsscript.s.PBack();
+        var player = NewGame();
+        Look("Mouse Y", -30f);
+        Key(KeyCode.Y);
+        var at = player.currentTarget.transform.position;
+        Assert.True(Physics.Raycast(at + Vector3.up * 50f, Vector3.down, out var ground, 100f));
+        Assert.InRange(at.y - ground.point.y, -0.01f, 0.01f);
+        Assert.InRange(Vector3.Distance(at, player.Cam.transform.position), 1f, 10f);
+    }
+
+    // V held: the player falls asleep; the 10 s of sleep pass 10 minutes of the day's clock.
+    [Fact]
+    public void SleepAdvancesTheClock()
+    {
+        NewGame();
+        var day = napszakvaltakozas.s;
+        float before = day.tekeres;
+        Key(KeyCode.V, 60);
+        Assert.True(mainscript.s.sleeping);
+        Engine.Frames(550);
+        Assert.False(mainscript.s.sleeping);
+        Assert.InRange(day.tekeres - before, 550f, 650f);
+    }
 }
