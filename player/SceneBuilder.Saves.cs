@@ -107,6 +107,7 @@ namespace Player
             t.car = car.GetComponent<carscript>();
             t.RB = car.GetComponent<Rigidbody>();
             t.usables = car.GetComponentsInChildren<usablescript>(true);
+            t.seats = car.GetComponentsInChildren<seatscript>(true); // a save and the other players find the seat by its index
             return t;
         }
 

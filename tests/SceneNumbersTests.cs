@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -74,5 +75,68 @@ public class SceneNumbersTests : GameTest
         Engine.Frames(550);
         Assert.False(mainscript.s.sleeping);
         Assert.InRange(day.tekeres - before, 550f, 650f);
+    }
+
+    // Sitting in the start car: saved so, the loaded game puts the player back in its seat.
+    [Fact]
+    public void AGameSavedSeatedLoadsSeated()
+    {
+        var player = NewGame();
+        Key(KeyCode.W, 130); // to the car, 10 m ahead
+        Engine.Frames(50);
+        Key(KeyCode.E);
+        Assert.True(player.Bsitting);
+        Key(KeyCode.Escape);
+        menuhandler.s.PressedSaveLoad();
+        menuhandler.s.saveScreen.InputFieldSaveName.text = "seated";
+        Engine.Frames(1);
+        menuhandler.s.saveScreen.PressedSave();
+        menuhandler.s.saveScreen.PressedBack();
+        menuhandler.s.PressedMainMenu();
+        Engine.Frames(3);
+        menuhandler.s.PressedSaveLoad();
+        menuhandler.s.saveScreen.SelectSlot(0);
+        menuhandler.s.saveScreen.PressedLoad();
+        Engine.Frames(30);
+        Assert.True(mainscript.s.player.Bsitting);
+        Assert.NotNull(mainscript.s.player.seat.Car);
+    }
+
+    // Two players on this machine, each a start of the player program: the host sits in his car and opens a lobby; the
+    // guest joins it and sees the host's figure in that car (under the car), not standing where he got in.
+    [Fact]
+    public void AGuestSeesTheHostSeatedInTheCar()
+    {
+        Process Start(string name, string id)
+        {
+            var psi = new ProcessStartInfo("dotnet", Path.ChangeExtension(typeof(Player.SceneBuilder).Assembly.Location, ".dll"))
+                { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            psi.Environment["HOME"] = Directory.CreateDirectory(Path.Combine(Home, name)).FullName;
+            psi.Environment["TLD_STEAM_DIR"] = Path.Combine(Home, "steam");
+            (psi.Environment["TLD_STEAM_ID"], psi.Environment["TLD_STEAM_NAME"]) = (id, name);
+            var p = Process.Start(psi);
+            p.ErrorDataReceived += (_, _) => { };
+            p.BeginErrorReadLine();
+            return p;
+        }
+        string Do(Process p, params string[] commands) // each command's output, up to its "ok"
+        {
+            string last = "";
+            foreach (var c in commands)
+            {
+                p.StandardInput.WriteLine(c);
+                last = "";
+                for (string l; (l = p.StandardOutput.ReadLine()) != null && l != "ok" && !l.StartsWith("error");) last += l + "\n";
+            }
+            return last;
+        }
+        using Process host = Start("Host", "76561190000000001"), guest = Start("Guest", "76561190000000002");
+        Do(host, "set menuhandler.IF_Seed 12345", "press menuhandler.PressedStart", "frames 30", "key W 130", "frames 50",
+            "key E", "frames 5", "press menuhandler.PressedMultiplayerInGame", "press SteamP2PMenuHandlerScript.buttonCreate", "frames 5");
+        Do(guest, "key T", "frames 2", "press SteamP2PMenuHandlerScript.lobbyButtons[0]", "press SteamP2PMenuHandlerScript.lobbyButtons[0]");
+        for (int i = 0; i < 6; i++) { Do(guest, "frames 10"); Do(host, "frames 10"); }
+        string seen = Do(guest, "show MPPlayer(Clone)");
+        Do(host, "quit"); Do(guest, "quit");
+        Assert.Matches(@"^gcar\w+\(Clone\)/MPPlayer\(Clone\):", seen);
     }
 }
