@@ -39,7 +39,7 @@ public class WorldJobTests : GameTest
         Assert.Equal(n.temp, mainscript.s.player.survival.temp);
     }
 
-    // The spawner's storm appears 500 m from the player, drifts with its wind, and a saved game brings it back there.
+    // The spawner's storm appears 500 m from the player, drifts with its wind, and a saved game brings it back there, as old.
     [Fact]
     public void ASandstormDriftsAndComesBackWithTheSavedGame()
     {
@@ -58,7 +58,7 @@ public class WorldJobTests : GameTest
         menuhandler.s.PressedSaveLoad();
         save.InputFieldSaveName.text = "storm";
         Engine.Frames(1);
-        var at = storm.transform.position;
+        var (at, age) = (storm.transform.position, storm.time);
         save.PressedSave();
         save.PressedBack();
         menuhandler.s.PressedMainMenu();
@@ -70,7 +70,8 @@ public class WorldJobTests : GameTest
         Engine.Frames(30);
 
         var back = Assert.Single(Object.FindObjectsOfType<sandstormscript>());
-        Assert.InRange((back.transform.position - back.windDir * back.speed * back.time - at).magnitude, 0f, 0.01f);
+        Assert.InRange(back.time - age, 0f, 1f); // as old as it was: no second fade-in
+        Assert.InRange((back.transform.position - back.windDir * back.speed * (back.time - age) - at).magnitude, 0f, 0.01f);
     }
 
     // F6 writes a 4096 px wide 360° JPG into Screenshots; F7 shows the live 360 view.

@@ -1,12 +1,13 @@
 using UnityEngine;
 
-// A sandstorm in the world: which of itemdatabase.storms it is and where it is (global position).
+// A sandstorm in the world: which of itemdatabase.storms it is, where it is (global position) and how old.
 // savedatascript instantiates storms[prefabid] and calls Load on the new storm.
 [System.Serializable]
 public class save_sandstorm
 {
     public int prefabid;
     public posRotd transform;
+    public float time;
 
     public save_sandstorm() { }
 
@@ -19,12 +20,14 @@ public class save_sandstorm
     {
         prefabid = PrefabId(_storm);
         transform = new posRotd(mainscript.GlobalFromUnityPos(_storm.transform.position), _storm.transform.eulerAngles);
+        time = _storm.time;
     }
 
     public void Load(sandstormscript _storm)
     {
         _storm.transform.position = mainscript.UnityPosFromGlobal(transform.pos);
         _storm.transform.rotation = Quaternion.Euler(transform.rot.Load());
+        _storm.time = time;
     }
 
     // The storm prefab this storm was made from, found by name (an instance is named after its prefab,
