@@ -2,6 +2,7 @@
 // itemdatabase has no computer) and the music box (itemdatabase's, from its own spawner, as the loot), built from the
 // project's classes with the parts their code reaches.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -32,8 +33,8 @@ namespace Player
             m.rots = new musicboxscript.rot[0];
             m.readFromFile = true;
             m.sensModifier = 0.05f; m.pauseTime = 0.5f; m.volume = 1f;
-            m.clip = AudioClip.Create("MusicBoxNote", 22050, 1, 44100, false);
-            m.defprogram = new List<string> { "/ Boci, boci tarka", "C41 E41 C41 E41 G42 G42", "C41 E41 C41 E41 G42 G42",
+            m.clip = Tone("MusicBoxNote");
+            m.defprogram = new List<string> { "C41 E41 C41 E41 G42 G42", "C41 E41 C41 E41 G42 G42",
                 "C51 B41 A41 G41 F42 A42", "G41 F41 E41 D41 C42 C42" };
             FillTree(g);
         }
@@ -62,8 +63,17 @@ namespace Player
             c.ScreenText = PrefabChild(canv, "Text").AddComponent<Text>();
             c.Cursor = PrefabChild(canv, "Cursor");
             c.CursorRect = c.Cursor.AddComponent<RectTransform>();
-            c.musicVolume = 1f;
+            c.musicVolume = 1f; c.musicClip = Tone("ComputerNote"); // its music mode plays the clip at each note's pitch
+            d.ON = true; // the monitor's own switch is on: it shows what the computer sends it
             FillTree(g);
+        }
+
+        // A note's sound: a second of middle C (pitch 1, which the players raise or lower to each note).
+        static AudioClip Tone(string name)
+        {
+            var clip = AudioClip.Create(name, 44100, 1, 44100, false);
+            clip.SetData(Enumerable.Range(0, 44100).Select(i => Mathf.Sin(2f * Mathf.PI * 261.63f * i / 44100f) * 0.5f).ToArray(), 0);
+            return clip;
         }
     }
 }
