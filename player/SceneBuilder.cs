@@ -63,7 +63,6 @@ namespace Player
             hands.RH = Add<handControllerInputScript>(hands.gameObject, "RH");
             hands.vrLH.input = hands.LH;
             hands.vrRH.input = hands.RH;
-            Add<thumbleweedMain>(root);
             Add<reflectionMainScript>(root);
             new GameObject("CustomSpace"); // the particle systems' simulation space, found by name
             Add<kaposztaleves>(menu.gameObject, "Console");
@@ -172,14 +171,23 @@ namespace Player
         }
 
         // Day and night: a 30-minute day, 10-minute night, 2-minute dawn and dusk; the per-biome colours and values
-        // (desert, snow, green: napszakvaltakozas.LerpColor/LerpFloat read three) left blank.
+        // (desert, snow, green: napszakvaltakozas.LerpColor/LerpFloat read three), blank but for the sky's and fog's colours,
+        // the fog's density and the ambience's volumes (each biome's day and night sound, looping, heard in its own time).
         static void DayNight(napszakvaltakozas n)
         {
             n.DayAmbientSound = Many<AudioSource>(n.gameObject, "DayAmbient", 3);
             n.NightAmbientSound = Many<AudioSource>(n.gameObject, "NightAmbient", 3);
+            foreach (var a in n.DayAmbientSound.Concat(n.NightAmbientSound)) { a.clip = AudioClip.Create(a.name, 44100, 1, 44100, false); a.loop = true; }
             n.minute = true; n.daytime = 30f; n.nighttime = 10f; n.reggelTime = 2f; n.esteTime = 2f;
             foreach (var f in typeof(napszakvaltakozas).GetFields())
                 if (f.FieldType == typeof(Color[]) || f.FieldType == typeof(float[])) f.SetValue(n, Array.CreateInstance(f.FieldType.GetElementType(), 3));
+            Color night = new Color(0.04f, 0.04f, 0.06f);
+            n.skyColors = new[] { new Color(0.75f, 0.65f, 0.5f), new Color(0.7f, 0.8f, 0.9f), new Color(0.5f, 0.7f, 1f) };
+            n.daySkyGroundColors = new[] { new Color(0.6f, 0.5f, 0.35f), new Color(0.85f, 0.85f, 0.9f), new Color(0.35f, 0.45f, 0.3f) };
+            n.dayFogColors = new[] { new Color(0.8f, 0.72f, 0.55f), new Color(0.85f, 0.88f, 0.92f), new Color(0.6f, 0.7f, 0.8f) };
+            n.nightSkyGroundColors = n.nightFogColors = new[] { night, night, night };
+            n.fogDensityDays = new[] { 0.0008f, 0.002f, 0.001f }; n.fogDensityNights = new[] { 0.0015f, 0.003f, 0.002f };
+            n.dayAmbientSoundVolumeDay = n.nightAmbientSoundVolumeNight = new[] { 1f, 1f, 1f };
         }
 
         // Objects the game keeps across scene loads (DontDestroyOnLoad in their own Awake).
@@ -303,15 +311,21 @@ namespace Player
         }
 
         // The terrain's shape: one layer of rolling hills (two noises, 2 km and 300 m across); four biome noises (the
-        // colour channels terrainGenSettings.Biome reads), 5 km across; snow from 250 m up.
+        // colour channels terrainGenSettings.Biome reads), 3 to 6 km across; snow from 250 m up.
         static void TerrainNoises(terrainGenSettings ts)
         {
             terrainGenSettings.noiseSetting N(float freq, float ampl, int octaves = 2) => new terrainGenSettings.noiseSetting
                 { freq = freq, ampl = ampl, octaves = octaves, lacunarity = 2f, persistence = 0.5f, coverage = 0f, transition = 1f };
             ts.snowMinHeight = 250d; ts.snowMaxHeight = 400d;
             ts.terrainNoises = new[] { new terrainGenSettings.Noises { noises = new[] { N(2000f, 120f), N(300f, 12f) } } };
-            ts.biomeNoises = new terrainGenSettings.Noises[4];
-            for (int i = 0; i < 4; i++) ts.biomeNoises[i] = new terrainGenSettings.Noises { noises = new[] { N(5000f, 1f, 1) } };
+            // each channel its own noise: desert (r) on about 45% of the land, g and a likewise, snow (b) on about 15%
+            terrainGenSettings.Noises B(float freq, float coverage)
+            {
+                var b = N(freq, 1f, 0);
+                b.coverage = coverage; b.transition = 0.1f;
+                return new terrainGenSettings.Noises { noises = new[] { b } };
+            }
+            ts.biomeNoises = new[] { B(5000f, 0.4f), B(4000f, 0.4f), B(6000f, 0.2f), B(3000f, 0.4f) };
         }
 
         // The player's parts that fpscontroller and survivalscript reach: blood, bladder and its cap, the drinking cap,
