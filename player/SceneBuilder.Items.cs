@@ -134,6 +134,7 @@ namespace Player
             r.Cylinder = PrefabChild(g, "Cylinder").transform;
             r.Axis = Vector3.forward; r.angle = 60f; r.duration = 0.1f;
             r.Bullets = new GameObject[6];
+            r.bullets = new bool[6]; // serialized with the chambers, so a weapon message before Start finds six (Start refills it)
             for (int i = 0; i < 6; i++)
             {
                 r.Bullets[i] = PrefabChild(r.Cylinder.gameObject, "Chamber" + i);
