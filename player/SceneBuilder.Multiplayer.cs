@@ -70,6 +70,10 @@ namespace Player
             m.SSize.onValueChanged.AddListener(_ => m.ChangedSize());
             m.TextVoiceChat = Btn(set, "VoiceChatType", null, m.ChangedVoiceChatType).gameObject.AddComponent<TextMeshProUGUI>();
             m.micNameText = Label(set, "Microphone");
+            Btn(set, "MicrophonePrevious", "<", () => m.APressedMicrophoneStep(false));
+            Btn(set, "MicrophoneNext", ">", () => m.APressedMicrophoneStep(true));
+            Btn(set, "MicrophoneRestart", "Microphone", m.APressedVoiceChat);
+            Btn(set, "ClearDebug", "Clear", m.APressedClear);
             m.textDataIn = Label(set, "DataIn");
             m.textDataOut = Label(set, "DataOut");
 
