@@ -172,4 +172,29 @@ public class SteamTests : GameTest
         Turn(guest, 1);
         Assert.True(guest.hood.isConnected && guest.hood.hasCorrectPassword);
     }
+
+    // The voice chat toggle in the multiplayer settings: off, holding the voice key sends no voice; on, it does.
+    [Fact]
+    public void WithVoiceChatOffHoldingTheVoiceKeySendsNoVoice()
+    {
+        Turn(host);
+        host.menu.APressedCreate();
+        Turn(host, 1);
+        FindAndJoin();
+        Turn(guest, 1);
+        Turn(host, 1);
+        Turn(guest, 1);
+        host.hood.debugSentMessages = 2; // the host's chat lists what it sends
+        void Voice(bool on)
+        {
+            host.menu.TVoiceChat.isOn = on;
+            host.menu.ChangedVoiceChat();
+            mainScript2.s.inp.voiceChat = mainScript2.s.inp.voiceChatDown = true; // N held
+            Turn(host, 60);
+        }
+        Voice(false);
+        Assert.DoesNotContain("Sent voiceChat", host.menu.console.text);
+        Voice(true);
+        Assert.Contains("Sent voiceChat", host.menu.console.text);
+    }
 }

@@ -793,10 +793,10 @@ public class SteamP2PMenuHandlerScript : MonoBehaviour {
         settings.BAutoShow = false;
         settings.BAutoHide = false;
         settings.BShowNames = true;
-        SSize.value = 0.5f;
         settings.FSize = 0.5f;
         settings.BVoiceChat = true;
         settings.voiceChat = voiceChatSetting.pushToTalk;
+        SSize.value = 0.5f;
         UpdVoiceChatText();
     }
 

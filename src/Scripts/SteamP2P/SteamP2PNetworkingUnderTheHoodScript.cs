@@ -466,7 +466,7 @@ namespace DorbeTix
 
 		public bool VoiceChatEnabled()
 		{
-			return networkingScript.Menu().settings.voiceChat == SteamP2PMenuHandlerScript.voiceChatSetting.continous || (networkingScript.Menu().settings.voiceChat == SteamP2PMenuHandlerScript.voiceChatSetting.pushToTalk && holdingVoiceChat) || (networkingScript.Menu().settings.voiceChat == SteamP2PMenuHandlerScript.voiceChatSetting.toggle && toggleVoiceChatActive);
+			return networkingScript.Menu().settings.BVoiceChat && (networkingScript.Menu().settings.voiceChat == SteamP2PMenuHandlerScript.voiceChatSetting.continous || (networkingScript.Menu().settings.voiceChat == SteamP2PMenuHandlerScript.voiceChatSetting.pushToTalk && holdingVoiceChat) || (networkingScript.Menu().settings.voiceChat == SteamP2PMenuHandlerScript.voiceChatSetting.toggle && toggleVoiceChatActive));
 		}
 
 		public void VoiceChat()
