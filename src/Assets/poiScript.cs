@@ -117,5 +117,7 @@ public class poiScript : MonoBehaviour
     {
         foreach (newRandomStuffSpawnScript componentsInChild in GetComponentsInChildren<newRandomStuffSpawnScript>(includeInactive: true))
             componentsInChild.Spawn();
+        foreach (undergroundSpawnScript underground in GetComponentsInChildren<undergroundSpawnScript>(includeInactive: true))
+            underground.Spawn();
     }
 }
