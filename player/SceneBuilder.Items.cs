@@ -167,7 +167,7 @@ namespace Player
             m.Particles = Ps("Particle", System.Enum.GetNames(typeof(mainscript.particle)).Length);
             m.FoodParticles = Ps("FoodParticle", System.Enum.GetNames(typeof(mainscript.foodParticleType)).Length);
             m.ShootDecals = new GameObject[6];
-            for (int i = 0; i < 6; i++) m.ShootDecals[i] = bulletHoles[i] ??= Engine.NewPrefab("BulletHole" + i);
+            for (int i = 0; i < 6; i++) m.ShootDecals[i] = bulletHoles[i] = bulletHoles[i] != null ? bulletHoles[i] : Engine.NewPrefab("BulletHole" + i); // made again after an engine reset
             m.tankLayer = NotPlayer; m.defTankRadius = 0.3f; // the caps near the look point that a held can pours into
             m.pourSpeed = 1f; m.minPourSpeedSound = 0f; m.maxPourSpeedSound = 1f; m.jouleToHp = 0.1f;
             m.fluids = System.Array.ConvertAll(System.Enum.GetNames(typeof(mainscript.fluidenum)), n => new mainscript.fluidtype
