@@ -1,6 +1,7 @@
-// Stand-in for Unity's scene file, the loose items' part: a few of itemdatabase's item prefabs built from the project's
-// classes with the components their code looks up, and the start house's loot spawners (newRandomStuffSpawnScript, as a
-// POI prefab holds them) that poiScript.ItemSpawn runs, so the game's own spawn places them near the start.
+// Stand-in for Unity's scene file, the loose items' part: itemdatabase's item prefabs built from the project's classes
+// with the components their code looks up (food, drink, fuel, guns and their ammo, cigarettes, a hook), the player's
+// hands and mouth, and the start house's loot spawners (newRandomStuffSpawnScript, as a POI prefab holds them, with one
+// or several weighted entries) that poiScript.ItemSpawn runs, so the game's own spawn places them near the start.
 using UnityEngine;
 
 namespace Player
@@ -20,6 +21,9 @@ namespace Player
             Loot(house, "gascan", new Vector3(0f, 0.2f, -1.2f));
             foreach (var car in house.GetComponent<poiScript>().fixedSpawn.GetComponent<fixedSpawnScript>().startCars) FuelCap(car);
             foreach (var g in dbPrefabs.Values) if (g.GetComponent<carscript>() != null) FuelCap(g);
+            Beer(); BBGun(); Geppityu(); Cigarettes(); Attachable();
+            Tools();
+            WorldItems(house);
         }
 
         // The player's hold on a picked-up item: the hold point 1 m before the eyes, which the item is pulled to
@@ -36,13 +40,16 @@ namespace Player
             fps.minWeight = 1f; fps.maxWeight = 60f;
             fps.throwForceGain = 1f; fps.minThrowForce = 0.2f; fps.maxThrowForce = 1f; fps.throwForceM = 2f;
             fps.objMoveSens = fps.objRotSens = 1f;
-            // drinking (LMB with a bottle or can in hand, at no cap) pours into the bladder through the mouth's cap
+            // drinking (LMB with a bottle or can in hand, at no cap) pours into the bladder through the mouth's cap, its
+            // water into the body: a third of a litre a second
             fps.drink.Tank = fps.bladder;
+            fps.drink.radius = 1f; fps.drink.valve = 1f; fps.drinkModifier = 4f;
             fps.bladder.F = Fluids(2f);
         }
 
-        // A loose item: a Rigidbody, a box collider, the save record with its itemdatabase id, the pickup handle.
-        static GameObject Item(string name, Vector3 size, float mass)
+        // A loose item: a Rigidbody, a box collider, the save record with its itemdatabase id, the pickup handle (none
+        // on what is too big to carry).
+        static GameObject Item(string name, Vector3 size, float mass, bool carried = true)
         {
             var g = Engine.NewPrefab(name);
             var rb = g.AddComponent<Rigidbody>();
@@ -51,9 +58,12 @@ namespace Player
             var t = g.AddComponent<tosaveitemscript>();
             t.id = (int)System.Enum.Parse(typeof(itemdatabase.i), name);
             t.RB = rb;
-            var p = g.AddComponent<pickupable>();
-            p.RB = rb;
-            p.disableThisWhenStored = g;
+            if (carried)
+            {
+                var p = g.AddComponent<pickupable>();
+                p.RB = rb;
+                p.disableThisWhenStored = g;
+            }
             dbPrefabs[typeof(itemdatabase).GetField("g" + name)] = g;
             return g;
         }
@@ -112,23 +122,8 @@ namespace Player
         static void Revolver()
         {
             var g = Item("magnum", new Vector3(0.05f, 0.15f, 0.3f), 1.2f);
-            var w = g.AddComponent<weaponscript>();
-            var ammo = g.AddComponent<ammoscript>();
-            ammo.tipus = mainscript.ammoType.magnum; ammo.max = 6f; ammo.w = w;
-            w.ammo = ammo;
-            w.P = g.GetComponent<pickupable>();
-            w.S = PrefabChild(g, "Muzzle").transform;
-            w.S.localPosition = new Vector3(0f, 0.05f, 0.2f);
-            w.LM = NotPlayer;
+            var w = Gun(g, mainscript.ammoType.magnum, 6f, new Vector3(0f, 0.05f, 0.2f));
             w.FRSEqual = true; w.FRREqual = true; // shoots and loads with the cylinder closed (FRValue 0)
-            w.minShootTime = 0.3f; w.audioM = 1f; w.hithole = true;
-            w.Triggers = new weaponscript.OnTriggerPull[0];
-            w.Barrels = new System.Collections.Generic.List<weaponscript.Barrel>();
-            w.MovingParts = new System.Collections.Generic.List<weaponscript.MovingPart>();
-            w.flashTime = 0.05f; w.defIntensity = 1f; w.flashCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
-            w.recoilDuration = 0.2f; w.recoilCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f); w.recoilRot = new Vector3(-10f, 0f, 0f);
-            foreach (var f in new[] { "OneShotClip", "FalseShotClip", "ShotHitSand", "ShotHitConcrete", "ShotHitFlesh", "ShotHitGlass" })
-                typeof(weaponscript).GetField(f).SetValue(w, new[] { new AudioClip() });
             var r = w.revolver = g.AddComponent<revolverScript>();
             r.w = w;
             r.Cylinder = PrefabChild(g, "Cylinder").transform;
@@ -141,8 +136,146 @@ namespace Player
             }
             r.ShootBulletPos = PrefabChild(g, "ShootBulletPos").transform;
             r.ShootBulletPos.localPosition = new Vector3(0f, 0.015f, 0f);
+            FillTree(g);
+        }
+
+        // A gun's common parts: its magazine or chambers (ammoscript, empty, of max rounds), the muzzle the shot's ray
+        // starts from, the shot layers (all but the player's), the shot's sounds, flash and recoil, a hole in what it hits.
+        static weaponscript Gun(GameObject g, mainscript.ammoType type, float max, Vector3 muzzle)
+        {
+            var w = g.AddComponent<weaponscript>();
+            var ammo = g.AddComponent<ammoscript>();
+            ammo.tipus = type; ammo.max = max; ammo.w = w;
+            w.ammo = ammo;
+            w.P = g.GetComponent<pickupable>();
+            w.S = PrefabChild(g, "Muzzle").transform;
+            w.S.localPosition = muzzle;
+            w.LM = NotPlayer;
+            w.minShootTime = 0.3f; w.audioM = 1f; w.hithole = true;
+            w.Triggers = new weaponscript.OnTriggerPull[0];
+            w.Barrels = new System.Collections.Generic.List<weaponscript.Barrel>();
+            w.MovingParts = new System.Collections.Generic.List<weaponscript.MovingPart>();
+            w.flashTime = 0.05f; w.defIntensity = 1f; w.flashCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+            w.recoilDuration = 0.2f; w.recoilCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f); w.recoilRot = new Vector3(-10f, 0f, 0f);
+            foreach (var f in new[] { "OneShotClip", "FalseShotClip", "ShotHitSand", "ShotHitConcrete", "ShotHitFlesh", "ShotHitGlass" })
+                typeof(weaponscript).GetField(f).SetValue(w, new[] { new AudioClip() });
             var t = g.GetComponent<tosaveitemscript>();
-            t.weapon = w; t.ammo = ammo;
+            t.weapon = w; t.ammo = ammo; ammo.tosave = t;
+            return w;
+        }
+
+        // An air rifle (itemdatabase.i.bbgun), spawned with 5-15 BBs in it: held, R with the mouse moved up breaks its
+        // barrel open (weaponscript.Csoletores), which cocks the spring for one shot (bbgunscript.Felhuzva) and lets BBs in
+        // from a box (R at the box); moved down, it closes and fires with the mouse button; in the right hand (Tab) the
+        // shot goes where the eyes look.
+        static void BBGun()
+        {
+            var g = Item("bbgun", new Vector3(0.05f, 0.15f, 0.9f), 2.5f);
+            var w = Gun(g, mainscript.ammoType.bbgun, 20f, new Vector3(0f, 0.05f, 0.45f));
+            w.ammo.ammoRmin = 5f; w.ammo.ammoRmax = 15f;
+            w.letorhetocso = true; w.useY = true; w.FRSpeed = 0.05f; w.Rtext = ls.w.open;
+            w.FRCanShoot = 0f; w.FRSEqual = true; w.FRCanReload = 1f; w.FRREqual = true;
+            w.Barrels.Add(new weaponscript.Barrel { TRotBarrel = PrefabChild(g, "Barrel").transform, FBarrelMaxAngle = 45f, x = true });
+            var bb = w.bbgun = g.AddComponent<bbgunscript>();
+            bb.w = w; bb.powerGain = 1; bb.maxPower = 1; bb.ammoGain = 1; bb.bullet = new GameObject[0];
+            g.GetComponent<pickupable>().canHoldRightHand = true;
+            FillTree(g);
+            var box = Item("bbgunammo", new Vector3(0.06f, 0.04f, 0.03f), 0.1f); // a box of 50-100 BBs
+            var a = box.AddComponent<ammoscript>();
+            a.tipus = mainscript.ammoType.bbgun; a.max = 100f; a.ammoRmin = 50f; a.ammoRmax = 100f;
+            box.GetComponent<tosaveitemscript>().ammo = a; a.tosave = box.GetComponent<tosaveitemscript>();
+            FillTree(box);
+        }
+
+        // A machine pistol (itemdatabase.i.geppityu) and its magazine (geppityuammo, 30 rounds, spawned with 10-30): R at
+        // a magazine swaps it into the gun (geppityuscript.Reload), which fires as long as the button is held.
+        static void Geppityu()
+        {
+            var mag = Item("geppityuammo", new Vector3(0.03f, 0.15f, 0.05f), 0.3f);
+            var a = mag.AddComponent<ammoscript>();
+            a.tipus = mainscript.ammoType.geppityu; a.max = 30f; a.ammoRmin = 10f; a.ammoRmax = 30f; a.isMag = true;
+            mag.GetComponent<tosaveitemscript>().ammo = a; a.tosave = mag.GetComponent<tosaveitemscript>();
+            FillTree(mag);
+            var g = Item("geppityu", new Vector3(0.05f, 0.2f, 0.35f), 2f);
+            var w = Gun(g, mainscript.ammoType.geppityu, 30f, new Vector3(0f, 0.05f, 0.2f));
+            w.FRSEqual = w.FRREqual = true; w.automatic = true; w.minShootTime = 0.08f;
+            var gp = w.geppityu = g.AddComponent<geppityuscript>();
+            gp.w = w; gp.magPrefab = mag;
+            gp.mag = PrefabChild(g, "Mag");
+            gp.magPos = gp.mag.transform;
+            gp.magPos.localPosition = new Vector3(0f, -0.1f, 0.05f);
+            g.GetComponent<pickupable>().canHoldRightHand = true;
+            FillTree(g);
+        }
+
+        // A bottle of beer (itemdatabase.i.beer) with a half-litre tank of what it holds (randomTypeSelector: beer, a
+        // twentieth of it alcohol, three times in four; else water): drunk with the mouse button held (fpscontroller.DrinkFill).
+        static void Beer()
+        {
+            var g = Item("beer", new Vector3(0.07f, 0.25f, 0.07f), 0.6f);
+            var tank = g.AddComponent<tankscript>();
+            tank.F = Fluids(0.5f);
+            tank.randomFluids = new[] { new tankscript.randomfluidclass { type = mainscript.fluidenum.water, chance = 1f } };
+            tank.minFluid = tank.maxFluid = 0.5f;
+            var rt = g.AddComponent<randomTypeSelector>();
+            rt.forceStart = true;
+            randomTypeSelector.tipus Holds(float chance, params (mainscript.fluidenum, float)[] f) => new randomTypeSelector.tipus
+                { chance = chance, tank = tank, fluid = Fluids(0.5f, f), objects = new GameObject[0], Move = new Transform[0], Target = new Transform[0] };
+            rt.tipusok = new[] { Holds(3f, (mainscript.fluidenum.water, 0.475f), (mainscript.fluidenum.alcohol, 0.025f)), Holds(1f, (mainscript.fluidenum.water, 0.5f)) };
+            rt.childs = new randomTypeSelector[0];
+            var t = g.GetComponent<tosaveitemscript>();
+            t.tanks = new[] { tank };
+            t.randoms = new[] { rt };
+            FillTree(g);
+        }
+
+        // A cigarette (itemdatabase.i.szalcigi), worn in the mouth (Tab) and smoked with the smoke key (CapsLock): it
+        // burns down in 50 s, its ember glowing as it is drawn on (emberScript); and a pack of them (cigi, 5-20 in it):
+        // E with the pack in hand takes one out, into the mouth when it is free (cigiscript).
+        static void Cigarettes()
+        {
+            var c = Item("szalcigi", new Vector3(0.01f, 0.01f, 0.08f), 0.01f);
+            var wear = c.AddComponent<wearable>();
+            wear.tipus = wearableType.Mouth;
+            wear.c = new Collider[] { c.GetComponent<BoxCollider>() };
+            wear.Renderers = new Renderer[0];
+            var e = c.AddComponent<ediblescript>();
+            e.tosave = c.GetComponent<tosaveitemscript>();
+            e.tosave.food = e;
+            e.isSmoke = e.continous = true; e.eatSpeed = 0.02f; e.hpValue = -1f; e.text = ls.w.smoke;
+            Transform At(string n, float z, float len) { var t = PrefabChild(c, n).transform; t.localPosition = new Vector3(0f, 0f, z); t.localScale = new Vector3(1f, 1f, len); return t; }
+            e.parts = new[] { At("Paper", 0f, 1f).gameObject };
+            e.start = new[] { At("Unlit", 0f, 1f) };
+            e.end = new[] { At("Butt", -0.03f, 0.25f) };
+            var em = e.ember = Add<emberScript>(c, "Ember");
+            em.transform.localPosition = new Vector3(0f, 0f, 0.04f);
+            em.r = em.gameObject.AddComponent<MeshRenderer>();
+            em.material = new Material();
+            em.feny = em.gameObject.AddComponent<Light>();
+            em.ps = em.gameObject.AddComponent<ParticleSystem>();
+            em.startLightIntensity = 0f; em.minLightIntensity = 0.1f; em.maxLightIntensity = 0.5f; em.endLightIntensity = 0f;
+            em.startC = Color.black; em.minC = new Color(0.5f, 0.1f, 0f); em.maxC = new Color(2f, 0.5f, 0f); em.endC = Color.black;
+            em.minParticle = 1f; em.maxParticle = 10f; em.speedUp = 2f; em.speedDown = 0.5f;
+            FillTree(c);
+            var pack = Item("cigi", new Vector3(0.06f, 0.09f, 0.02f), 0.05f);
+            pack.AddComponent<cigiscript>().prefab = c;
+            var a = pack.AddComponent<ammoscript>();
+            a.tipus = mainscript.ammoType.cigi; a.max = 20f; a.ammoRmin = 5f; a.ammoRmax = 20f;
+            pack.GetComponent<tosaveitemscript>().ammo = a; a.tosave = pack.GetComponent<tosaveitemscript>();
+            FillTree(pack);
+        }
+
+        // A hook (itemdatabase.i.attachable01): held at a hook plate (attachTargetscript of the same kind), G or F lets it
+        // go fixed there; G held at anything else glues it where the eyes meet it (fpscontroller.RayStuff).
+        static void Attachable()
+        {
+            var g = Item("attachable01", new Vector3(0.1f, 0.12f, 0.06f), 0.2f);
+            var a = g.AddComponent<attachablescript>();
+            a.tipus = new[] { "hook" };
+            a.C = new System.Collections.Generic.List<Collider> { g.GetComponent<BoxCollider>() };
+            a.offsetback = 0.015f;
+            a.removeTargetPos = new Vector3(0f, 0f, -0.05f);
+            g.GetComponent<tosaveitemscript>().attachable = a;
             FillTree(g);
         }
 
@@ -179,19 +312,30 @@ namespace Player
                 Fill(c, tankHole);
             }
             m.tankcaphole = tankHole;
+            ToolNumbers(m);
         }
 
         static readonly GameObject[] bulletHoles = new GameObject[6];
         static GameObject tankHole;
 
         // One of the house's spawners: it hands out this item at one place (local to the house), always.
-        static void Loot(GameObject house, string item, Vector3 at)
+        static void Loot(GameObject house, string item, Vector3 at) => Loot(house, item, at, 0f, 1f, (item, 1));
+
+        // A spawner with several entries: by its chance it hands out one of them, picked by their weights
+        // (newRandomStuffSpawnScript.SelectSpawn), at one place turned by yaw degrees.
+        static newRandomStuffSpawnScript Loot(GameObject house, string name, Vector3 at, float yaw, float chance, params (string item, int weight)[] items)
         {
-            var sp = PrefabChild(house, "Spawn_" + item).AddComponent<newRandomStuffSpawnScript>();
+            var sp = PrefabChild(house, "Spawn_" + name).AddComponent<newRandomStuffSpawnScript>();
             var place = PrefabChild(sp.gameObject, "Place").transform;
             place.localPosition = at;
-            sp.chanceToSpawn = 1f;
-            sp.items = new[] { new newRandomStuffSpawnScript.item { isitem = true, prefab = item, places = new[] { new newRandomStuffSpawnScript.place { T = place } } } };
+            place.localRotation = Quaternion.Euler(0f, yaw, 0f);
+            sp.chanceToSpawn = chance;
+            sp.items = System.Array.ConvertAll(items, e => new newRandomStuffSpawnScript.item
+                { isitem = true, prefab = e.item, chance = e.weight, places = new[] { new newRandomStuffSpawnScript.place { T = place } } });
+            return sp;
         }
+
+        // A place on the house's ground around the player's start: yaw degrees clockwise from ahead, r metres out.
+        static Vector3 Around(float yaw, float r, float y = 0.1f) => Quaternion.Euler(0f, yaw, 0f) * new Vector3(0f, y, r);
     }
 }

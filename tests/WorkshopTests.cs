@@ -59,7 +59,7 @@ public class WorkshopTests : GameTest
     public void AShotBurstsTheSprayCan()
     {
         var player = NewGame();
-        var gun = Object.FindObjectsOfType<weaponscript>().Single();
+        var gun = Object.FindObjectsOfType<weaponscript>().Single(w => w.revolver != null);
         Look("Mouse X", 90f); // the revolver lies to the right, the rounds to the left
         Look("Mouse Y", -51f);
         Key(KeyCode.F, 2);
