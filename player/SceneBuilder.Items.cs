@@ -187,8 +187,8 @@ namespace Player
             FillTree(box);
         }
 
-        // A machine pistol (itemdatabase.i.geppityu) and its magazine (geppityuammo, 30 rounds, spawned with 10-30): R at
-        // a magazine swaps it into the gun (geppityuscript.Reload), which fires as long as the button is held.
+        // A machine pistol (itemdatabase.i.geppityu), its magazine in, and a loose magazine (geppityuammo, 30 rounds,
+        // spawned with 10-30): R at a magazine swaps it into the gun (geppityuscript.Reload); it fires while the button is held.
         static void Geppityu()
         {
             var mag = Item("geppityuammo", new Vector3(0.03f, 0.15f, 0.05f), 0.3f);
@@ -198,7 +198,7 @@ namespace Player
             FillTree(mag);
             var g = Item("geppityu", new Vector3(0.05f, 0.2f, 0.35f), 2f);
             var w = Gun(g, mainscript.ammoType.geppityu, 30f, new Vector3(0f, 0.05f, 0.2f));
-            w.FRSEqual = w.FRREqual = true; w.automatic = true; w.minShootTime = 0.08f;
+            w.FRSEqual = w.FRREqual = true; w.automatic = true; w.minShootTime = 0.08f; w.hasMag = true; // spawned with its magazine in
             var gp = w.geppityu = g.AddComponent<geppityuscript>();
             gp.w = w; gp.magPrefab = mag;
             gp.mag = PrefabChild(g, "Mag");
@@ -241,6 +241,7 @@ namespace Player
             wear.Renderers = new Renderer[0];
             var e = c.AddComponent<ediblescript>();
             e.tosave = c.GetComponent<tosaveitemscript>();
+            e.tosave.wear = c.GetComponent<pickupable>().wear = wear; // read as soon as the pack hands one out, before its own start
             e.tosave.food = e;
             e.isSmoke = e.continous = true; e.eatSpeed = 0.02f; e.hpValue = -1f; e.text = ls.w.smoke;
             Transform At(string n, float z, float len) { var t = PrefabChild(c, n).transform; t.localPosition = new Vector3(0f, 0f, z); t.localScale = new Vector3(1f, 1f, len); return t; }

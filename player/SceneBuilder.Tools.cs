@@ -13,10 +13,14 @@ namespace Player
             MetalDetector(); Compass(); Clock(); BubbleLevel(); GinLamp(); Cleaner(); WireBrush();
             Lamp("oldflashlight", new Vector3(0.05f, 0.05f, 0.2f), 0.4f, 2f);
             Lamp("lamp01", new Vector3(0.2f, 0.35f, 0.2f), 1.5f, 1f);
-            // the player's own hand rubs (Alt held, the mouse moved: fpscontroller.pointKefe, cleaning type 6, rub)
-            var hand = playerPrefab.GetComponent<fpscontroller>().pointKefe;
+            // the player's own hand rubs (Alt held, the mouse moved: fpscontroller.pointKefe, cleaning type 6, rub) what
+            // the ghost head (the eyes' free look, which the brushes' rays start from) looks at
+            var fps = playerPrefab.GetComponent<fpscontroller>();
+            fps.ghostHead.SetParent(fps.Th, false);
+            var hand = fps.pointKefe;
             hand.cleaningType = 6; hand.repairModifier = 1f; hand.washRadius = 0.1f; hand.washMask = NotPlayer;
-            hand.slide.distance = 1f; hand.slide.LM = NotPlayer; hand.slide.posLerp = hand.slide.rotLerp = 10f;
+            fps.pointRange = 1f; fps.pointRange2 = 0.5f; // the pointing hand's reach (its rub's ray) and its rest
+            hand.slide.posLerp = hand.slide.rotLerp = 10f;
             hand.slide.minSpeed = 0f; hand.slide.maxSpeed = 0.05f;
         }
 
