@@ -153,7 +153,7 @@ public partial class tosaveitemscript : MonoBehaviour
 
 		public void DistUnFreezeRB()
 		{
-				if (RB != null)
+				if (RB != null && !buried)
 				{
 						if (P == null)
 						{
