@@ -28,7 +28,7 @@ namespace Player
         // ground, how fast cleaning works, and the pictures the paintings pick from.
         static void ToolNumbers(mainscript m)
         {
-            m.pushForce = 100f; m.selfNotGroundedPushForce = 100f; m.repairValueIncrease = 1f;
+            m.pushForce = 600f; m.selfNotGroundedPushForce = 100f; m.repairValueIncrease = 1f;
             m.paintings = new List<Texture> { new Texture2D(4, 4), new Texture2D(4, 4), new Texture2D(4, 4) };
         }
 
@@ -50,7 +50,7 @@ namespace Player
             d.detectorLayerMask = NotPlayer; d.detectorTriggerInteraction = QueryTriggerInteraction.Ignore;
             d.detectTags = new[] { "Metal" }; d.hitsArraySize = 16;
             d.ignoreColliders = new Collider[] { g.GetComponent<BoxCollider>() };
-            d.rayCount = 8; d.rayStartRadius = 0.1f; d.rayEndRadius = 0.3f; d.rayDistance = 1f;
+            d.rayCount = 8; d.rayStartRadius = 0.05f; d.rayEndRadius = 0.1f; d.rayDistance = 1f;
             d.wallMaxRangeMultiplier = d.wallMinRangeMultiplier = 0.8f; d.scanMinTime = 0.1f;
             d.beepMinPitch = 0.5f; d.beepMaxPitch = 2f; d.beepMinVolume = 0.2f; d.beepMaxVolume = 1f;
             d.beepMinPitchValue = 0f; d.beepMaxPitchValue = 1f; d.beepMinVolumeValue = 0.05f; d.beepMaxVolumeValue = 1f;

@@ -41,7 +41,7 @@ namespace Player
         static void Barrel()
         {
             var g = Item("barrel", new Vector3(0.6f, 0.9f, 0.6f), 40f, carried: false);
-            g.GetComponent<Rigidbody>().drag = 2f; // stands in for the ground's friction
+            g.GetComponent<Rigidbody>().drag = 1f; // stands in for the ground's friction
             var p = g.AddComponent<pushablescript>();
             p.modifier = 1f; p.onlyProjected = true;
             FillTree(g);

@@ -23,12 +23,13 @@ public class ToolJobTests : GameTest
     {
         LookAt(player, new Vector3(at.x, player.Cam.transform.position.y, at.z));
         float Left() => new Vector2(at.x - player.transform.position.x, at.z - player.transform.position.z).magnitude;
-        for (int i = 0; i < 80 && Left() > dist; i++) Key(KeyCode.W);
-        Engine.Frames(20);
+        for (int i = 0; i < 150 && Left() > dist; i++) { Key(KeyCode.W); Engine.Frames(3); } // short steps: no overshoot
+        Engine.Frames(20); // the head stops bobbing
     }
 
     static pickupable PickUp(fpscontroller player, pickupable p)
     {
+        WalkTo(player, p.transform.position, 1.1f);
         LookAt(player, p.transform.position);
         Key(KeyCode.F, 2);
         Assert.Same(p, player.pickedUp);
@@ -150,8 +151,11 @@ public class ToolJobTests : GameTest
         Assert.True(detector.enabled);
         float Scan() { float best = 0f; for (int i = 0; i < 20; i++) { Engine.Frames(1); best = Mathf.Max(best, detector.currentValue); } return best; }
         Assert.Equal(0f, Scan());
-        WalkTo(player, gold.transform.position, 0.8f); // the coil over it
+        WalkTo(player, gold.transform.position, 1.5f);
         Look("Mouse Y", player.FyRot - pitch);
+        Transform coil = detector.detectorTransform;
+        float Off() => Vector3.ProjectOnPlane(gold.transform.position - coil.position, coil.forward).magnitude;
+        for (int i = 0; i < 40 && Off() > 0.1f; i++) { Key(KeyCode.W); Engine.Frames(3); } // the coil's aim on it
         Assert.True(Scan() > 0.05f);
     }
 
