@@ -23,7 +23,7 @@ namespace Player
             sv.blood.F.maxC = sv.maxHp;
             fps.piss.noAngle = true; fps.piss.radius = 1f; // pours while P is held: 0.08 l/s (tankcapscript.FStart: flowA from radius)
             sv.carFluidsDamage = 50f; // hp per litre of fuel or oil drunk
-            fps.drinkModifier = 1f; fps.inventorySwapGain = 2f; fps.seatPushForce = 500f; fps.FladderSpeed = 2f;
+            fps.inventorySwapGain = 2f; fps.seatPushForce = 500f; // drinking and the ladder's speed: Items.cs, WorldItems.cs
             fps.targetLayer = NotPlayer; // T: the target marker on what the player looks at
             // explosions reach the player through his body's colliders: deaf for a while (back in 20 s), dead from 30 up
             foreach (var c in fps.C) c.gameObject.AddComponent<fpscontrollerholder>().player = fps;

@@ -27,7 +27,7 @@ namespace Player
             Loot(house, "Shelf3", Around(315f, 5f), 0f, 0.9f, ("beer", 3), ("geppityuammo", 2), ("gold", 1), ("bbgunammo", 2));
             Wall(house);
             Ladder(house);
-            Birds(house);
+            BirdCalls(house);
             var buried = Add<undergroundSpawnScript>(house, "Buried"); // 2-4 gold nuggets 3-6 m around the house, a metre down
             buried.center = buried.transform;
             buried.minOffsetty = -1.2f; buried.maxOffsetty = -0.9f; buried.minRadius = 3f; buried.maxRadius = 6f;
@@ -118,7 +118,7 @@ namespace Player
 
         // The birds about the house: every 20-60 s, by chance one in two, a call for the time of day (soundplayscript
         // reading napszakvaltakozas: dawn, day, dusk, night).
-        static void Birds(GameObject house)
+        static void BirdCalls(GameObject house)
         {
             var s = Add<soundplayscript>(house, "Birds");
             s.findNap = true; s.reggeledik = s.nappal = s.esteledik = s.este = true;

@@ -59,14 +59,14 @@ public class WorkshopTests : GameTest
     public void AShotBurstsTheSprayCan()
     {
         var player = NewGame();
-        var gun = Object.FindObjectsOfType<weaponscript>().Single(w => w.revolver != null);
+        var gun = Object.FindObjectsOfType<weaponscript>().Where(w => w.revolver != null).OrderBy(w => w.transform.position.magnitude).First(); // the house's
         Look("Mouse X", 90f); // the revolver lies to the right, the rounds to the left
         Look("Mouse Y", -51f);
         Key(KeyCode.F, 2);
         Look("Mouse X", -180f);
         Key(KeyCode.R);
         Key(KeyCode.Tab); // into the right hand: it shoots where the eyes look
-        var can = Object.FindObjectsOfType<explosivescript>().Single();
+        var can = Object.FindObjectsOfType<explosivescript>().OrderBy(e => e.transform.position.magnitude).First(); // the house's
         LookAt(player, can.transform.position); // behind to the left
         Key(KeyCode.Mouse0);
         Engine.Frames(2);
