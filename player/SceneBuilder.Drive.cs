@@ -20,7 +20,6 @@ namespace Player
             fps.RB = p.AddComponent<Rigidbody>();
             fps.RB.mass = 80f;
             fps.RB.constraints = RigidbodyConstraints.FreezeRotation;
-            fps.RB.drag = 5f; // stands in for the ground's friction, which stops the player when no key is held
             typeof(massScript).GetField("mass", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(fps.mass, 80f); // set in the inspector
             fps.mind = true;
             fps.inventory = new List<pickupable> { null, null, null, null }; // the four slots, keys 1-4
@@ -47,16 +46,16 @@ namespace Player
 
             fps.CBody = Add<CapsuleCollider>(p, "CBody");
             fps.Feet2 = Add<SphereCollider>(p, "Feet2");
+            fps.Feet2.transform.localPosition = new Vector3(0f, 0.3f, 0f); // the feet's ball stands on the ground at the body's origin
             fps.C = new Collider[] { fps.CBody, fps.Feet2 };
-            foreach (var c in fps.C) c.gameObject.layer = 12;
+            var grip = new PhysicMaterial("Feet") { dynamicFriction = 1.4f, staticFriction = 1.4f }; // stops the player when no key is held
+            foreach (var c in fps.C) { c.gameObject.layer = 12; c.sharedMaterial = grip; }
             Sensor(fps.grounded, new Vector3(0f, 0f, 0f), 0.3f);
             Sensor(fps.canwalljump, new Vector3(0f, 1.2f, 0.5f), 0.2f);
             Sensor(fps.canwalljump2, new Vector3(0f, 1.8f, 0.5f), 0.2f);
             fps.sensPrefab = Engine.NewPrefab("HeadSens");
             fps.sensPrefab.layer = 12;
-            // the head-room sensors look for a ceiling over the ducking player; the stand-in's overlap queries see a terrain
-            // tile as its whole bounding box, so they leave out the terrain's layer (0), or the ground would be a ceiling
-            fps.sensPrefab.AddComponent<sens>().layers = NotPlayer & ~1;
+            fps.sensPrefab.AddComponent<sens>().layers = NotPlayer; // the head-room sensors look for a ceiling over the ducking player
             fps.sensNum = 3;
 
             fps.FdefMaxSpeed = 3f; fps.FspeedM = 0.5f; fps.FrunM = 2f; fps.FduckM = 0.5f; fps.FProneM = 0.25f; fps.FGripM = 0.5f;
@@ -133,8 +132,7 @@ namespace Player
             var rb = c.RB = g.GetComponent<Rigidbody>();
             rb.mass = 1000f;
             rb.drag = 0.1f; // stands in for the rolling and air resistance that the stand-in's physics leaves out
-            // the stand-in's physics has no gravity and no suspension to keep the car on its wheels: it moves level
-            rb.constraints = RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
+            c.BhandBrake = true; // parked with the handbrake pulled (Space lets it go), or it rolls down the slope it stands on
             c.differentialRatio = 3.5f; c.steerAngle = 30f; c.brakePower = 3000f; c.maxHandBrake = 3000f;
             c.startingTime = 0.5f; c.hasReverse = true; c.lowFuelValue = 5f; c.lowOilValue = 1f;
 
@@ -143,7 +141,7 @@ namespace Player
             seat.transform.localPosition = new Vector3(-0.3f, 1f, 0f);
             var box = seat.gameObject.AddComponent<BoxCollider>();
             box.isTrigger = true;
-            box.size = new Vector3(0.8f, 1.6f, 1f);
+            box.size = new Vector3(1.2f, 2f, 1.2f); // wide enough for a look from behind with the car on a slope
             seat.driverSeat0 = seat.driverSeat1 = true;
             seat.sitPos = seat.transform; seat.Car = c; seat.RB = rb; seat.parentObj = g.transform;
 

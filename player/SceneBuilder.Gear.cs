@@ -46,6 +46,9 @@ namespace Player
             m.col.enabled = false; // only its space is scanned, not hit
             m.col.transform.localPosition = new Vector3(0f, 0.85f, -1.7f);
             m.col.size = new Vector3(1.2f, 0.4f, 0.8f);
+            var floor = Add<BoxCollider>(car, "TrunkFloor"); // what is laid in the trunk lies on its floor
+            floor.transform.localPosition = new Vector3(0f, 0.6f, -1.7f);
+            floor.size = new Vector3(0.8f, 0.1f, 0.8f); // between the wheels
             m.slot = new partslotscript[0]; m.susable = new usablescript[0];
             m.parentTosave = car.GetComponent<tosaveitemscript>();
             if (m.parentTosave != null) (m.parentTosave.physLocks ??= new System.Collections.Generic.List<mountStuff>()).Add(m);

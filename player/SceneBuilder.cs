@@ -430,6 +430,7 @@ namespace Player
                 return w;
             }
             if (t.Assembly != Engine_) return null;
+            if (t == typeof(Rigidbody) || t == typeof(WheelCollider)) return null; // a blank body would fall, a blank wheel would hold a car up
             if (t == typeof(GameObject)) return Child(holder, name);
             if (t == typeof(Transform)) return Child(holder, name).transform;
             if (typeof(Component).IsAssignableFrom(t))

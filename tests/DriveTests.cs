@@ -22,6 +22,7 @@ public class DriveTests : GameTest
 
         Key(KeyCode.I, 40); // hold the ignition: the starter turns the engine over
         Assert.True(car.Engine.running);
+        Key(KeyCode.Space); // let the handbrake go
         Input.Hold(KeyCode.LeftControl, 12); // clutch down, then first gear
         Engine.Frames(6);
         Key(KeyCode.Alpha1, 1);

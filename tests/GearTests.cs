@@ -10,8 +10,7 @@ public class GearTests : GameTest
     {
         var player = NewGame();
         var glasses = Object.FindObjectsOfType<pickupable>().Single(p => p.gameObject.name == "sunglasses(Clone)");
-        Look("Mouse X", 45f); // the sunglasses lie ahead to the right
-        Look("Mouse Y", -51f);
+        LookAt(player, glasses.transform.position); // the sunglasses lie ahead to the right
         Key(KeyCode.F, 2);
         Assert.Same(glasses, player.pickedUp);
         Key(KeyCode.Tab);
@@ -36,7 +35,7 @@ public class GearTests : GameTest
         settingsscript.s.PBack();
         var player = NewGame();
         var bread = Object.FindObjectsOfType<pickupable>().Single(p => p.gameObject.name == "zsemle(Clone)");
-        Look("Mouse Y", -51f); // the bread before the player
+        LookAt(player, bread.transform.position); // the bread before the player
         Key(KeyCode.F, 2);
         Look("Mouse Y", 40f);
         var car = Object.FindObjectsOfType<carscript>().Single(); // 10 m ahead, the trunk at its back
@@ -51,6 +50,7 @@ public class GearTests : GameTest
         Assert.Same(trunk.transform, bread.transform.parent);
         Assert.Contains(bread, trunk.stored);
         Assert.Null(bread.GetComponent<Rigidbody>());
+        LookAt(player, bread.transform.position);
         Key(KeyCode.F, 2); // take it out
         Assert.Same(bread, player.pickedUp);
         Assert.DoesNotContain(bread, trunk.stored);
@@ -62,8 +62,7 @@ public class GearTests : GameTest
     {
         var player = NewGame();
         var binoculars = Object.FindObjectsOfType<tavcsoscript>().Single();
-        Look("Mouse X", 135f); // behind to the right
-        Look("Mouse Y", -51f);
+        LookAt(player, binoculars.transform.position); // behind to the right
         Key(KeyCode.F, 2);
         Assert.Same(binoculars.GetComponent<pickupable>(), player.pickedUp);
         Look("Mouse Y", 51f);

@@ -27,7 +27,7 @@ public class ItemJobTests : GameTest
     {
         var player = NewGame();
         var bread = Loot<pickupable>("zsemle");
-        Look("Mouse Y", -51f); // down at the bread before the player
+        LookAt(player, bread.transform.position); // down at the bread before the player
         Key(KeyCode.F, 2);
         Assert.Same(bread, player.pickedUp);
         Engine.Frames(5);
@@ -43,7 +43,7 @@ public class ItemJobTests : GameTest
     {
         var player = NewGame();
         var bread = Loot<ediblescript>("zsemle");
-        Look("Mouse Y", -51f);
+        LookAt(player, bread.transform.position);
         Key(KeyCode.F, 2);
         int bite = bread.index;
         float food = player.survival.food;
@@ -61,11 +61,10 @@ public class ItemJobTests : GameTest
         var player = NewGame();
         var gun = Loot<weaponscript>("magnum");
         var box = Loot<ammoscript>("revolverammo");
-        Look("Mouse X", 90f); // the revolver lies to the right, the rounds to the left
-        Look("Mouse Y", -51f);
+        LookAt(player, gun.transform.position); // the revolver lies to the right, the rounds to the left
         Key(KeyCode.F, 2);
         Assert.Same(gun.P, player.pickedUp);
-        Look("Mouse X", -180f);
+        LookAt(player, box.transform.position);
         for (int i = 0; i < 3; i++) Key(KeyCode.R); // a round a press
         Assert.Equal(3f, gun.ammo.GetAmmo());
         Assert.Equal(9f, box.GetAmmo());
@@ -79,8 +78,7 @@ public class ItemJobTests : GameTest
     {
         var player = NewGame();
         var can = Loot<tankscript>("gascan");
-        Look("Mouse X", 180f); // the jerrycan is behind
-        Look("Mouse Y", -51f);
+        LookAt(player, can.transform.position); // the jerrycan is behind
         Key(KeyCode.F, 2);
         Look("Mouse Y", 40f);
         Look("Mouse X", 180f);

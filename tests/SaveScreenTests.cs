@@ -46,6 +46,7 @@ public class SaveScreenTests : GameTest
         NewGame("12345");
         var player = mainscript.s.player.transform;
         player.position += new Vector3(3f, 0.5f, 4f); // walked a bit
+        Engine.Frames(60); // and stands on the ground there; the car has come to rest on its wheels
         var stood = player.position;
         var car = Object.FindObjectsOfType<carscript>().Single().transform.position;
         SaveAs("trip");

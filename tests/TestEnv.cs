@@ -55,6 +55,15 @@ public abstract class GameTest : IDisposable
         Engine.Frames(n + 1);
     }
 
+    // The view turned to a point, as a player aims the mouse at it.
+    protected static void LookAt(fpscontroller player, Vector3 at)
+    {
+        Vector3 eye = player.Cam.transform.position, d = at - eye;
+        Look("Mouse X", Mathf.DeltaAngle(player.Cam.transform.eulerAngles.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg));
+        eye = player.Cam.transform.position; d = at - eye;
+        Look("Mouse Y", player.FyRot - Mathf.Atan2(-d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg);
+    }
+
     public virtual void Dispose()
     {
         Engine.Reset();

@@ -5,14 +5,6 @@ using Xunit;
 // The workshop's jobs, as a player does them at the start car: F takes a wheel off into the hand, F at the empty slot puts it back.
 public class WorkshopTests : GameTest
 {
-    static void LookAt(fpscontroller player, Vector3 at)
-    {
-        Vector3 eye = player.Cam.transform.position, d = at - eye;
-        Look("Mouse X", Mathf.DeltaAngle(player.Cam.transform.eulerAngles.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg));
-        eye = player.Cam.transform.position; d = at - eye;
-        Look("Mouse Y", player.FyRot - Mathf.Atan2(-d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg);
-    }
-
     [Fact]
     public void AWheelComesOffTheCarAndGoesBack()
     {
@@ -60,10 +52,9 @@ public class WorkshopTests : GameTest
     {
         var player = NewGame();
         var gun = Object.FindObjectsOfType<weaponscript>().Single();
-        Look("Mouse X", 90f); // the revolver lies to the right, the rounds to the left
-        Look("Mouse Y", -51f);
+        LookAt(player, gun.transform.position); // the revolver lies to the right, the rounds to the left
         Key(KeyCode.F, 2);
-        Look("Mouse X", -180f);
+        LookAt(player, Object.FindObjectsOfType<ammoscript>().Single(a => a.name == "revolverammo(Clone)").transform.position);
         Key(KeyCode.R);
         Key(KeyCode.Tab); // into the right hand: it shoots where the eyes look
         var can = Object.FindObjectsOfType<explosivescript>().Single();

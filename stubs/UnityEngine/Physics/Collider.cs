@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Collider (Unity engine): holds its values; its shape in world space answers the queries.
+// Stand-in for UnityEngine.Collider (Unity engine): holds its values; its shape in world space answers the queries
+// (overlaps test its bounds unless the shape knows better: a sphere its sphere, a MeshCollider its triangles).
 namespace UnityEngine
 {
     public class Collider : Component
@@ -55,6 +56,10 @@ namespace UnityEngine
             return false;
         }
         internal virtual Vector3 ClosestPointImpl(ShapePose p, Vector3 position) => PhysicsMath.ClosestOnBox(WorldBounds(p), position);
+        internal virtual bool OverlapsSphere(Vector3 center, float radius) => PhysicsMath.SqrDistance(bounds, center) <= radius * radius;
+        // A box (center, half extents, rotation) whose world bounds are aabb.
+        internal virtual bool OverlapsBox(Vector3 center, Vector3 half, Quaternion rot, Bounds aabb) => PhysicsMath.Intersects(aabb, bounds);
+        internal virtual bool OverlapsCapsule(Vector3 p0, Vector3 p1, float radius) => PhysicsMath.SegmentBoxDistance(p0, p1, bounds) <= radius;
 
         // Closest point of a box given in local space (the point itself when it is inside).
         internal static Vector3 ClosestOnLocalBox(ShapePose p, Vector3 center, Vector3 size, Vector3 position)

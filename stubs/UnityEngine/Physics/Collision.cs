@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Collision and UnityEngine.ContactPoint (Unity engine): the data of a contact. Nothing
-// simulates contacts here; the start and the tests can build one to send OnCollisionEnter.
+// Stand-in for UnityEngine.Collision and UnityEngine.ContactPoint (Unity engine): the data of a contact, as
+// Physics.EngineFixedStep sends it with OnCollisionEnter / OnCollisionExit.
 namespace UnityEngine
 {
     public struct ContactPoint

@@ -1,5 +1,8 @@
-// Stand-in for UnityEngine.Physics (Unity engine): no simulation; queries test the live colliders' shapes (rays) and
-// world bounds (overlaps); EngineFixedStep moves the rigidbodies by their velocities and drives the wheel colliders.
+// Stand-in for UnityEngine.Physics (Unity engine): plain. Queries test the live colliders' shapes (rays; overlaps by the
+// colliders' bounds, a sphere's sphere, a MeshCollider's triangles). EngineFixedStep drives the wheel colliders, moves the
+// rigidbodies (gravity, resting on what is below them) and then sends the contact messages: OnCollisionEnter / Exit when
+// a body's collider starts or stops touching another non-trigger collider, OnTriggerEnter / Stay / Exit while a collider
+// overlaps a trigger (one of the two on a rigidbody), to both colliders' objects and their bodies' objects.
 using System;
 using System.Collections.Generic;
 
@@ -19,13 +22,140 @@ namespace UnityEngine
         private static readonly HashSet<(Collider, Collider)> s_Ignored = new HashSet<(Collider, Collider)>();
 
         // ---- frame loop hook ----
+        private static Collider[] s_Step; // the live colliders, gathered once per step
+        internal static Collider[] Colliders => s_Step ?? Object.FindObjectsOfType<Collider>();
+
         public static void EngineFixedStep(float dt)
         {
             if (simulationMode != SimulationMode.FixedUpdate || dt <= 0f) return;
-            foreach (WheelCollider w in Object.FindObjectsOfType<WheelCollider>())
-                if (w != null && w.IsLive) w.Drive(dt);
-            foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
-                if (rb != null) rb.Step(dt);
+            s_Step = Object.FindObjectsOfType<Collider>();
+            var sends = new List<Action>();
+            try
+            {
+                var wheels = new List<WheelCollider>();
+                foreach (Collider c in s_Step)
+                    if (c is WheelCollider w && w.IsLive) { w.Drive(dt); wheels.Add(w); }
+                foreach (WheelCollider w in wheels) w.Grip(dt);
+                foreach (WheelCollider w in wheels) w.ApplyGrip();
+                foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
+                    if (rb != null) rb.Step(dt);
+                var now = new Snapshot(s_Step);
+                Contacts(now, sends);
+                Triggers(now, sends);
+            }
+            finally { s_Step = null; }
+            foreach (Action a in sends) a();
+        }
+
+        // The colliders where the step left them: live, solid or trigger, their bounds and bodies.
+        private sealed class Snapshot
+        {
+            public readonly Collider[] c;
+            public readonly Bounds[] b;
+            public readonly Rigidbody[] rb;
+            public readonly bool[] live;
+            public Snapshot(Collider[] cols)
+            {
+                c = cols; b = new Bounds[cols.Length]; rb = new Rigidbody[cols.Length]; live = new bool[cols.Length];
+                for (int i = 0; i < cols.Length; i++)
+                {
+                    live[i] = cols[i] != null && cols[i].IsLive && !(cols[i] is WheelCollider);
+                    if (!live[i]) continue;
+                    b[i] = cols[i].bounds;
+                    rb[i] = cols[i].attachedRigidbody;
+                }
+            }
+        }
+
+        // ---- contacts ----
+        private static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+        private static HashSet<(Collider, Collider)> s_InTrigger = new HashSet<(Collider, Collider)>();
+
+        // Colliders that never touch the body: its own, those under it, and those of a body it is under.
+        internal static bool Related(Collider c, Rigidbody body)
+        {
+            Rigidbody other = c.attachedRigidbody;
+            return other == body || c.transform.IsChildOf(body.transform) || (other != null && body.transform.IsChildOf(other.transform));
+        }
+
+        private static void Contacts(Snapshot s, List<Action> sends)
+        {
+            var now = new HashSet<(Collider, Collider)>();
+            int n = s.c.Length;
+            for (int i = 0; i < n; i++)
+            {
+                Rigidbody rb = s.rb[i];
+                if (!s.live[i] || s.c[i].isTrigger || rb == null || rb.isKinematic || !rb.detectCollisions || s.b[i].size == Vector3.zero) continue;
+                Collider own = s.c[i];
+                Bounds b = s.b[i];
+                b.Expand(2f * own.contactOffset);
+                for (int j = 0; j < n; j++)
+                {
+                    if (j == i || !s.live[j] || s.c[j].isTrigger || s.rb[j] == rb || !PhysicsMath.Intersects(b, s.b[j])) continue;
+                    Collider c = s.c[j];
+                    if (!Related(c, rb) && !GetIgnoreCollision(own, c) && c.OverlapsBox(b.center, b.extents, Quaternion.identity, b)) now.Add(Pair(own, c));
+                }
+            }
+            foreach (var p in now)
+                if (!s_Touching.Contains(p)) { var (a, b) = p; sends.Add(() => Touch("OnCollisionEnter", a, b, true)); }
+            foreach (var p in s_Touching)
+                if (!now.Contains(p) && p.Item1 != null && p.Item2 != null) { var (a, b) = p; sends.Add(() => Touch("OnCollisionExit", a, b, false)); }
+            s_Touching = now;
+        }
+
+        private static Vector3 Velocity(Collider c) { Rigidbody rb = c.attachedRigidbody; return rb != null ? rb.StepVelocity : Vector3.zero; }
+
+        private static void Touch(string message, Collider a, Collider b, bool enter)
+        {
+            if (a == null || b == null) return;
+            if (!enter) { a.attachedRigidbody?.WakeUp(); b.attachedRigidbody?.WakeUp(); } // what rested there may fall now
+            Vector3 rel = enter ? Velocity(a) - Velocity(b) : Vector3.zero;
+            Vector3 pa = a.bounds.center, pb = b.bounds.center;
+            Vector3 onB = b.ClosestPoint(pa), onA = a.ClosestPoint(pb);
+            Vector3 nA = (pa - onB).sqrMagnitude > 1e-12f ? (pa - onB).normalized : Vector3.up;
+            Send(a, message, new Collision(b, rel, Vector3.zero, new ContactPoint(onB, nA, a, b)));
+            Send(b, message, new Collision(a, rel, Vector3.zero, new ContactPoint(onA, -nA, b, a)));
+        }
+
+        // A message to a collider's object and to its body's object.
+        private static void Send(Collider c, string message, object arg)
+        {
+            if (c == null) return;
+            GameObject g = c.gameObject;
+            g.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            Rigidbody rb = c.attachedRigidbody;
+            if (rb != null && rb.gameObject != g && c != null) rb.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+        }
+
+        private static void Triggers(Snapshot s, List<Action> sends)
+        {
+            var now = new HashSet<(Collider, Collider)>();
+            int n = s.c.Length;
+            for (int i = 0; i < n; i++)
+            {
+                if (!s.live[i] || !s.c[i].isTrigger) continue;
+                Collider t = s.c[i];
+                Bounds tb = s.b[i];
+                for (int j = 0; j < n; j++)
+                {
+                    if (j == i || !s.live[j] || (s.rb[i] == null && s.rb[j] == null) || s.rb[i] == s.rb[j] || !PhysicsMath.Intersects(tb, s.b[j])) continue;
+                    Collider c = s.c[j];
+                    if (!GetIgnoreCollision(t, c) && c.OverlapsBox(tb.center, tb.extents, Quaternion.identity, tb)) now.Add(Pair(t, c));
+                }
+            }
+            foreach (var p in now)
+            {
+                var (a, b) = p;
+                string m = s_InTrigger.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter";
+                sends.Add(() => { if (a != null && b != null) { Send(a, m, b); Send(b, m, a); } });
+            }
+            foreach (var p in s_InTrigger)
+            {
+                var (a, b) = p;
+                if (!now.Contains(p) && a != null && b != null && a.IsLive && b.IsLive)
+                    sends.Add(() => { if (a != null && b != null) { Send(a, "OnTriggerExit", b); Send(b, "OnTriggerExit", a); } });
+            }
+            s_InTrigger = now;
         }
 
         // ---- collision pairs ----
@@ -56,7 +186,7 @@ namespace UnityEngine
             var hits = new List<RaycastHit>();
             if (direction.sqrMagnitude < 1e-20f || maxDistance < 0f || float.IsNaN(maxDistance)) return hits;
             Vector3 dir = direction.normalized;
-            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            foreach (Collider c in Colliders)
             {
                 if (!Accepts(c, layerMask, qti)) continue;
                 if (c.RayTest(new ShapePose(c.transform), origin, dir, maxDistance, out float d, out Vector3 n) && (filter == null || filter(c)))
@@ -73,11 +203,11 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
-        private static Collider[] Overlap(Func<Collider, Bounds, bool> test, int layerMask, QueryTriggerInteraction qti)
+        private static Collider[] Overlap(Func<Collider, bool> test, int layerMask, QueryTriggerInteraction qti)
         {
             var list = new List<Collider>();
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
-                if (Accepts(c, layerMask, qti) && test(c, c.bounds)) list.Add(c);
+                if (Accepts(c, layerMask, qti) && test(c)) list.Add(c);
             return list.ToArray();
         }
 
@@ -107,31 +237,20 @@ namespace UnityEngine
         public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => RaycastNonAlloc(ray.origin, ray.direction, results, maxDistance, layerMask, queryTriggerInteraction);
 
-        // ---- Overlaps (world bounds) ----
+        // ---- Overlaps ----
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Overlap((c, b) =>
-            {
-                if (c is SphereCollider s)
-                {
-                    var p = new ShapePose(s.transform);
-                    float r = radius + s.WorldRadius(p);
-                    return (s.WorldCenter(p) - position).sqrMagnitude <= r * r;
-                }
-                return PhysicsMath.SqrDistance(b, position) <= radius * radius;
-            }, layerMask, queryTriggerInteraction);
-        }
+            => Overlap(c => c.OverlapsSphere(position, radius), layerMask, queryTriggerInteraction);
 
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             var pose = new ShapePose { pos = Vector3.zero, rot = orientation, inv = Quaternion.Inverse(orientation), scale = Vector3.one };
             Bounds q = PhysicsMath.BoxBounds(pose, Quaternion.Inverse(orientation) * center, halfExtents * 2f);
-            return Overlap((c, b) => PhysicsMath.Intersects(q, b), layerMask, queryTriggerInteraction);
+            return Overlap(c => c.OverlapsBox(center, halfExtents, orientation, q), layerMask, queryTriggerInteraction);
         }
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents)
             => OverlapBox(center, halfExtents, Quaternion.identity);
 
         public static Collider[] OverlapCapsule(Vector3 point0, Vector3 point1, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Overlap((c, b) => PhysicsMath.SegmentBoxDistance(point0, point1, b) <= radius, layerMask, queryTriggerInteraction);
+            => Overlap(c => c.OverlapsCapsule(point0, point1, radius), layerMask, queryTriggerInteraction);
     }
 }

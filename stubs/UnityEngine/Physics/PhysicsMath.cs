@@ -121,5 +121,57 @@ namespace UnityEngine
             }
             return (float)Math.Sqrt(SqrDistance(box, a + (b - a) * ((lo + hi) * 0.5f)));
         }
+
+        // Closest point of the triangle abc to p (Ericson, Real-Time Collision Detection 5.1.5).
+        public static Vector3 ClosestOnTriangle(Vector3 p, Vector3 a, Vector3 b, Vector3 c)
+        {
+            Vector3 ab = b - a, ac = c - a, ap = p - a;
+            float d1 = Vector3.Dot(ab, ap), d2 = Vector3.Dot(ac, ap);
+            if (d1 <= 0f && d2 <= 0f) return a;
+            Vector3 bp = p - b;
+            float d3 = Vector3.Dot(ab, bp), d4 = Vector3.Dot(ac, bp);
+            if (d3 >= 0f && d4 <= d3) return b;
+            float vc = d1 * d4 - d3 * d2;
+            if (vc <= 0f && d1 >= 0f && d3 <= 0f) return a + ab * (d1 / (d1 - d3));
+            Vector3 cp = p - c;
+            float d5 = Vector3.Dot(ab, cp), d6 = Vector3.Dot(ac, cp);
+            if (d6 >= 0f && d5 <= d6) return c;
+            float vb = d5 * d2 - d1 * d6;
+            if (vb <= 0f && d2 >= 0f && d6 <= 0f) return a + ac * (d2 / (d2 - d6));
+            float va = d3 * d6 - d5 * d4;
+            if (va <= 0f && d4 - d3 >= 0f && d5 - d6 >= 0f) return b + (c - b) * ((d4 - d3) / ((d4 - d3) + (d5 - d6)));
+            float den = 1f / (va + vb + vc);
+            return a + ab * (vb * den) + ac * (vc * den);
+        }
+
+        // Whether the triangle abc (in the box's frame) meets the box of half extents h at the origin (separating axes).
+        public static bool TriangleBox(Vector3 a, Vector3 b, Vector3 c, Vector3 h)
+        {
+            bool Apart(Vector3 ax)
+            {
+                float p0 = Vector3.Dot(a, ax), p1 = Vector3.Dot(b, ax), p2 = Vector3.Dot(c, ax);
+                float r = h.x * Math.Abs(ax.x) + h.y * Math.Abs(ax.y) + h.z * Math.Abs(ax.z);
+                return Math.Min(p0, Math.Min(p1, p2)) > r || Math.Max(p0, Math.Max(p1, p2)) < -r;
+            }
+            for (int i = 0; i < 3; i++) if (Apart(Axis(i, 1f))) return false;
+            Vector3 e0 = b - a, e1 = c - b, e2 = a - c;
+            if (Apart(Vector3.Cross(e0, e1))) return false;
+            foreach (Vector3 e in new[] { e0, e1, e2 })
+                for (int i = 0; i < 3; i++) if (Apart(Vector3.Cross(Axis(i, 1f), e))) return false;
+            return true;
+        }
+
+        // Smallest distance between the segment pq and the triangle abc (convex, so a ternary search over the segment works).
+        public static float SegmentTriangleDistance(Vector3 p, Vector3 q, Vector3 a, Vector3 b, Vector3 c)
+        {
+            float D(float t) { Vector3 x = p + (q - p) * t; return (ClosestOnTriangle(x, a, b, c) - x).sqrMagnitude; }
+            float lo = 0f, hi = 1f;
+            for (int i = 0; i < 30; i++)
+            {
+                float m1 = lo + (hi - lo) / 3f, m2 = hi - (hi - lo) / 3f;
+                if (D(m1) <= D(m2)) hi = m2; else lo = m1;
+            }
+            return (float)Math.Sqrt(D((lo + hi) * 0.5f));
+        }
     }
 }

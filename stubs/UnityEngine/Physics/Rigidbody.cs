@@ -1,5 +1,9 @@
-// Stand-in for UnityEngine.Rigidbody (Unity engine): holds its values; each fixed step it moves by its velocity and the
-// forces the code added (no gravity, no collisions).
+// Stand-in for UnityEngine.Rigidbody (Unity engine): holds its values; each fixed step it moves by its velocity, the
+// forces the code added and gravity (useGravity), and stops on the first non-trigger collider below its own colliders: a
+// ray down from each of them finds the ground, the body is lifted out of it (up to a step of 0.35 m; what is higher is a
+// wall that sends it back sideways) or set on it, its downward velocity ends and friction (the two colliders' average
+// dynamic friction) slows its sideways motion while it rests there. Frozen axes are kept. No body pushes another; the
+// wheel colliders hold a car up.
 using System;
 
 namespace UnityEngine
@@ -13,6 +17,7 @@ namespace UnityEngine
         private Vector3 m_InertiaTensor = Vector3.one;
         private bool m_InertiaTensorSet;
         [NonSerialized] private bool m_Sleeping;
+        [NonSerialized] private int m_Still;
         [NonSerialized] private Vector3 m_PendingAccel, m_PendingDeltaV, m_PendingAngAccel, m_PendingDeltaW;
 
         public float drag;
@@ -30,8 +35,8 @@ namespace UnityEngine
         public int solverVelocityIterations = 1;
         public Quaternion inertiaTensorRotation = Quaternion.identity;
 
-        public Vector3 velocity { get => m_Velocity; set { m_Velocity = value; m_Sleeping = false; } }
-        public Vector3 angularVelocity { get => m_AngularVelocity; set { m_AngularVelocity = value; m_Sleeping = false; } }
+        public Vector3 velocity { get => m_Velocity; set { if (value != m_Velocity) WakeUp(); m_Velocity = value; } }
+        public Vector3 angularVelocity { get => m_AngularVelocity; set { if (value != m_AngularVelocity) WakeUp(); m_AngularVelocity = value; } }
         public float mass { get => m_Mass; set => m_Mass = Math.Max(value, 1e-7f); }
 
         public bool freezeRotation
@@ -79,7 +84,7 @@ namespace UnityEngine
 
         public bool IsSleeping() => m_Sleeping;
         public void Sleep() { m_Sleeping = true; m_Velocity = Vector3.zero; m_AngularVelocity = Vector3.zero; ClearPending(); }
-        public void WakeUp() { m_Sleeping = false; }
+        public void WakeUp() { m_Sleeping = false; m_Still = 0; }
 
         public Vector3 GetPointVelocity(Vector3 worldPoint) => m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass);
         public Vector3 GetRelativePointVelocity(Vector3 relativePoint) => GetPointVelocity(transform.TransformPoint(relativePoint));
@@ -94,7 +99,7 @@ namespace UnityEngine
                 case ForceMode.Impulse: m_PendingDeltaV += force / mass; break;
                 default: m_PendingDeltaV += force; break;
             }
-            m_Sleeping = false;
+            WakeUp();
         }
         public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
@@ -105,7 +110,7 @@ namespace UnityEngine
             bool massless = mode == ForceMode.Acceleration || mode == ForceMode.VelocityChange;
             Vector3 w = massless ? torque : ApplyInverseInertia(torque);
             if (mode == ForceMode.Force || mode == ForceMode.Acceleration) m_PendingAngAccel += w; else m_PendingDeltaW += w;
-            m_Sleeping = false;
+            WakeUp();
         }
         public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddTorque(new Vector3(x, y, z), mode);
         public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.TransformDirection(torque), mode);
@@ -115,6 +120,13 @@ namespace UnityEngine
             if (isKinematic) return;
             AddForce(force, mode);
             AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
+        }
+
+        // A wheel collider's force: it moves the body as AddForceAtPosition does but lets a still body fall asleep.
+        internal void AddWheelForce(Vector3 force, Vector3 position)
+        {
+            m_PendingAccel += force / mass;
+            m_PendingAngAccel += ApplyInverseInertia(Vector3.Cross(position - worldCenterOfMass, force));
         }
 
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
@@ -145,8 +157,13 @@ namespace UnityEngine
 
         private void ClearPending() { m_PendingAccel = m_PendingDeltaV = m_PendingAngAccel = m_PendingDeltaW = Vector3.zero; }
 
-        // The velocity the body will have after the next step's accumulated forces (used by the wheel brakes).
-        internal Vector3 PredictedVelocity(float dt) => m_Velocity + m_PendingDeltaV + m_PendingAccel * dt;
+        // The velocity a point of the body will have after the next step's accumulated forces and gravity (the wheels' grip).
+        internal Vector3 PredictedPointVelocity(Vector3 worldPoint, float dt)
+            => m_Velocity + m_PendingDeltaV + m_PendingAccel * dt + (useGravity ? Physics.gravity * dt : Vector3.zero)
+               + Vector3.Cross(m_AngularVelocity + m_PendingDeltaW + m_PendingAngAccel * dt, worldPoint - worldCenterOfMass);
+
+        // The velocity of the last step before the ground stopped it: the contacts' relative velocity.
+        internal Vector3 StepVelocity { get; private set; }
 
         internal void Step(float dt)
         {
@@ -154,6 +171,8 @@ namespace UnityEngine
             m_Velocity += m_PendingDeltaV + m_PendingAccel * dt;
             m_AngularVelocity += m_PendingDeltaW + m_PendingAngAccel * dt;
             ClearPending();
+            if (m_Sleeping) return;
+            if (useGravity) m_Velocity += Physics.gravity * dt;
             m_Velocity *= Math.Max(0f, 1f - drag * dt);
             m_AngularVelocity *= Math.Max(0f, 1f - angularDrag * dt);
             RigidbodyConstraints c = constraints;
@@ -165,23 +184,67 @@ namespace UnityEngine
             if ((c & RigidbodyConstraints.FreezeRotationZ) != 0) m_AngularVelocity.z = 0f;
             float w = m_AngularVelocity.magnitude;
             if (w > maxAngularVelocity && w > 0f) { m_AngularVelocity *= maxAngularVelocity / w; w = maxAngularVelocity; }
-            if (m_Sleeping || (m_Velocity.sqrMagnitude == 0f && w == 0f)) return;
+            StepVelocity = m_Velocity;
 
             Transform t = transform;
             Vector3 pos = t.position;
             Quaternion rot = t.rotation;
             Vector3 com = worldCenterOfMass;
             Vector3 newCom = com + m_Velocity * dt;
-            if (w * dt > 1e-9f)
+            bool still = m_Velocity.sqrMagnitude + w * w < 1e-6f; // under 1 mm/s it stays where it is
+            if (!still && w * dt > 1e-9f)
             {
                 Quaternion dq = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, m_AngularVelocity / w);
                 t.rotation = dq * rot;
                 t.position = newCom + dq * (pos - com);
             }
-            else
+            else if (!still)
             {
                 t.position = pos + (newCom - com);
             }
+            // what it ran into higher than a step is a wall: it goes back sideways to where it was
+            float fell = Math.Max(0f, -m_Velocity.y * dt);
+            if ((c & RigidbodyConstraints.FreezePositionY) == 0 && !Rest(dt, fell, true))
+            {
+                Vector3 back = pos - t.position;
+                t.position += new Vector3(back.x, 0f, back.z);
+                m_Velocity.x = m_Velocity.z = 0f;
+                Rest(dt, fell, false);
+            }
+            // a body that stays still for half a second sleeps until something moves it
+            if (m_Velocity.sqrMagnitude + m_AngularVelocity.sqrMagnitude < 1e-6f) { if (++m_Still >= 25) Sleep(); }
+            else m_Still = 0;
         }
+
+        private bool Rest(float dt, float fell, bool wall)
+        {
+            float gap = float.PositiveInfinity;
+            Collider mine = null, ground = null;
+            foreach (Collider own in GetComponentsInChildren<Collider>())
+            {
+                if (own.isTrigger || !own.IsLive || own is WheelCollider || own.attachedRigidbody != this) continue;
+                Bounds b = own.bounds;
+                if (b.size == Vector3.zero) continue;
+                float h = b.extents.y;
+                Collider me = own;
+                if (!Physics.Nearest(b.center + Vector3.up * fell, Vector3.down, out RaycastHit hit, fell + h + 0.01f, Physics.AllLayers,
+                        QueryTriggerInteraction.Ignore, g => !(g is WheelCollider) && !Physics.Related(g, this) && !Physics.GetIgnoreCollision(me, g))) continue;
+                float d = b.min.y - hit.point.y;
+                if (d < gap) { gap = d; mine = own; ground = hit.collider; }
+            }
+            if (gap > 0.005f) return true;
+            if (wall && -gap > fell + 0.35f) return false;
+            transform.position += Vector3.up * -gap;
+            if (m_Velocity.y < 0f) m_Velocity.y = 0f;
+            // friction while it rests: the sideways motion slows by mu * g, the turning dies out
+            var side = new Vector3(m_Velocity.x, 0f, m_Velocity.z);
+            float mu = (Friction(mine) + Friction(ground)) * 0.5f, slow = mu * Physics.gravity.magnitude * dt, v = side.magnitude;
+            side = v <= slow ? Vector3.zero : side * ((v - slow) / v);
+            m_Velocity = new Vector3(side.x, m_Velocity.y, side.z);
+            m_AngularVelocity *= Math.Max(0f, 1f - 10f * dt);
+            return true;
+        }
+
+        private static float Friction(Collider c) => c.sharedMaterial != null ? c.sharedMaterial.dynamicFriction : 0.6f;
     }
 }
