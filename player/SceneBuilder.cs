@@ -88,6 +88,7 @@ namespace Player
             MainNumbers(main);
             Radio(main);
             ItemNumbers(main);
+            MeleeNumbers(main);
             CargoLayers(main);
             WorkshopNumbers(main);
             SurvivalScene(main);
@@ -287,6 +288,7 @@ namespace Player
                 if (f.FieldType == typeof(GameObject)) dbPrefabs[f] = f.Name == "bkezdohaz" ? StartHouse() : Engine.NewPrefab(f.Name);
             SaveableStartCars();
             Items();
+            Melee();
             Gear();
             Workshop();
             Devices();

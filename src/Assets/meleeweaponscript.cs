@@ -50,6 +50,7 @@ public class meleeweaponscript : MonoBehaviour
 
     private void Update()
     {
+        handling = p.inRightHand ? mainscript.s.player.meleeWeaponHandle : null; // the player's hand that holds it swings it
         if ((int)currentAttackType < RHs.Length)
         {
             p.RightHandPos.position = Vector3.Lerp(p.RightHandPos.position, RHs[(int)currentAttackType].position, Time.deltaTime * 16);

@@ -74,6 +74,7 @@ namespace UnityEngine
             RunMessage(Messages.Update);
             RunInvokes();
             ResumeFrameCoroutines();
+            Guard(() => Animator.EngineStep(Time.deltaTime));
             RunMessage(Messages.LateUpdate);
             Guard(() => AudioSource.EngineStep(Time.deltaTime));
             RunMessage(Messages.OnGUI);
