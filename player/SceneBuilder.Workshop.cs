@@ -96,8 +96,7 @@ namespace Player
                 var part = wheel.GetComponent<partscript>();
                 part.maintipus = part.tipus = new[] { "wheel" };
                 wheel.gameObject.AddComponent<Rigidbody>().mass = 20f;
-                var wbox = wheel.gameObject.AddComponent<BoxCollider>(); // its bottom no lower than the wheel's: the car stands on its wheels
-                wbox.size = new Vector3(0.76f, 0.72f, 0.76f); wbox.center = new Vector3(0f, 0.01f, 0f);
+                wheel.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.76f, 0.76f, 0.76f);
                 Condition(wheel.gameObject);
                 part.condition = wheel.GetComponent<partconditionscript>();
             }
