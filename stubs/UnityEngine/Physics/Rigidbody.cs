@@ -3,7 +3,7 @@
 // ray down from each of them finds the ground, the body is lifted out of it (up to a step of 0.35 m; what is higher is a
 // wall that sends it back sideways) or set on it, its downward velocity ends and friction (the two colliders' average
 // dynamic friction) slows its sideways motion while it rests there. Frozen axes are kept. No body pushes another; the
-// wheel colliders hold a car up.
+// wheel colliders hold a car up. A body still (under 1 mm/s) for half a second sleeps until something moves it.
 using System;
 
 namespace UnityEngine
