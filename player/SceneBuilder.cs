@@ -87,6 +87,7 @@ namespace Player
             MainNumbers(main);
             Radio(main);
             ItemNumbers(main);
+            MeleeNumbers(main);
             CargoLayers(main);
             WorkshopNumbers(main);
             SurvivalScene(main);
@@ -290,6 +291,7 @@ namespace Player
                 if (f.FieldType == typeof(GameObject)) dbPrefabs[f] = f.Name == "bkezdohaz" ? StartHouse() : Engine.NewPrefab(f.Name);
             SaveableStartCars();
             Items();
+            Melee();
             Gear();
             Workshop();
             Devices();
@@ -494,6 +496,7 @@ namespace Player
                 return w;
             }
             if (t.Assembly != Engine_) return null;
+            if (t == typeof(Rigidbody) || t == typeof(WheelCollider)) return null; // a blank body would fall, a blank wheel would hold a car up
             if (t == typeof(GameObject)) return Child(holder, name);
             if (t == typeof(Transform)) return Child(holder, name).transform;
             if (typeof(Component).IsAssignableFrom(t))

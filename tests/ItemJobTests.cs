@@ -6,16 +6,13 @@ using Xunit;
 // mouse button eats the bread, loads and fires the revolver and pours the jerrycan into the car.
 public class ItemJobTests : GameTest
 {
-    static T Loot<T>(string name) where T : Component
-        => Object.FindObjectsOfType<T>().Single(c => c.gameObject.name == name + "(Clone)" && Vector3.Distance(c.transform.position, mainscript.s.player.transform.position) < 20f); // the start house's, not a roadside building's
-
     [Fact]
     public void TheStartHouseSpawnersPlaceTheirLoot()
     {
         var player = NewGame();
         foreach (var (name, id) in new[] { ("zsemle", 225), ("magnum", 64), ("revolverammo", 213), ("gascan", 72) })
         {
-            var item = Loot<tosaveitemscript>(name);
+            var item = Near<tosaveitemscript>(name);
             Assert.Equal(id, item.id);
             Assert.True(item.started); // in the save data
             Assert.InRange(Vector3.Distance(item.transform.position, player.transform.position), 1f, 1.5f);
@@ -26,8 +23,8 @@ public class ItemJobTests : GameTest
     public void TheBreadIsPickedUpWithFAndThrown()
     {
         var player = NewGame();
-        var bread = Loot<pickupable>("zsemle");
-        Look("Mouse Y", -51f); // down at the bread before the player
+        var bread = Near<pickupable>("zsemle");
+        LookAt(player, bread.transform.position); // down at the bread before the player
         Key(KeyCode.F, 2);
         Assert.Same(bread, player.pickedUp);
         Engine.Frames(5);
@@ -42,8 +39,8 @@ public class ItemJobTests : GameTest
     public void TheBreadIsEatenBiteByBite()
     {
         var player = NewGame();
-        var bread = Loot<ediblescript>("zsemle");
-        Look("Mouse Y", -51f);
+        var bread = Near<ediblescript>("zsemle");
+        LookAt(player, bread.transform.position);
         Key(KeyCode.F, 2);
         int bite = bread.index;
         float food = player.survival.food;
@@ -59,13 +56,12 @@ public class ItemJobTests : GameTest
     public void TheRevolverIsLoadedFromTheBoxAndFired()
     {
         var player = NewGame();
-        var gun = Loot<weaponscript>("magnum");
-        var box = Loot<ammoscript>("revolverammo");
-        Look("Mouse X", 90f); // the revolver lies to the right, the rounds to the left
-        Look("Mouse Y", -51f);
+        var gun = Near<weaponscript>("magnum");
+        var box = Near<ammoscript>("revolverammo");
+        LookAt(player, gun.transform.position); // the revolver lies to the right, the rounds to the left
         Key(KeyCode.F, 2);
         Assert.Same(gun.P, player.pickedUp);
-        Look("Mouse X", -180f);
+        LookAt(player, box.transform.position);
         for (int i = 0; i < 3; i++) Key(KeyCode.R); // a round a press
         Assert.Equal(3f, gun.ammo.GetAmmo());
         Assert.Equal(9f, box.GetAmmo());
@@ -78,9 +74,8 @@ public class ItemJobTests : GameTest
     public void TheJerrycanPoursPetrolIntoTheCar()
     {
         var player = NewGame();
-        var can = Loot<tankscript>("gascan");
-        Look("Mouse X", 180f); // the jerrycan is behind
-        Look("Mouse Y", -51f);
+        var can = Near<tankscript>("gascan");
+        LookAt(player, can.transform.position); // the jerrycan is behind
         Key(KeyCode.F, 2);
         Look("Mouse Y", 40f);
         Look("Mouse X", 180f);

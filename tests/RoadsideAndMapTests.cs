@@ -49,7 +49,8 @@ public class RoadsideAndMapTests : GameTest
         Engine.Frames(150);
         Assert.Equal(2, home.homeCoords.Count);
         Assert.True(home.MoveTo.gameObject.activeInHierarchy);
-        Assert.True((home.MoveTo.position - player.transform.position).magnitude < 5f);
+        Vector3 off = home.MoveTo.position - player.transform.position;
+        Assert.True(new Vector2(off.x, off.z).magnitude < 5f); // beside him (a teleported player falls until the far terrain is made)
     }
 
     [DllImport("libc")] static extern int posix_openpt(int flags);
