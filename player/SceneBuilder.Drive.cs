@@ -65,6 +65,7 @@ namespace Player
             fps.ctrlDuckValue = 0.5f; fps.duckValue = 1f; fps.duckSens = 1f; fps.FduckLerp = 5f; fps.FHeadLerp = 10f;
             fps.minBodyRadius = 0.2f; fps.maxBodyRadius = 0.3f; fps.FleanDist = 0.5f; fps.FsensLean = 1f;
             fps.walkBobSpeed = 8f; fps.walkBobSpeedRB = 1f; fps.maxWalkBob = 0.05f; fps.walkbobSoundF = 0.04f;
+            fps.PedalingRpm = 90f; fps.PedalingNm = 60f; // a bike's pedals: the cadence and the push of the legs
             fps.FrayRange = 2.5f; fps.CanGetOutDist = 1.5f; fps.GetOutStepTimesH = 4; fps.GetOutStepTimesV = 3; fps.GetOutStepH = 0.4f; fps.GetOutStepV = 0.4f;
             fps.LeftLegWalkWayPoints = new[] { At("LeftLegStep0", body, 0f), At("LeftLegStep1", body, 0.2f) };
             fps.RightLegWalkWayPoints = new[] { At("RightLegStep0", body, 0f), At("RightLegStep1", body, 0.2f) };
@@ -112,6 +113,13 @@ namespace Player
             m.minSteamTemp = 120f; m.minCoolSoundTemp = 90f; m.maxCoolSoundTemp = 130f;
             m.defConsumption = 0.01f; m.defOilConsumption = 0.001f;
             m.WheelSlip1 = m.WheelSlip2 = 1f;
+            m.coolantEvaporateRate = 0.5f; // litres a minute that a boiling coolant loses
+            // crashes (carscript.DamageStuff, in km/h lost in a frame): the horn sounds from 20, blood from 40, parts fall off from 15
+            m.crashSpeedMinHorn = 20f; m.crashSpeedMaxHorn = 40f; m.crashHornChance = 0.5f;
+            m.crashSpeedMinBlood = 40f; m.crashSpeedMaxBlood = 80f;
+            m.crashSpeedMinFallOff = 15f; m.crashSpeedMaxFallOff = 40f; m.crashSpeedMaxFallOffMax = 80f;
+            m.minNumFallOff = 1; m.maxNumFallOff = 3; m.minNumFallOff2 = 0; m.maxNumFallOff2 = 2;
+            m.repairValueIncrease = 1f; // a repair tool's work: a state mended in a second of scrubbing (partconditionscript.Repair)
             // the one-shot sound that PlayClipAtPoint instantiates (the engine's start and stop): a source and its stimulus
             m.Audio = Engine.NewPrefab("OneShotAudio");
             m.Audio.AddComponent<AudioSource>();
@@ -126,12 +134,16 @@ namespace Player
             };
         }
 
-        // A car's driving parts: its own Rigidbody, the driver's seat, the engine in its slot with its oil, the fuel
-        // tank, four wheels (front steer, rear driven, all brake, rear handbrake), the final drive and the brakes.
+        // A car's driving parts: its own Rigidbody, the driver's seat, the engine in its slot with its oil, the fuel tank
+        // in its slot, the wheels with their tyres (front steer, rear driven, all brake, rear handbrake), the final drive
+        // and the brakes. Its frame (car, bus or bike: VehicleFrame) gives the sizes; the rest of the vehicle, its named
+        // parts and its type's own scripts are VehicleBody's (SceneBuilder.Vehicles.cs).
         static void CarParts(GameObject g, carscript c)
         {
+            string type = VehicleType(g.name);
+            var f = VehicleFrame(type);
             var rb = c.RB = g.GetComponent<Rigidbody>();
-            rb.mass = 1000f;
+            rb.mass = f.mass;
             rb.drag = 0.1f; // stands in for the rolling and air resistance that the stand-in's physics leaves out
             // the stand-in's physics has no gravity and no suspension to keep the car on its wheels: it moves level
             rb.constraints = RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
@@ -140,19 +152,60 @@ namespace Player
 
             // the driver's seat: a trigger the player's look ray finds, where he sits
             var seat = Add<seatscript>(g, "DriverSeat");
-            seat.transform.localPosition = new Vector3(-0.3f, 1f, 0f);
+            seat.transform.localPosition = f.At(-0.3f, 1f, 0f);
             var box = seat.gameObject.AddComponent<BoxCollider>();
             box.isTrigger = true;
-            box.size = new Vector3(0.8f, 1.6f, 1f);
+            box.size = f.bike ? new Vector3(0.4f, 0.6f, 0.6f) : new Vector3(0.8f, 1.6f, 1f);
             seat.driverSeat0 = seat.driverSeat1 = true;
             seat.sitPos = seat.transform; seat.Car = c; seat.RB = rb; seat.parentObj = g.transform;
 
-            // the engine, a part in the engine slot, with its oil
-            var slot = c.EngineSlot = Add<partslotscript>(g, "EngineSlot");
-            slot.transform.localPosition = new Vector3(0f, 0.6f, 1.5f);
-            slot.T = slot.transform;
-            var eng = Add<enginescript>(slot.gameObject, "Engine");
-            Part(eng.gameObject);
+            // the engine slot; a type that itemdatabase names no engine for has one built in
+            var slot = c.EngineSlot = VehicleSlot(g, "EngineSlot", f.At(0f, 0.6f, 1.5f), type, "engine", new Vector3(0.6f, 0.5f, 0.6f));
+            if (!NamedParts(type).Exists(p => PartKind(p.role) == "engine")) Mount(slot, EnginePart(Child(slot.gameObject, "Engine"), type));
+
+            // the fuel tank, a part of its own in the tank slot (a blast that sets it off takes only the tank)
+            c.tankslot = VehicleSlot(g, "TankSlot", f.At(0f, 0.6f, -1.8f), type, "tank", new Vector3(0.6f, 0.3f, 0.5f));
+            var tank = VehiclePart(Child(c.tankslot.gameObject, "FuelTank"), type, "tank", new Vector3(0.66f, 0.33f, 0.55f), 15f,
+                mainscript.defFallOffChance.none, itemdatabase.repairProperty.metal, null);
+            tank.gameObject.AddComponent<tankscript>().F = Fluids(60f, (mainscript.fluidenum.gas, 40f));
+            Mount(c.tankslot, tank);
+
+            // the wheels: a WheelCollider each, holding a slot with a wheel (a rim of the car hub's size) and its tyre
+            var places = f.bike ? new[] { ("WheelF", 0f, 1.3f), ("WheelR", 0f, -1.3f) }
+                : new[] { ("WheelFL", -0.8f, 1.3f), ("WheelFR", 0.8f, 1.3f), ("WheelRL", -0.8f, -1.3f), ("WheelRR", 0.8f, -1.3f) };
+            foreach (var (name, x, z) in places)
+            {
+                var w = Add<WheelCollider>(g, name);
+                w.transform.localPosition = f.At(x, 0.4f, z);
+                w.radius = f.radius;
+                w.suspensionDistance = 0.2f;
+                w.suspensionSpring = new JointSpring { spring = f.spring, damper = f.spring / 8f, targetPosition = 0.5f };
+                var wg = w.gameObject.AddComponent<wheelgraphicsscript>();
+                wg.W = w; wg.car = c;
+                wg.slot = Add<partslotscript>(w.gameObject, "Slot");
+                wg.slot.T = wg.slot.transform;
+                var wheel = Add<wheelscript>(wg.slot.gameObject, "Wheel");
+                wheel.felniRadius = f.radius * 0.7f;
+                wheel.data = wheel.gameObject.AddComponent<dataonmountscript>();
+                wheel.mass = Mass(wheel.gameObject, 20f);
+                wheel.gumi = Add<partslotscript>(wheel.gameObject, "Tyre");
+                Part(wheel.gameObject);
+                Tyre(wheel.gumi, type, f.radius);
+                (z > 0f ? c.WHSteer : c.WHDriven).Add(w);
+                if (z < 0f) { c.WHHandBrake.Add(w); c.DrivenWheelSlots.Add(wg.slot); }
+                c.WHBrakeOnly.Add(w);
+                Ground(w, c);
+            }
+            c.valtoSounds = new[] { new AudioClip() }; // the gear change sound
+            VehicleBody(g, c, type, !g.name.StartsWith("g") || g.name.EndsWith("full"));
+        }
+
+        // The engine: its numbers, torque curve, fuel and oil (a tank of its own), and the gear stick on it (gearstickScript:
+        // the lever that tips at a sequential shift; the kick-start pedal).
+        static partscript EnginePart(GameObject g, string type, string field = null)
+        {
+            var part = VehiclePart(g, type, "engine", new Vector3(0.66f, 0.55f, 0.66f), 150f, mainscript.defFallOffChance.engine, itemdatabase.repairProperty.darkmetal, field);
+            var eng = g.AddComponent<enginescript>();
             eng.maxRpm = 5000f; eng.maxNm = 150f; eng.alapRpm = 800f; eng.starterRpm = 1000f; eng.starterRpmLerp = 10f;
             eng.shutdownRpm = 300f; eng.rpmChangeModifier = 1f; eng.modifier = 1f; eng.motorBrakeModifier = 0.3f;
             eng.maxRpmDifference = 1000f; eng.startChance = 1f; eng.engineStartTimeModifier = 1f; eng.consumptionM = 1f;
@@ -164,31 +217,14 @@ namespace Player
             eng.Oilfluid = mainscript.fluidenum.oil;
             eng.T = Add<tankscript>(eng.gameObject, "Oil");
             eng.T.F = Fluids(5f, (mainscript.fluidenum.oil, 4f));
-
-            // the fuel tank on the car's body (carscript looks for one there when no tank slot holds one)
-            g.AddComponent<tankscript>().F = Fluids(60f, (mainscript.fluidenum.gas, 40f));
-
-            // the wheels: a WheelCollider each, holding a slot with a wheel (a rim of the car hub's size, no tyre)
-            foreach (var (name, x, z) in new[] { ("WheelFL", -0.8f, 1.3f), ("WheelFR", 0.8f, 1.3f), ("WheelRL", -0.8f, -1.3f), ("WheelRR", 0.8f, -1.3f) })
-            {
-                var w = Add<WheelCollider>(g, name);
-                w.transform.localPosition = new Vector3(x, 0.4f, z);
-                w.radius = 0.35f;
-                var wg = w.gameObject.AddComponent<wheelgraphicsscript>();
-                wg.W = w; wg.car = c;
-                wg.slot = Add<partslotscript>(w.gameObject, "Slot");
-                wg.slot.T = wg.slot.transform;
-                var wheel = Add<wheelscript>(wg.slot.gameObject, "Wheel");
-                wheel.felniRadius = 0.35f;
-                wheel.data = wheel.gameObject.AddComponent<dataonmountscript>();
-                wheel.mass = Mass(wheel.gameObject, 20f);
-                wheel.gumi = Add<partslotscript>(wheel.gameObject, "Tyre");
-                Part(wheel.gameObject);
-                (z > 0f ? c.WHSteer : c.WHDriven).Add(w);
-                if (z < 0f) { c.WHHandBrake.Add(w); c.DrivenWheelSlots.Add(wg.slot); }
-                c.WHBrakeOnly.Add(w);
-            }
-            c.valtoSounds = new[] { new AudioClip() }; // the gear change sound
+            var stick = eng.gearstick = Add<gearstickScript>(g, "GearStick");
+            stick.Transmission = Child(stick.gameObject, "Lever").transform;
+            stick.seqCurve = stick.kickNitionCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            stick.seqUAngle = 20f; stick.seqDAngle = -20f; stick.seqNAngle = 0f; stick.seqUTime = stick.seqDTime = stick.seqNTime = 0.2f;
+            stick.kickNitionAngle = 30f; stick.kickNitionTime = 0.3f;
+            var t = g.GetComponent<tosaveitemscript>();
+            if (t != null) { t.engine = eng; t.tanks = new[] { eng.T }; }
+            return part;
         }
 
         // An item that mounts in a slot: its pickupable and partscript.

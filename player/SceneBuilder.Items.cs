@@ -92,19 +92,22 @@ namespace Player
             FillTree(g);
         }
 
-        // The car's filler cap on its fuel tank, at the back, open: a jerrycan held at it pours in (fpscontroller.DrinkFill).
+        // The car's filler cap on its fuel tank (a part in the tank slot), at the back, open: a jerrycan held at it pours in
+        // (fpscontroller.DrinkFill); the particles a can pours that reach it fill the tank too (tankcapparticledetectionscript).
         static void FuelCap(GameObject car)
         {
-            var cap = Add<tankcapscript>(car, "FuelCap");
-            cap.transform.localPosition = new Vector3(0f, 0.9f, -2.2f);
+            var tank = car.GetComponent<carscript>().tankslot.part.gameObject;
+            var cap = Add<tankcapscript>(tank, "FuelCap");
+            cap.transform.localPosition = new Vector3(0f, 0.3f, -0.4f);
             cap.transform.localRotation = Quaternion.Euler(-90f, 0f, 0f);
             var box = cap.gameObject.AddComponent<BoxCollider>();
             cap.col = box;
             box.isTrigger = true;
             box.size = new Vector3(0.3f, 0.3f, 0.3f);
-            cap.Tank = car.GetComponent<tankscript>();
+            cap.Tank = tank.GetComponent<tankscript>();
             cap.valve = 1f; cap.radius = 2f; cap.defPourAngle = 90f; cap.noPour = true; cap.hasName = true; cap.nameText = ls.w.gas;
             Fill(cap, cap.gameObject);
+            cap.ps.gameObject.AddComponent<tankcapparticledetectionscript>().T = cap;
         }
 
         // A .357 revolver (itemdatabase.i.magnum): six chambers, empty, that turn one on at each pull of the trigger;

@@ -88,7 +88,7 @@ namespace Player
             if (save != null)
             {
                 save.radio = r;
-                save.usables = g.GetComponentsInChildren<usablescript>(true);
+                save.usables = save.usables.Concat(r.GetComponentsInChildren<usablescript>(true)).ToArray();
             }
         }
     }

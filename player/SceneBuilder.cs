@@ -286,6 +286,7 @@ namespace Player
             foreach (var f in typeof(itemdatabase).GetFields())
                 if (f.FieldType == typeof(GameObject)) dbPrefabs[f] = f.Name == "bkezdohaz" ? StartHouse() : Engine.NewPrefab(f.Name);
             SaveableStartCars();
+            Vehicles();
             Items();
             Gear();
             Workshop();

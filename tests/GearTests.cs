@@ -39,7 +39,7 @@ public class GearTests : GameTest
         Look("Mouse Y", -51f); // the bread before the player
         Key(KeyCode.F, 2);
         Look("Mouse Y", 40f);
-        var car = Object.FindObjectsOfType<carscript>().Single(); // 10 m ahead, the trunk at its back
+        var car = StartCar(); // 10 m ahead, the trunk at its back
         var trunk = car.GetComponentInChildren<mountStuff>();
         while (trunk.transform.position.z - player.transform.position.z > 1.5f) Key(KeyCode.W, 5);
         Engine.Frames(30);

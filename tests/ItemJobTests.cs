@@ -84,12 +84,12 @@ public class ItemJobTests : GameTest
         Key(KeyCode.F, 2);
         Look("Mouse Y", 40f);
         Look("Mouse X", 180f);
-        var car = Object.FindObjectsOfType<carscript>().Single(); // 10 m ahead, its filler cap at the back
+        var car = StartCar(); // 10 m ahead, its filler cap at the back
         while (car.transform.position.z - player.transform.position.z > 2.9f) Key(KeyCode.W, 5); // the can's weight slows him
         Engine.Frames(30); // come to a stop, look down at the cap
-        Vector3 eye = player.Cam.transform.position, cap = car.transform.Find("FuelCap").position;
+        var tank = car.Tank; // a part in the tank slot
+        Vector3 eye = player.Cam.transform.position, cap = tank.TC[0].transform.position;
         Look("Mouse Y", player.FyRot - Mathf.Atan2(eye.y - cap.y, cap.z - eye.z) * Mathf.Rad2Deg);
-        var tank = car.GetComponent<tankscript>();
         float before = tank.F.GetAmount(), inCan = can.F.GetAmount();
         Key(KeyCode.Mouse0, 120);
         Assert.True(tank.F.GetAmount() - before > 0.5f);

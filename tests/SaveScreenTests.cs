@@ -47,7 +47,7 @@ public class SaveScreenTests : GameTest
         var player = mainscript.s.player.transform;
         player.position += new Vector3(3f, 0.5f, 4f); // walked a bit
         var stood = player.position;
-        var car = Object.FindObjectsOfType<carscript>().Single().transform.position;
+        var car = StartCar().transform.position;
         SaveAs("trip");
         Assert.True(File.Exists(Path.Combine(SaveFolder, "TLDsaveData_trip.tlds")));
         ToMainMenu();
@@ -61,9 +61,8 @@ public class SaveScreenTests : GameTest
 
         Assert.Equal(12345, menuhandler.s.currentMainMap.seed);
         Assert.Equal(stood, mainscript.s.player.transform.position);
-        var cars = Object.FindObjectsOfType<carscript>();
-        Assert.Equal(car, Assert.Single(cars).transform.position);
-        Assert.True(cars[0].GetComponent<tosaveitemscript>().loaded);
+        Assert.Equal(car, StartCar().transform.position);
+        Assert.True(StartCar().GetComponent<tosaveitemscript>().loaded);
     }
 
     // Continue in the main menu loads the game saved last.

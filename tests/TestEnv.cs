@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -39,6 +41,9 @@ public abstract class GameTest : IDisposable
         Engine.Frames(1);
         return settingsscript.s;
     }
+
+    // The start car the new game switched on (other vehicles stand about the start house too).
+    protected static carscript StartCar() => Object.FindObjectsOfType<carscript>().Single(c => c.carType == mainscript.s.StartCar);
 
     // A key held for some frames, then let go.
     protected static void Key(KeyCode k, int frames = 1)

@@ -17,7 +17,7 @@ public class WorkshopTests : GameTest
     public void AWheelComesOffTheCarAndGoesBack()
     {
         var player = NewGame();
-        var car = Object.FindObjectsOfType<carscript>().Single(); // 10 m ahead, its back to the player
+        var car = StartCar(); // 10 m ahead, its back to the player
         while (car.transform.position.z - player.transform.position.z > 3.5f) Key(KeyCode.W, 5);
         Engine.Frames(30);
         var slot = car.DrivenWheelSlots[0];
@@ -44,7 +44,7 @@ public class WorkshopTests : GameTest
         Assert.Same(can.P, player.pickedUp);
         Key(KeyCode.Tab); // into the right hand
         LookAt(player, player.transform.position + new Vector3(0f, 1.6f, 5f));
-        var car = Object.FindObjectsOfType<carscript>().Single();
+        var car = StartCar();
         while (car.transform.position.z - player.transform.position.z > 3.2f) Key(KeyCode.W, 5);
         Engine.Frames(30);
         var rim = car.DrivenWheelSlots[0].part.condition;

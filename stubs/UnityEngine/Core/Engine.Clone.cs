@@ -71,7 +71,7 @@ namespace UnityEngine
                 g.m_components.Add(c);
                 map[sc] = c;
                 pairs.Add((sc, c));
-                if (c is MonoBehaviour mb) { mb.m_msgs = Messages.For(c.GetType()); s_behaviours.Add(mb); }
+                if (c is MonoBehaviour mb) { mb.m_msgs = Messages.For(c.GetType()); if (scene != PrefabScene) s_behaviours.Add(mb); }
             }
             foreach (var ch in srcT.m_children)
             {

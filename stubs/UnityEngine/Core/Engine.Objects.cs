@@ -146,7 +146,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 mb.m_msgs = Messages.For(type);
-                s_behaviours.Add(mb);
+                if (go.m_scene != PrefabScene) s_behaviours.Add(mb);
                 RefreshBehaviour(mb);
             }
             return c;

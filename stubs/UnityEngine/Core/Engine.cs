@@ -21,6 +21,7 @@ namespace UnityEngine
         internal static int ActiveScene;
 
         static readonly List<GameObject> s_objects = new List<GameObject>();
+        static readonly List<GameObject> s_prefabs = new List<GameObject>(); // apart: the frame loop and the finds never see them
         static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         static bool s_needCompact;
         static int s_version;
@@ -44,7 +45,7 @@ namespace UnityEngine
         internal static bool SceneLive(int h) => h == DdolScene || (h == ActiveScene && !s_building);
 
         internal static void Changed() => s_version++;
-        internal static void Register(GameObject g) { s_objects.Add(g); s_version++; }
+        internal static void Register(GameObject g) { (g.m_scene == PrefabScene ? s_prefabs : s_objects).Add(g); s_version++; }
         internal static IEnumerable<GameObject> LiveObjects()
         {
             for (int i = 0; i < s_objects.Count; i++)
@@ -184,6 +185,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            s_objects.AddRange(s_prefabs);
+            s_prefabs.Clear();
             foreach (var g in s_objects)
             {
                 foreach (var c in g.m_components) c.m_destroyed = true;

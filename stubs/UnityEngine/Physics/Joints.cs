@@ -1,5 +1,5 @@
 // Stand-in for the Unity joints (Joint, FixedJoint, HingeJoint, CharacterJoint, ConfigurableJoint) and their value
-// structs (Unity engine): they hold the values the code sets; nothing is simulated.
+// structs (Unity engine): they hold the values the code sets; a joint's body follows its connected body (Follow).
 using System;
 
 namespace UnityEngine
@@ -58,6 +58,39 @@ namespace UnityEngine
         public bool enablePreprocessing = true;
         public float massScale = 1f;
         public float connectedMassScale = 1f;
+        [NonSerialized] bool m_Anchored;
+
+        // After the bodies moved in a fixed step (Physics.EngineFixedStep): the joint's body follows its connected body, its
+        // anchor put on the connected anchor along the locked axes, with that point's velocity there. Plain: the connected
+        // body is not pulled back, rotation stays free, limits and springs count as locked.
+        internal static void FollowAll()
+        {
+            foreach (Joint j in Object.FindObjectsOfType<Joint>()) j.Follow();
+        }
+
+        internal virtual bool Locked(int axis) => true;
+
+        void Follow()
+        {
+            Rigidbody body = GetComponent<Rigidbody>(), to = connectedBody;
+            if (body == null || to == null || body.isKinematic) return;
+            Vector3 at = transform.TransformPoint(anchor);
+            if (autoConfigureConnectedAnchor && !m_Anchored) connectedAnchor = to.transform.InverseTransformPoint(at);
+            m_Anchored = true;
+            Vector3 target = to.transform.TransformPoint(connectedAnchor);
+            Vector3 d = target - at, dv = to.GetPointVelocity(target) - body.GetPointVelocity(at);
+            Vector3 x = transform.TransformDirection(axis).normalized;
+            Vector3 y = Vector3.ProjectOnPlane(transform.TransformDirection(this is ConfigurableJoint c ? c.secondaryAxis : Vector3.up), x).normalized;
+            Vector3[] axes = { x, y, Vector3.Cross(x, y) };
+            for (int i = 0; i < 3; i++)
+            {
+                if (Locked(i)) continue;
+                d -= Vector3.Project(d, axes[i]);
+                dv -= Vector3.Project(dv, axes[i]);
+            }
+            body.transform.position += d;
+            body.velocity += dv;
+        }
     }
 
     public class FixedJoint : Joint { }
@@ -119,5 +152,7 @@ namespace UnityEngine
         public float projectionAngle = 180f;
         public bool configuredInWorldSpace;
         public bool swapBodies;
+
+        internal override bool Locked(int axis) => (axis == 0 ? xMotion : axis == 1 ? yMotion : zMotion) != ConfigurableJointMotion.Free;
     }
 }

@@ -26,6 +26,7 @@ namespace UnityEngine
                 if (w != null && w.IsLive) w.Drive(dt);
             foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
                 if (rb != null) rb.Step(dt);
+            Joint.FollowAll();
         }
 
         // ---- collision pairs ----
