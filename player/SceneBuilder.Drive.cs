@@ -65,7 +65,7 @@ namespace Player
             fps.ctrlDuckValue = 0.5f; fps.duckValue = 1f; fps.duckSens = 1f; fps.FduckLerp = 5f; fps.FHeadLerp = 10f;
             fps.minBodyRadius = 0.2f; fps.maxBodyRadius = 0.3f; fps.FleanDist = 0.5f; fps.FsensLean = 1f;
             fps.walkBobSpeed = 8f; fps.walkBobSpeedRB = 1f; fps.maxWalkBob = 0.05f; fps.walkbobSoundF = 0.04f;
-            fps.PedalingRpm = 90f; fps.PedalingNm = 60f; // a bike's pedals: the cadence and the push of the legs
+            fps.PedalingRpm = 90f; fps.PedalingNm = 120f; // a bike's pedals: the cadence and the push of the legs
             fps.FrayRange = 2.5f; fps.CanGetOutDist = 1.5f; fps.GetOutStepTimesH = 4; fps.GetOutStepTimesV = 3; fps.GetOutStepH = 0.4f; fps.GetOutStepV = 0.4f;
             fps.LeftLegWalkWayPoints = new[] { At("LeftLegStep0", body, 0f), At("LeftLegStep1", body, 0.2f) };
             fps.RightLegWalkWayPoints = new[] { At("RightLegStep0", body, 0f), At("RightLegStep1", body, 0.2f) };
@@ -197,7 +197,7 @@ namespace Player
                 Ground(w, c);
             }
             c.valtoSounds = new[] { new AudioClip() }; // the gear change sound
-            VehicleBody(g, c, type, !g.name.StartsWith("g") || g.name.EndsWith("full"));
+            VehicleBody(g, c, type, g.name.StartsWith("g") ? g.name.EndsWith("full") : StartCarType(type));
         }
 
         // The engine: its numbers, torque curve, fuel and oil (a tank of its own), and the gear stick on it (gearstickScript:

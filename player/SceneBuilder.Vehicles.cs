@@ -35,19 +35,32 @@ namespace Player
             return VehicleTypes.Where(t => n.StartsWith(t.ToLowerInvariant())).OrderByDescending(t => t.Length).FirstOrDefault() ?? "random";
         }
 
-        // The parts itemdatabase names for a type: its fields g<type><role> (the longest type that starts the field, as
-        // written: gcar10Kmh is car10's, gcar10kseat car10k's); a variant (car02k) keeps its base's (car02) parts that it
-        // does not name itself. Wheels, rims, tyres and hubcaps are the wheels' own.
+        // The parts itemdatabase names for a type: its fields g<type><role> (the type as written: gcar10Kmh is car10's,
+        // gcar10kseat car10k's); where two types start a field, the one that leaves a role other fields have too (gcar02kmh
+        // is car02's kmh, gcar02ktrunk car02k's trunk). A variant (car02k) keeps its base's (car02) parts that it does not
+        // name itself. Wheels, rims, tyres and hubcaps are the wheels' own.
         static List<(string role, string field)> NamedParts(string type)
         {
             if (type == "random" || type == "none") return new List<(string, string)>();
-            var own = typeof(itemdatabase).GetFields().Where(f => f.FieldType == typeof(GameObject) && f.Name.StartsWith("g"))
-                .Select(f => f.Name).Where(f => VehicleTypes.Where(t => f.Substring(1).StartsWith(t)).OrderByDescending(t => t.Length).FirstOrDefault() == type)
-                .Select(f => (role: f.Substring(1 + type.Length).ToLowerInvariant(), field: f)).Where(p => PartKind(p.role) != null).ToList();
+            var own = Owners().Where(o => o.Value.type == type && PartKind(o.Value.role) != null).Select(o => (o.Value.role, field: o.Key)).ToList();
             var baseType = VehicleTypes.Where(t => t != type && type.StartsWith(t)).OrderByDescending(t => t.Length).FirstOrDefault();
             if (baseType != null) own.AddRange(NamedParts(baseType).Where(p => !own.Exists(o => o.role == p.role)));
             if (own.Exists(p => PartKind(p.role) == "engine")) own.RemoveAll(p => p.role == "enginediesel"); // one engine in the slot
             return own;
+        }
+
+        static Dictionary<string, (string type, string role)> owners;
+        static Dictionary<string, (string type, string role)> Owners()
+        {
+            if (owners != null) return owners;
+            var candidates = typeof(itemdatabase).GetFields().Where(f => f.FieldType == typeof(GameObject) && f.Name.StartsWith("g")).ToDictionary(f => f.Name,
+                f => VehicleTypes.Where(t => t != "random" && t != "none" && f.Name.Substring(1).StartsWith(t)).OrderByDescending(t => t.Length)
+                    .Select(t => (type: t, role: f.Name.Substring(1 + t.Length).ToLowerInvariant())).ToList());
+            var known = new HashSet<string>(candidates.Values.Where(c => c.Count == 1).Select(c => c[0].role));
+            owners = new Dictionary<string, (string, string)>();
+            foreach (var kv in candidates.Where(kv => kv.Value.Count > 0))
+                owners[kv.Key] = kv.Value.FirstOrDefault(c => known.Contains(c.role)) is var k && k.type != null ? k : kv.Value[0];
+            return owners;
         }
 
         // What a named part is, by its role: null for what is not a part in a slot of the vehicle.
@@ -85,7 +98,7 @@ namespace Player
         }
 
         // After the start cars and their saved prefabs (SaveableStartCars): the named parts' prefabs that a saved vehicle's
-        // slots are loaded back from, each type's whole vehicle (itemdatabase's g<type>full), the vehicles' save records, the
+        // slots are loaded back from, the whole bikes and buses (itemdatabase's g<type>full), the vehicles' save records, the
         // sled, the trailer and the hose, and the start house's vehicles to the sides: a bike, a bus, a trailer, a sled, a hose.
         static void Vehicles()
         {
@@ -100,7 +113,7 @@ namespace Player
                         FillTree(dbPrefabs[fields[field]]);
                     }
                 var full = fields.Values.FirstOrDefault(f => string.Equals(f.Name, "g" + type + "full", StringComparison.OrdinalIgnoreCase));
-                if (full == null) continue;
+                if (full == null || !type.StartsWith("b")) continue; // the whole bikes and buses that spawners hand out
                 var car = Engine.NewPrefab(full.Name);
                 Car(car);
                 FillTree(car);
@@ -168,12 +181,12 @@ namespace Player
             c.lightUsable.turnable = true; c.lightUsable.maxTurnState = 2; c.lightUsable.turnText = ls.w.lights;
             c.lightUsable.transform.localPosition = f.At(-0.6f, 1.1f, 0.7f);
             c.lightUsable.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.05f, 0.05f, 0.05f);
-            // the body: its paint and wear on its shell; the roof's box forwards a repair tool to it
+            // the body: its paint and wear on its shell; the roof's (a bike's frame's) box forwards a repair tool to it
             var shell = Child(g, "Body");
             c.condition = Worn(shell, itemdatabase.repairProperty.femkaszni, "body");
             c.condition.randomStart = true; c.condition.randomMin = 1; c.condition.randomMax = 3;
-            var roof = Child(g, "Roof");
-            roof.transform.localPosition = f.At(0f, 1.35f, 0.3f);
+            var roof = Child(g, f.bike ? "Frame" : "Roof"); // a bike's frame, low between its wheels
+            roof.transform.localPosition = f.bike ? new Vector3(0f, 0.5f, 0f) : f.At(0f, 1.35f, 0.3f);
             roof.AddComponent<BoxCollider>().size = Vector3.Scale(new Vector3(1.5f, 0.05f, 1.2f), f.scale);
             roof.AddComponent<partconditionforward>().condition = c.condition;
             c.blood = Add<washtriggerscript>(g, "Blood"); // the windscreen's blood after a bad crash, washed off
@@ -235,8 +248,11 @@ namespace Player
             if (type.StartsWith("bus")) BusDoors(g, c, f);
         }
 
-        // The type a named part's field belongs to.
-        static string FieldType(string field) => VehicleTypes.Where(t => field.Substring(1).StartsWith(t)).OrderByDescending(t => t.Length).FirstOrDefault() ?? "";
+        // A type menuhandler.RandomStartCar can pick (it has a chance there): the start house holds it whole.
+        static bool StartCarType(string type) => typeof(menuhandler).GetField(type + "Chance", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic) != null;
+
+        // The type a named part's field belongs to ("" for a part of no type: the round headlight).
+        static string FieldType(string field) => Owners().TryGetValue(field, out var o) ? o.type : "";
 
         // Where a part sits on a car (before the frame's scale): doors at the hinge, meters and glovebox on the dashboard.
         static Vector3 PartPlace(string kind, string role, int i)
@@ -250,7 +266,8 @@ namespace Player
                     if (role.StartsWith("fr")) return new Vector3(0.9f, 0.8f, 0.9f);
                     if (role.StartsWith("rl")) return new Vector3(-0.9f, 0.8f, -0.1f);
                     if (role.StartsWith("rr")) return new Vector3(0.9f, 0.8f, -0.1f);
-                    if (role.Contains("side") || role.Contains("slide")) return new Vector3(0.9f, 0.8f, role.Contains("slide") ? -0.2f : 0.9f);
+                    if (role.Contains("slide")) return new Vector3(0.9f, 0.8f, -0.1f); // a van's sliding door, and its side door opposite
+                    if (role.Contains("side")) return new Vector3(-0.9f, 0.8f, -0.1f);
                     if (role.Contains("trap")) return new Vector3(0f, 1.45f, -0.2f);
                     return new Vector3(-0.5f, 0.8f, -2.3f); // at the back, hinged on the left
                 case "bumper": return new Vector3(0f, 0.4f, role.StartsWith("f") ? 2.25f : -2.25f);
@@ -512,16 +529,18 @@ namespace Player
             }
         }
 
-        // The rear lights (rearlights): tail lamps with the headlights, brake lamps and lights, reverse lamps and lights.
+        // The rear lights (rearlights, on the car, where a hitched trailer finds them): tail lamps with the headlights, brake
+        // lamps and lights, reverse lamps and lights, at the back.
         static void RearLights(GameObject g, carscript c, Frame f)
         {
-            var r = Add<rearlights>(g, "RearLights");
-            r.transform.localPosition = f.At(0f, 0.7f, -2.25f);
+            var r = g.AddComponent<rearlights>();
             r.car = c;
-            Renderer[] Lamps(string n) => new Renderer[] { Add<MeshRenderer>(r.gameObject, n + "L"), Add<MeshRenderer>(r.gameObject, n + "R") };
+            var back = Child(g, "RearLights");
+            back.transform.localPosition = f.At(0f, 0.7f, -2.25f);
+            Renderer[] Lamps(string n) => new Renderer[] { Add<MeshRenderer>(back, n + "L"), Add<MeshRenderer>(back, n + "R") };
             r.HLamp = Lamps("Tail"); r.FLamp = Lamps("Brake"); r.RLamp = Lamps("Reverse");
-            r.FLight = new[] { Add<Light>(r.gameObject, "BrakeLight").gameObject };
-            r.RLight = new[] { Add<Light>(r.gameObject, "ReverseLight").gameObject };
+            r.FLight = new[] { Add<Light>(back, "BrakeLight").gameObject };
+            r.RLight = new[] { Add<Light>(back, "ReverseLight").gameObject };
         }
 
         // The bike's pedals (bikepedalscript): sitting on it, the throttle key pedals the rear wheel; the cranks turn.
@@ -619,7 +638,8 @@ namespace Player
             j.autoConfigureConnectedAnchor = false;
             j.xMotion = j.yMotion = j.zMotion = ConfigurableJointMotion.Locked;
             grip.J = j;
-            grip.GripPrefab = trailerGrip ??= TrailerGrip();
+            if (trailerGrip == null) trailerGrip = TrailerGrip();
+            grip.GripPrefab = trailerGrip;
             FillTree(g);
             UnityEngine.Object.DestroyImmediate(grip.Grip); // instantiated at its start
             grip.Grip = null;
