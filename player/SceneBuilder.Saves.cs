@@ -107,7 +107,14 @@ namespace Player
             t.car = car.GetComponent<carscript>();
             t.RB = car.GetComponent<Rigidbody>();
             t.usables = car.GetComponentsInChildren<usablescript>(true);
+            t.seats = car.GetComponentsInChildren<seatscript>(true); // a save and the other players find the seat by its index
             return t;
+        }
+
+        // Autosave (on by default in the settings): every 5 minutes, once the player has stood 5 s where a save may be made.
+        static void AutoSave(mainscript m)
+        {
+            m.autoSaveInterval = 300f; m.canAutosaveTime = 5f;
         }
 
         // How far from the player items are placed from the save, frozen, unfrozen and put away into it (within the

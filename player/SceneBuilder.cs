@@ -63,10 +63,9 @@ namespace Player
             hands.RH = Add<handControllerInputScript>(hands.gameObject, "RH");
             hands.vrLH.input = hands.LH;
             hands.vrRH.input = hands.RH;
-            Add<thumbleweedMain>(root);
             Add<reflectionMainScript>(root);
             new GameObject("CustomSpace"); // the particle systems' simulation space, found by name
-            Add<kaposztaleves>(menu.gameObject, "Console");
+            DevConsole(Add<kaposztaleves>(menu.gameObject, "Console"), main);
 
             menu.DFMSPrefab = dfmsPrefab;
             menu.defaultMaps = new List<GameObject> { defaultMap };
@@ -91,6 +90,7 @@ namespace Player
             CargoLayers(main);
             WorkshopNumbers(main);
             SurvivalScene(main);
+            AutoSave(main);
             main.customRadio = Add<custommusicscript>(root);
             main.sandStormSpawn = Add<sandStormSpawnScript>(root);
             main.sandStormSpawn.minTime = 600f; main.sandStormSpawn.maxTime = 1800f; main.sandStormSpawn.radius = 500f;
@@ -110,6 +110,7 @@ namespace Player
             Vr(main, main2, canvas, hands);
 
             FillTree(root);
+            VrAfterFill(main, main2);
             Multiplayer(menu);
         }
 
@@ -134,7 +135,7 @@ namespace Player
             gs.toggles[0].def = true;
             foreach (var (n, min, max, def) in new[] { ("ImageTerrainHeight", 1f, 5000f, 1000f), ("ImagePixelSize", 0.1f, 100f, 1f),
                 ("ImageScaleColumn", 0f, 4096f, 0f), ("ImageXOffset", 0f, 8192f, 0f), ("ImageYOffset", 0f, 8192f, 0f),
-                ("ImageWidth", 0f, 8192f, 0f), ("ImageHeight", 0f, 8192f, 0f) })
+                ("ImageWidth", 0f, 8192f, 8192f), ("ImageHeight", 0f, 8192f, 8192f) }) // the whole image
             {
                 var sl = Add<slidersettingscript>(win, n);
                 sl.sliderMinValue = sl.minValue = min; sl.sliderMaxValue = sl.maxValue = max; sl.defValue = def;
@@ -171,14 +172,23 @@ namespace Player
         }
 
         // Day and night: a 30-minute day, 10-minute night, 2-minute dawn and dusk; the per-biome colours and values
-        // (desert, snow, green: napszakvaltakozas.LerpColor/LerpFloat read three) left blank.
+        // (desert, snow, green: napszakvaltakozas.LerpColor/LerpFloat read three), blank but for the sky's and fog's colours,
+        // the fog's density and the ambience's volumes (each biome's day and night sound, looping, heard in its own time).
         static void DayNight(napszakvaltakozas n)
         {
             n.DayAmbientSound = Many<AudioSource>(n.gameObject, "DayAmbient", 3);
             n.NightAmbientSound = Many<AudioSource>(n.gameObject, "NightAmbient", 3);
+            foreach (var a in n.DayAmbientSound.Concat(n.NightAmbientSound)) { a.clip = AudioClip.Create(a.name, 44100, 1, 44100, false); a.loop = true; }
             n.minute = true; n.daytime = 30f; n.nighttime = 10f; n.reggelTime = 2f; n.esteTime = 2f;
             foreach (var f in typeof(napszakvaltakozas).GetFields())
                 if (f.FieldType == typeof(Color[]) || f.FieldType == typeof(float[])) f.SetValue(n, Array.CreateInstance(f.FieldType.GetElementType(), 3));
+            Color night = new Color(0.04f, 0.04f, 0.06f);
+            n.skyColors = new[] { new Color(0.75f, 0.65f, 0.5f), new Color(0.7f, 0.8f, 0.9f), new Color(0.5f, 0.7f, 1f) };
+            n.daySkyGroundColors = new[] { new Color(0.6f, 0.5f, 0.35f), new Color(0.85f, 0.85f, 0.9f), new Color(0.35f, 0.45f, 0.3f) };
+            n.dayFogColors = new[] { new Color(0.8f, 0.72f, 0.55f), new Color(0.85f, 0.88f, 0.92f), new Color(0.6f, 0.7f, 0.8f) };
+            n.nightSkyGroundColors = n.nightFogColors = new[] { night, night, night };
+            n.fogDensityDays = new[] { 0.0008f, 0.002f, 0.001f }; n.fogDensityNights = new[] { 0.0015f, 0.003f, 0.002f };
+            n.dayAmbientSoundVolumeDay = n.nightAmbientSoundVolumeNight = new[] { 1f, 1f, 1f };
         }
 
         // Objects the game keeps across scene loads (DontDestroyOnLoad in their own Awake).
@@ -240,16 +250,7 @@ namespace Player
             map.singlePlayerPrefab = playerPrefab;
             map.mapClass.map.defmapID = "default";
             map.mapClass.map.mapName = "The Long Drive";
-            var ts = PrefabChild(defaultMap, "TerrainSettings").AddComponent<terrainGenSettings>();
-            TerrainNoises(ts);
-            map.terrainGenSettings = new List<terrainGenSettings> { ts };
-            var tg = PrefabChild(defaultMap, "Terrain").AddComponent<terrainGenScript>();
-            tg.setting = ts; tg.terrainName = "Terrain"; tg.tileSize = 500f; tg.resolution = 17; tg.drawDistance = 1000f;
-            tg.hasCollider = tg.roadAffectsThis = tg.poiAffectsThis = true;
-            map.terrainGen = new List<terrainGenScript> { tg };
-            var start = PrefabChild(defaultMap, "PlayerStart").transform;
-            map.singlePlayerStart = start;
-            map.startAlign = new List<Transform> { start };
+            MapTerrain(defaultMap, map);
             map.roadGens = new List<roadGenScript> { PrefabChild(defaultMap, "Roads").AddComponent<roadGenScript>() };
             map.poiGens = new List<poiGenScript> { PrefabChild(defaultMap, "Pois").AddComponent<poiGenScript>() };
             var dg = PrefabChild(defaultMap, "Dungeon").AddComponent<dungeonGeneratorScript>();
@@ -266,6 +267,7 @@ namespace Player
             mainMenuMap = Engine.NewPrefab("MainMenuMap");
             PrefabChild(mainMenuMap, "Character").AddComponent<playermodeloutfitscript>();
             PrefabChild(mainMenuMap, "Ik").AddComponent<menuIkScript>();
+            VrMenuRig(mainMenuMap);
             FillTree(mainMenuMap);
 
             bspMap = Engine.NewPrefab("BspMap");
@@ -278,6 +280,7 @@ namespace Player
             var im = PrefabChild(imageMap, "MapSettings").AddComponent<mapSettingScript>();
             im.singlePlayerPrefab = playerPrefab;
             im.imageMapLoad = PrefabChild(imageMap, "ImageLoad").AddComponent<imageMapLoadScript>();
+            MapTerrain(imageMap, im); // the terrain's height and biome read the image (terrainGenSettings.Height, Biome)
             FillTree(imageMap);
             PlayerDisplays(playerPrefab.GetComponent<fpscontroller>());
             FillTree(playerPrefab);
@@ -293,19 +296,39 @@ namespace Player
             Devices();
             SurvivalPrefabs();
             Creatures(defaultMap, playerPrefab);
-            playerPrefab.GetComponent<fpscontroller>().spawnedRagdol = null; // made by FStart
+        }
+
+        // A map's terrain (tiles of 500 m, drawn 1 km around the player) and the player's start, set on the terrain.
+        static void MapTerrain(GameObject mapPrefab, mapSettingScript map)
+        {
+            var ts = PrefabChild(mapPrefab, "TerrainSettings").AddComponent<terrainGenSettings>();
+            TerrainNoises(ts);
+            map.terrainGenSettings = new List<terrainGenSettings> { ts };
+            var tg = PrefabChild(mapPrefab, "Terrain").AddComponent<terrainGenScript>();
+            tg.setting = ts; tg.terrainName = "Terrain"; tg.tileSize = 500f; tg.resolution = 17; tg.drawDistance = 1000f;
+            tg.hasCollider = tg.roadAffectsThis = tg.poiAffectsThis = true;
+            map.terrainGen = new List<terrainGenScript> { tg };
+            var start = PrefabChild(mapPrefab, "PlayerStart").transform;
+            map.singlePlayerStart = start;
+            map.startAlign = new List<Transform> { start };
         }
 
         // The terrain's shape: one layer of rolling hills (two noises, 2 km and 300 m across); four biome noises (the
-        // colour channels terrainGenSettings.Biome reads), 5 km across; snow from 250 m up.
+        // colour channels terrainGenSettings.Biome reads), 3 to 6 km across; snow from 250 m up.
         static void TerrainNoises(terrainGenSettings ts)
         {
             terrainGenSettings.noiseSetting N(float freq, float ampl, int octaves = 2) => new terrainGenSettings.noiseSetting
                 { freq = freq, ampl = ampl, octaves = octaves, lacunarity = 2f, persistence = 0.5f, coverage = 0f, transition = 1f };
             ts.snowMinHeight = 250d; ts.snowMaxHeight = 400d;
             ts.terrainNoises = new[] { new terrainGenSettings.Noises { noises = new[] { N(2000f, 120f), N(300f, 12f) } } };
-            ts.biomeNoises = new terrainGenSettings.Noises[4];
-            for (int i = 0; i < 4; i++) ts.biomeNoises[i] = new terrainGenSettings.Noises { noises = new[] { N(5000f, 1f, 1) } };
+            // each channel its own noise: desert (r) on about 45% of the land, g and a likewise, snow (b) on about 15%
+            terrainGenSettings.Noises B(float freq, float coverage)
+            {
+                var b = N(freq, 1f, 0);
+                b.coverage = coverage; b.transition = 0.1f;
+                return new terrainGenSettings.Noises { noises = new[] { b } };
+            }
+            ts.biomeNoises = new[] { B(5000f, 0.4f), B(4000f, 0.4f), B(6000f, 0.2f), B(3000f, 0.4f) };
         }
 
         // The player's parts that fpscontroller and survivalscript reach: blood, bladder and its cap, the drinking cap,
@@ -324,7 +347,8 @@ namespace Player
             fps.humStimul = Add<stimulscript>(p, "Hum");
             fps.humStimul.sound = true;
             fps.humStimul.stimuls.Add(new stimul(Vector3.zero, stimulType.threat, 0f));
-            fps.outfit = Outfit(p);
+            fps.CharacterRoot = Child(p, "CharacterRoot").transform; // the model that fpscontroller shows or hides
+            fps.outfit = Outfit(fps.CharacterRoot.gameObject);
             Parts(fps, "grounded", "canwalljump", "canwalljump2", "interiorsens", "pointKefe", "playerm", "mass", "stepScript", "ppc",
                 "anim", "playercamsub", "chelptext", "wearedRenderer", "meleeWeaponHandle", "ragdolPos", "screenshot", "depthscreenshot");
             Parts(fps.pointKefe, "slide");
@@ -366,6 +390,7 @@ namespace Player
                 Car(car);
                 fs.startCars.Add(car);
             }
+            DevBacon(house);
             FillTree(house);
             FillTree(poi.fixedSpawn);
             return house;
@@ -410,13 +435,52 @@ namespace Player
                 var v = f.GetValue(target);
                 if (typeof(Object).IsAssignableFrom(t))
                 {
-                    if (v is Object o && o != null) continue;
+                    if (v is Object o && o != null || SelfFilled.Contains(f)) continue;
                     var p = Placeholder(t, f.Name, holder);
                     if (p != null) f.SetValue(target, p);
                 }
                 else if (t.IsClass && t.GetCustomAttribute<SerializableAttribute>() != null && v != null && t.Assembly != Engine_ && !(v is IList))
                     Fill(v, holder);
             }
+        }
+
+        // Fields the game's code fills itself: one that a method tests for null and sets (if (parent == null) parent = ...)
+        // stays null, as Unity leaves a field that the scene does not assign. Read from the methods' IL.
+        static HashSet<FieldInfo> selfFilled;
+        static HashSet<FieldInfo> SelfFilled => selfFilled ??= FindSelfFilled();
+
+        static HashSet<FieldInfo> FindSelfFilled()
+        {
+            var ops = typeof(System.Reflection.Emit.OpCodes).GetFields().Select(x => (System.Reflection.Emit.OpCode)x.GetValue(null)).ToDictionary(o => o.Value);
+            var found = new HashSet<FieldInfo>();
+            var flags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            foreach (var type in typeof(mainscript).Assembly.GetTypes())
+                foreach (var m in type.GetMethods(flags).Cast<MethodBase>().Concat(type.GetConstructors(flags)))
+                {
+                    var il = m.GetMethodBody()?.GetILAsByteArray();
+                    if (il == null) continue;
+                    var code = new List<(short op, int arg)>();
+                    for (int i = 0; i < il.Length;)
+                    {
+                        short v = il[i++];
+                        if (v == 0xFE) v = (short)(0xFE00 | il[i++]);
+                        var ot = ops[v].OperandType.ToString();
+                        int size = ot == "InlineNone" ? 0 : ot == "InlineVar" ? 2 : ot == "InlineI8" || ot == "InlineR" ? 8 : ot == "ShortInlineR" ? 4
+                            : ot == "InlineSwitch" ? 4 + 4 * BitConverter.ToInt32(il, i) : ot.StartsWith("Short") ? 1 : 4;
+                        code.Add((v, size == 4 ? BitConverter.ToInt32(il, i) : 0));
+                        i += size;
+                    }
+                    Type[] ta = type.IsGenericType ? type.GetGenericArguments() : null, ma = m.IsGenericMethod ? m.GetGenericArguments() : null;
+                    FieldInfo F(int k) => m.Module.ResolveField(code[k].arg, ta, ma); // ldfld 0x7B, stfld 0x7D
+                    string Call(int k) => k < code.Count && code[k].op == 0x28 ? m.Module.ResolveMethod(code[k].arg, ta, ma).Name : null;
+                    var tested = new HashSet<FieldInfo>();
+                    for (int k = 0; k < code.Count; k++)
+                        if (code[k].op == 0x7B && (Call(k + 1) == "op_Implicit" || k + 2 < code.Count && code[k + 1].op == 0x14 && Call(k + 2) is "op_Equality" or "op_Inequality"))
+                            tested.Add(F(k)); // ldfld F; (ldnull; F == null) or (bool)F
+                    for (int k = 0; k < code.Count; k++)
+                        if (code[k].op == 0x7D && tested.Contains(F(k))) found.Add(F(k));
+                }
+            return found;
         }
 
         // The game's own widget wrappers, which its windows hold by the dozen: blank ones like the engine's widgets.
