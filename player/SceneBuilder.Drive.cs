@@ -119,7 +119,6 @@ namespace Player
             m.crashSpeedMinBlood = 40f; m.crashSpeedMaxBlood = 80f;
             m.crashSpeedMinFallOff = 15f; m.crashSpeedMaxFallOff = 40f; m.crashSpeedMaxFallOffMax = 80f;
             m.minNumFallOff = 1; m.maxNumFallOff = 3; m.minNumFallOff2 = 0; m.maxNumFallOff2 = 2;
-            m.repairValueIncrease = 1f; // a repair tool's work: a state mended in a second of scrubbing (partconditionscript.Repair)
             // the one-shot sound that PlayClipAtPoint instantiates (the engine's start and stop): a source and its stimulus
             m.Audio = Engine.NewPrefab("OneShotAudio");
             m.Audio.AddComponent<AudioSource>();

@@ -28,7 +28,8 @@ namespace Player
         // ground, how fast cleaning works, and the pictures the paintings pick from.
         static void ToolNumbers(mainscript m)
         {
-            m.pushForce = 600f; m.selfNotGroundedPushForce = 100f; m.repairValueIncrease = 1f;
+            m.pushForce = 600f; m.selfNotGroundedPushForce = 100f;
+            m.repairValueIncrease = 2f; // four times the repair's decay (repairValueDecrease): a wire brush at half speed still gains
             m.paintings = new List<Texture> { new Texture2D(4, 4), new Texture2D(4, 4), new Texture2D(4, 4) };
         }
 

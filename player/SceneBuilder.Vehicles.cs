@@ -99,7 +99,7 @@ namespace Player
 
         // After the start cars and their saved prefabs (SaveableStartCars): the named parts' prefabs that a saved vehicle's
         // slots are loaded back from, the whole bikes and buses (itemdatabase's g<type>full), the vehicles' save records, the
-        // sled, the trailer and the hose, and the start house's vehicles to the sides: a bike, a bus, a trailer, a sled, a hose.
+        // sled, the trailer and the hose.
         static void Vehicles()
         {
             var house = dbPrefabs[typeof(itemdatabase).GetField("bkezdohaz")];
@@ -125,11 +125,22 @@ namespace Player
             Sled(); Hose();
             var startCars = house.GetComponent<poiScript>().fixedSpawn.GetComponent<fixedSpawnScript>().startCars;
             foreach (var c in startCars.Concat(dbPrefabs.Values).Select(g => g.GetComponent<carscript>()).Where(c => c != null)) VehicleSave(c);
-            Loot(house, "bike01full", new Vector3(3f, 0.1f, 3f));
-            Loot(house, "utanfutofull", new Vector3(-3.5f, 0.1f, 4f));
-            Loot(house, "szanko", new Vector3(-3f, 0.1f, -2.5f));
-            Loot(house, "bus01full", new Vector3(9f, 0.1f, 6f));
-            Loot(house, "leszivocso", new Vector3(0f, 0.1f, -2.2f));
+        }
+
+        // The start house's vehicles, in its fixed spawn beside the start car (so they come after the loot and the buried
+        // gold have drawn their random numbers): a bike, a trailer and a sled to the sides, a bus beyond the bike, a siphon
+        // hose behind; a wire brush by the start car. Each is saved from its start on, as the start car is.
+        static void VehicleLoot()
+        {
+            var spawn = dbPrefabs[typeof(itemdatabase).GetField("bkezdohaz")].GetComponent<poiScript>().fixedSpawn.transform;
+            foreach (var (field, x, z) in new[] { ("gbike01full", 3f, 3f), ("gutanfutofull", -3.5f, 4f), ("gszanko", -3f, -2.5f),
+                ("gbus01full", 9f, 6f), ("gleszivocso", 0f, -2.2f), ("gdrotkefe01", 2f, 7.5f) })
+            {
+                var g = UnityEngine.Object.Instantiate(dbPrefabs[typeof(itemdatabase).GetField(field)], spawn);
+                g.name = field;
+                g.transform.localPosition = new Vector3(x, 0.1f, z);
+                g.GetComponent<tosaveitemscript>().manualStart = true;
+            }
         }
 
         // itemdatabase.carTypeToCarID: the item id each vehicle type is saved as.
@@ -184,7 +195,7 @@ namespace Player
             // the body: its paint and wear on its shell; the roof's (a bike's frame's) box forwards a repair tool to it
             var shell = Child(g, "Body");
             c.condition = Worn(shell, itemdatabase.repairProperty.femkaszni, "body");
-            c.condition.randomStart = true; c.condition.randomMin = 1; c.condition.randomMax = 3;
+            c.condition.randomStart = true; c.condition.randomMin = 3; c.condition.randomMax = 4; // rusty, for the wire brush
             var roof = Child(g, f.bike ? "Frame" : "Roof"); // a bike's frame, low between its wheels
             roof.transform.localPosition = f.bike ? new Vector3(0f, 0.5f, 0f) : f.At(0f, 1.35f, 0.3f);
             roof.AddComponent<BoxCollider>().size = Vector3.Scale(new Vector3(1.5f, 0.05f, 1.2f), f.scale);

@@ -296,6 +296,7 @@ namespace Player
             Devices();
             SurvivalPrefabs();
             Creatures(defaultMap, playerPrefab);
+            VehicleLoot();
         }
 
         // A map's terrain (tiles of 500 m, drawn 1 km around the player) and the player's start, set on the terrain.

@@ -54,7 +54,7 @@ public class ToolJobTests : GameTest
     {
         var player = NewGame();
         var hook = Near<attachablescript>("attachable01");
-        var plate = Object.FindObjectsOfType<attachTargetscript>().Single(); // on the wall to the back left
+        var plate = Object.FindObjectsOfType<attachTargetscript>().Single(t => t.GetComponentInParent<carscript>() == null); // on the wall to the back left (not a car's tow hook)
         WalkTo(player, hook.transform.position, 1.2f);
         PickUp(player, hook.GetComponent<pickupable>());
         WalkTo(player, plate.transform.position, 1.5f);

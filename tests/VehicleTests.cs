@@ -121,6 +121,27 @@ public class VehicleTests : GameTest
         Assert.True(car.Tank == null);
     }
 
+    // The start car's body is rusty: the wire brush, scrubbed over the roof (which hands it the body's wear), mends it a step.
+    [Fact]
+    public void AWornPartIsRepairedWithTheWireBrush()
+    {
+        var player = NewGame();
+        var car = StartCar();
+        int rust = car.condition.state;
+        Assert.True(rust >= 3);
+        var brush = Object.FindObjectsOfType<drotkefescript>().Single(d => d.GetComponent<pickupable>() != null);
+        WalkTo(player, brush.transform.position, 1.1f);
+        LookAt(player, brush.transform.position);
+        Key(KeyCode.F, 2);
+        Key(KeyCode.Tab); // into the right hand
+        var roof = car.GetComponentInChildren<partconditionforward>();
+        WalkTo(player, roof.transform.position + car.transform.right * 1.4f, 0.3f); // on the passenger's side
+        LookAt(player, roof.transform.position + car.transform.right * 0.5f);
+        Input.Hold(KeyCode.Mouse0, 300);
+        for (int i = 0; i < 50; i++) { Input.SetAxis("Mouse X", i % 2 == 0 ? 4f : -4f, 5); Engine.Frames(5); } // scrubbed to and fro
+        Assert.Equal(rust - 1, car.condition.state);
+    }
+
     // The plate's number and the car last driven come back with a saved game.
     [Fact]
     public void ThePlatesTextIsSavedAndLoaded()
