@@ -191,14 +191,15 @@ namespace Player
             // the light switch: L turns it off, low, high beam
             c.lightUsable.turnable = true; c.lightUsable.maxTurnState = 2; c.lightUsable.turnText = ls.w.lights;
             c.lightUsable.transform.localPosition = f.At(-0.6f, 1.1f, 0.7f);
-            c.lightUsable.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.05f, 0.05f, 0.05f);
+            Knob(c.lightUsable, 0.05f);
             // the body: its paint and wear on its shell; the roof's (a bike's frame's) box forwards a repair tool to it
             var shell = Child(g, "Body");
             c.condition = Worn(shell, itemdatabase.repairProperty.femkaszni, "body");
             c.condition.randomStart = true; c.condition.randomMin = 3; c.condition.randomMax = 4; // rusty, for the wire brush
             var roof = Child(g, f.bike ? "Frame" : "Roof"); // a bike's frame, low between its wheels
             roof.transform.localPosition = f.bike ? new Vector3(0f, 0.5f, 0f) : f.At(0f, 1.35f, 0.3f);
-            roof.AddComponent<BoxCollider>().size = Vector3.Scale(new Vector3(1.5f, 0.05f, 1.2f), f.scale);
+            var roofBox = roof.AddComponent<BoxCollider>();
+            roofBox.isTrigger = true; roofBox.size = Vector3.Scale(new Vector3(1.5f, 0.05f, 1.2f), f.scale);
             roof.AddComponent<partconditionforward>().condition = c.condition;
             c.blood = Add<washtriggerscript>(g, "Blood"); // the windscreen's blood after a bad crash, washed off
             c.blood.CleanProperty = itemdatabase.cleanProperty.blood;
@@ -308,13 +309,15 @@ namespace Player
         static string SizeKind(string kind, string role) => kind != "part" ? kind : role.Contains("hood") ? "hood" : role.Contains("trunk") ? "tailgate"
             : role.Contains("seat") ? "seat" : role.Contains("frame") ? "frame" : role == "kesztyutarto" || role == "glovebox" ? "part" : "small";
 
-        // A slot on a vehicle for one kind of part: a trigger the look ray finds when it is empty.
+        // A slot on a vehicle for one kind of part: a trigger the look ray finds, empty or full; a mounted part's own boxes
+        // are off (disableCollidersOnCraft: the body is the car's).
         static partslotscript VehicleSlot(GameObject car, string name, Vector3 at, string owner, string kind, Vector3 size)
         {
             var s = Add<partslotscript>(car, name);
             s.transform.localPosition = at;
             s.T = s.transform;
             s.maintipus = new[] { owner }; s.tipus = new[] { kind };
+            s.disableCollidersOnCraft = true;
             var box = s.gameObject.AddComponent<BoxCollider>();
             box.isTrigger = true; box.size = size;
             return s;
@@ -407,6 +410,7 @@ namespace Player
             var panel = Child(hinge, "Panel");
             panel.transform.localPosition = new Vector3(0f, 0f, -0.5f);
             panel.AddComponent<BoxCollider>().size = PartSize("door");
+            Knob(u, 0f).transform.SetParent(panel.transform, false); // the handle E finds, on while the door is mounted
             if (slides)
             {
                 var m = ic.Sdoor_move = g.AddComponent<door_move>();
@@ -423,6 +427,17 @@ namespace Player
                 t.door_rots = new[] { r };
             }
             t.usables = new[] { u };
+        }
+
+        // A switch's box, a trigger the look ray finds (the body's own boxes are the car's to stand on); it is the box
+        // usablescript takes for itself (col). A size of 0: a door's handle, as big as the door.
+        static BoxCollider Knob(usablescript u, float size)
+        {
+            var box = size > 0f ? u.gameObject.AddComponent<BoxCollider>() : Child(u.gameObject, "Handle").AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = size > 0f ? Vector3.one * size : PartSize("door");
+            u.col = box;
+            return box;
         }
 
         // A licence plate on a bumper: its number (rendszamscript, random at first) on a text.
@@ -578,7 +593,7 @@ namespace Player
             var button = Add<usablescript>(g, "DoorButton");
             button.transform.localPosition = f.At(1.05f, 0.9f, 1.6f);
             button.turnable = true; button.maxTurnState = 1; button.turnText = ls.w.openclose;
-            button.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.15f, 0.15f, 0.15f);
+            Knob(button, 0.15f);
             var leaves = new busdooropenscript[2];
             var edges = new Transform[2];
             for (int i = 0; i < 2; i++)
@@ -589,7 +604,8 @@ namespace Player
                 l.minspeed = l.maxspeed = 4f; l.minTime = 0.5f; l.sounds = new[] { new AudioClip() };
                 var leaf = Child(l.gameObject, "Leaf");
                 leaf.transform.localPosition = new Vector3(0f, 0f, i == 0 ? -0.35f : 0.35f);
-                leaf.AddComponent<BoxCollider>().size = new Vector3(0.05f, 1.6f, 0.7f);
+                var leafBox = leaf.AddComponent<BoxCollider>();
+                leafBox.isTrigger = true; leafBox.size = new Vector3(0.05f, 1.6f, 0.7f);
                 edges[i] = Child(l.gameObject, "Edge").transform;
                 edges[i].localPosition = new Vector3(0f, 0f, i == 0 ? -0.7f : 0.7f);
             }
@@ -621,7 +637,7 @@ namespace Player
             u.brake = Add<usablescript>(g, "Brake");
             u.brake.transform.localPosition = new Vector3(0.5f, 0.7f, 1.4f);
             u.brake.turnable = true; u.brake.maxTurnState = 1; u.brake.turnText = ls.w.turn;
-            u.brake.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 0.1f);
+            Knob(u.brake, 0.1f);
             u.wheels = new List<WheelCollider>();
             foreach (var x in new[] { -0.9f, 0.9f })
             {

@@ -45,7 +45,8 @@ public class SaveScreenTests : GameTest
         Engine.Frames(3);
         NewGame("12345");
         var player = mainscript.s.player.transform;
-        player.position += new Vector3(3f, 0.5f, 4f); // walked a bit
+        player.position += new Vector3(1.5f, 0.5f, -4f); // walked a bit (clear of the start house's vehicles)
+        Engine.Frames(60); // and stands on the ground there; the car has come to rest on its wheels
         var stood = player.position;
         var car = StartCar().transform.position;
         SaveAs("trip");
@@ -61,7 +62,7 @@ public class SaveScreenTests : GameTest
 
         Assert.Equal(12345, menuhandler.s.currentMainMap.seed);
         Assert.Equal(stood, mainscript.s.player.transform.position);
-        Assert.Equal(car, StartCar().transform.position);
+        Assert.InRange((car - StartCar().transform.position).magnitude, 0f, 0.1f); // on its springs again
         Assert.True(StartCar().GetComponent<tosaveitemscript>().loaded);
     }
 

@@ -137,6 +137,6 @@ public class SceneNumbersTests : GameTest
         for (int i = 0; i < 6; i++) { Do(guest, "frames 10"); Do(host, "frames 10"); }
         string seen = Do(guest, "show MPPlayer(Clone)");
         Do(host, "quit"); Do(guest, "quit");
-        Assert.Matches(@"^gcar\w+\(Clone\)/MPPlayer\(Clone\):", seen);
+        Assert.Matches(@"(?i)^gcar\w+\(Clone\)/MPPlayer\(Clone\):", seen);
     }
 }

@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using Object = UnityEngine.Object;
 using Xunit;
+using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -58,6 +58,19 @@ public abstract class GameTest : IDisposable
         int n = Mathf.CeilToInt(Mathf.Abs(degrees) / 6f);
         Input.SetAxis(axis, degrees / n, n);
         Engine.Frames(n + 1);
+    }
+
+    // The view turned to a point, as a player aims the mouse at it.
+    // The start house's item of that prefab: the one nearest the map's origin (roadside buildings hold others).
+    protected static T Near<T>(string name) where T : Component
+        => Object.FindObjectsOfType<T>().Where(c => c.gameObject.name == name + "(Clone)").OrderBy(c => c.transform.position.sqrMagnitude).First();
+
+    protected static void LookAt(fpscontroller player, Vector3 at)
+    {
+        Vector3 eye = player.Cam.transform.position, d = at - eye;
+        Look("Mouse X", Mathf.DeltaAngle(player.Cam.transform.eulerAngles.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg));
+        eye = player.Cam.transform.position; d = at - eye;
+        Look("Mouse Y", player.FyRot - Mathf.Atan2(-d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg);
     }
 
     public virtual void Dispose()

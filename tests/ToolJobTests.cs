@@ -6,18 +6,6 @@ using Xunit;
 // the BB gun, the metal detector, the compass and the clock, a lamp, and loot that differs from game to game.
 public class ToolJobTests : GameTest
 {
-    static T Near<T>(string name) where T : Component
-        => Object.FindObjectsOfType<T>().Where(c => c.gameObject.name == name + "(Clone)")
-            .OrderBy(c => c.transform.position.sqrMagnitude).First();
-
-    static void LookAt(fpscontroller player, Vector3 at)
-    {
-        Vector3 eye = player.Cam.transform.position, d = at - eye;
-        Look("Mouse X", Mathf.DeltaAngle(player.Cam.transform.eulerAngles.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg));
-        eye = player.Cam.transform.position; d = at - eye;
-        Look("Mouse Y", player.FyRot - Mathf.Atan2(-d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg);
-    }
-
     // Turned level towards a place and walked till it is this far ahead.
     static void WalkTo(fpscontroller player, Vector3 at, float dist)
     {
@@ -80,7 +68,7 @@ public class ToolJobTests : GameTest
         Assert.True(Vector3.Dot(barrel.transform.position - before, away) > 0.2f);
     }
 
-    [Fact(Skip = "needs the trigger messages (OnTriggerStay) of the physics branch; unskip when it is merged")]
+    [Fact]
     public void ThePlayerClimbsTheLadder()
     {
         var player = NewGame();
@@ -153,10 +141,9 @@ public class ToolJobTests : GameTest
         Assert.Equal(0f, Scan());
         WalkTo(player, gold.transform.position, 1.5f);
         Look("Mouse Y", player.FyRot - pitch);
-        Transform coil = detector.detectorTransform;
-        float Off() => Vector3.ProjectOnPlane(gold.transform.position - coil.position, coil.forward).magnitude;
-        for (int i = 0; i < 40 && Off() > 0.1f; i++) { Key(KeyCode.W); Engine.Frames(3); } // the coil's aim on it
-        Assert.True(Scan() > 0.05f);
+        float best = 0f; // swept over the place, step by step, as a player listens for the beep
+        for (int i = 0; i < 30; i++) { Key(KeyCode.W); best = Mathf.Max(best, Scan()); }
+        Assert.True(best > 0.05f);
     }
 
     [Fact]

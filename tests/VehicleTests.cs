@@ -37,6 +37,7 @@ public class VehicleTests : GameTest
     static void StartAndGo(int frames)
     {
         Key(KeyCode.I, 40);
+        Key(KeyCode.Space); // the handbrake off
         Input.Hold(KeyCode.LeftControl, 12);
         Engine.Frames(6);
         Key(KeyCode.Alpha1);
@@ -135,8 +136,8 @@ public class VehicleTests : GameTest
         Key(KeyCode.F, 2);
         Key(KeyCode.Tab); // into the right hand
         var roof = car.GetComponentInChildren<partconditionforward>();
-        WalkTo(player, roof.transform.position + car.transform.right * 1.4f, 0.3f); // on the passenger's side
-        LookAt(player, roof.transform.position + car.transform.right * 0.5f);
+        WalkTo(player, roof.transform.position + car.transform.right * 1.2f, 0.2f); // on the passenger's side
+        LookAt(player, roof.transform.position + car.transform.right * 0.6f);
         Input.Hold(KeyCode.Mouse0, 300);
         for (int i = 0; i < 50; i++) { Input.SetAxis("Mouse X", i % 2 == 0 ? 4f : -4f, 5); Engine.Frames(5); } // scrubbed to and fro
         Assert.Equal(rust - 1, car.condition.state);
@@ -178,6 +179,7 @@ public class VehicleTests : GameTest
         LookAt(player, bike.seat.transform.position);
         Key(KeyCode.E);
         Assert.True(bike.seat.inUse);
+        Key(KeyCode.Space); // its brake let go
         Vector3 from = bike.transform.position;
         Key(KeyCode.W, 100);
         Assert.True(Vector3.Dot(bike.transform.position - from, bike.transform.forward) > 2f);
@@ -191,6 +193,7 @@ public class VehicleTests : GameTest
         var trailer = Object.FindObjectsOfType<utanfutoscript>().Single();
         var grip = trailer.GetComponent<tosaveitemscript>().attachable;
         var car = StartCar();
+        WalkTo(player, grip.transform.position + (trailer.transform.forward + trailer.transform.right) * 1.5f, 0.3f); // round the trailer
         WalkTo(player, grip.transform.position, 1.5f);
         LookAt(player, grip.transform.position);
         Key(KeyCode.F, 2); // pick up the grip: the trailer comes along
