@@ -128,12 +128,12 @@ namespace Player
         }
 
         // The start house's vehicles, in its fixed spawn beside the start car (so they come after the loot and the buried
-        // gold have drawn their random numbers): a bike, a trailer and a sled to the sides, a bus beyond the bike, a siphon
+        // gold have drawn their random numbers): a bike, a trailer and a sled to the sides, a bus to the right, a siphon
         // hose behind; a wire brush by the start car. Each is saved from its start on, as the start car is.
         static void VehicleLoot()
         {
             var spawn = dbPrefabs[typeof(itemdatabase).GetField("bkezdohaz")].GetComponent<poiScript>().fixedSpawn.transform;
-            foreach (var (field, x, z) in new[] { ("gbike01full", 3f, 3f), ("gutanfutofull", -3.5f, 4f), ("gszanko", -3f, -2.5f),
+            foreach (var (field, x, z) in new[] { ("gbike01full", -6.5f, 0f), ("gutanfutofull", -3.5f, 4f), ("gszanko", -3f, -2.5f),
                 ("gbus01full", 9f, 6f), ("gleszivocso", 0f, -2.2f), ("gdrotkefe01", 2f, 7.5f) })
             {
                 var g = UnityEngine.Object.Instantiate(dbPrefabs[typeof(itemdatabase).GetField(field)], spawn);
