@@ -290,6 +290,7 @@ namespace Player
             foreach (var f in typeof(itemdatabase).GetFields())
                 if (f.FieldType == typeof(GameObject)) dbPrefabs[f] = f.Name == "bkezdohaz" ? StartHouse() : Engine.NewPrefab(f.Name);
             SaveableStartCars();
+            Vehicles();
             Items();
             Melee();
             Gear();
@@ -297,6 +298,7 @@ namespace Player
             Devices();
             SurvivalPrefabs();
             Creatures(defaultMap, playerPrefab);
+            VehicleLoot();
         }
 
         // A map's terrain (tiles of 500 m, drawn 1 km around the player) and the player's start, set on the terrain.

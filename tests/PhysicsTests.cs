@@ -42,7 +42,7 @@ public class PhysicsTests : GameTest
     public void TheStartCarSteeredWithATurnsItsHeading()
     {
         var player = NewGame();
-        var car = Object.FindObjectsOfType<carscript>().Single();
+        var car = StartCar();
         Key(KeyCode.W, 130); // to the car, in, engine on, handbrake off, first gear
         Engine.Frames(50);
         Key(KeyCode.E);

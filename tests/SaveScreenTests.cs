@@ -45,10 +45,10 @@ public class SaveScreenTests : GameTest
         Engine.Frames(3);
         NewGame("12345");
         var player = mainscript.s.player.transform;
-        player.position += new Vector3(3f, 0.5f, 4f); // walked a bit
+        player.position += new Vector3(1.5f, 0.5f, -4f); // walked a bit (clear of the start house's vehicles)
         Engine.Frames(60); // and stands on the ground there; the car has come to rest on its wheels
         var stood = player.position;
-        var car = Object.FindObjectsOfType<carscript>().Single().transform.position;
+        var car = StartCar().transform.position;
         SaveAs("trip");
         Assert.True(File.Exists(Path.Combine(SaveFolder, "TLDsaveData_trip.tlds")));
         ToMainMenu();
@@ -62,9 +62,8 @@ public class SaveScreenTests : GameTest
 
         Assert.Equal(12345, menuhandler.s.currentMainMap.seed);
         Assert.Equal(stood, mainscript.s.player.transform.position);
-        var cars = Object.FindObjectsOfType<carscript>();
-        Assert.Equal(car, Assert.Single(cars).transform.position);
-        Assert.True(cars[0].GetComponent<tosaveitemscript>().loaded);
+        Assert.InRange((car - StartCar().transform.position).magnitude, 0f, 0.1f); // on its springs again
+        Assert.True(StartCar().GetComponent<tosaveitemscript>().loaded);
     }
 
     // Continue in the main menu loads the game saved last.

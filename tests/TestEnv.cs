@@ -42,6 +42,9 @@ public abstract class GameTest : IDisposable
         return settingsscript.s;
     }
 
+    // The start car the new game switched on (other vehicles stand about the start house too).
+    protected static carscript StartCar() => Object.FindObjectsOfType<carscript>().Single(c => c.carType == mainscript.s.StartCar);
+
     // A key held for some frames, then let go.
     protected static void Key(KeyCode k, int frames = 1)
     {

@@ -39,6 +39,7 @@ namespace UnityEngine
                 foreach (WheelCollider w in wheels) w.ApplyGrip();
                 foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
                     if (rb != null) rb.Step(dt);
+                Joint.FollowAll();
                 var now = new Snapshot(s_Step);
                 Contacts(now, sends);
                 Triggers(now, sends);
