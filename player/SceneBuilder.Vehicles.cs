@@ -167,6 +167,7 @@ namespace Player
             t.usables = c.GetComponentsInChildren<usablescript>(true).Where(u => u.GetComponentInParent<partscript>() == null).ToArray();
             t.partconditions = new[] { c.condition };
             t.busdoorscript = c.GetComponent<busdoorscripts>();
+            if (t.busdoorscript != null) t.busdoorscript.tosave = t; // its doors are sent to the other players by its id
             t.attachTargets = c.GetComponentsInChildren<attachTargetscript>(true);
             foreach (var a in t.attachTargets) a.tosaveitem = t;
         }
