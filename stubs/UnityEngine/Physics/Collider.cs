@@ -48,6 +48,23 @@ namespace UnityEngine
             return true;
         }
 
+        // A ray's quick test before the shape's: how far its bounds reach from its transform's position (the same however it
+        // turns or moves), measured once a frame, against the ray's nearest point to that position.
+        [System.NonSerialized] private float m_Reach;
+        [System.NonSerialized] private int m_ReachFrame = -1;
+        internal bool FarFrom(Vector3 origin, Vector3 dir, float maxDistance)
+        {
+            Vector3 at = transform.position;
+            if (m_ReachFrame != Time.frameCount)
+            {
+                Bounds b = bounds;
+                m_Reach = (b.center - at).magnitude + b.extents.magnitude + 0.01f;
+                m_ReachFrame = Time.frameCount;
+            }
+            float t = System.Math.Max(0f, System.Math.Min(Vector3.Dot(at - origin, dir), maxDistance));
+            return (origin + dir * t - at).sqrMagnitude > m_Reach * m_Reach;
+        }
+
         // Shape interface the queries use; a plain Collider has no shape.
         internal virtual Bounds WorldBounds(ShapePose p) => new Bounds(p.pos, Vector3.zero);
         internal virtual bool RayTest(ShapePose p, Vector3 origin, Vector3 dir, float maxDistance, out float distance, out Vector3 normal)

@@ -5,6 +5,7 @@
 // overlaps a trigger (one of the two on a rigidbody), to both colliders' objects and their bodies' objects.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -65,7 +66,13 @@ namespace UnityEngine
                     b[i] = cols[i].bounds;
                     rb[i] = cols[i].attachedRigidbody;
                 }
+                // the pairs whose boxes meet along x, each once (sweep and prune): only these can touch
+                int[] order = Enumerable.Range(0, cols.Length).Where(i => live[i]).OrderBy(i => b[i].min.x).ToArray();
+                for (int a = 0; a < order.Length; a++)
+                    for (int k = a + 1; k < order.Length && b[order[k]].min.x <= b[order[a]].max.x + 0.05f; k++)
+                        near.Add((order[a], order[k]));
             }
+            public readonly List<(int, int)> near = new List<(int, int)>();
         }
 
         // ---- contacts ----
@@ -82,26 +89,24 @@ namespace UnityEngine
         private static void Contacts(Snapshot s, List<Action> sends)
         {
             var now = new HashSet<(Collider, Collider)>();
-            int n = s.c.Length;
-            for (int i = 0; i < n; i++)
-            {
-                Rigidbody rb = s.rb[i];
-                if (!s.live[i] || s.c[i].isTrigger || rb == null || rb.isKinematic || !rb.detectCollisions || s.b[i].size == Vector3.zero) continue;
-                Collider own = s.c[i];
-                Bounds b = s.b[i];
-                b.Expand(2f * own.contactOffset);
-                for (int j = 0; j < n; j++)
-                {
-                    if (j == i || !s.live[j] || s.c[j].isTrigger || s.rb[j] == rb || !PhysicsMath.Intersects(b, s.b[j])) continue;
-                    Collider c = s.c[j];
-                    if (!Related(c, rb) && !GetIgnoreCollision(own, c) && c.OverlapsBox(b.center, b.extents, Quaternion.identity, b)) now.Add(Pair(own, c));
-                }
-            }
+            foreach (var (x, y) in s.near) { Contact(s, x, y, now); Contact(s, y, x, now); }
             foreach (var p in now)
                 if (!s_Touching.Contains(p)) { var (a, b) = p; sends.Add(() => Touch("OnCollisionEnter", a, b, true)); }
             foreach (var p in s_Touching)
                 if (!now.Contains(p) && p.Item1 != null && p.Item2 != null) { var (a, b) = p; sends.Add(() => Touch("OnCollisionExit", a, b, false)); }
             s_Touching = now;
+        }
+
+        private static void Contact(Snapshot s, int i, int j, HashSet<(Collider, Collider)> now)
+        {
+            Rigidbody rb = s.rb[i];
+            if (s.c[i].isTrigger || rb == null || rb.isKinematic || !rb.detectCollisions || s.b[i].size == Vector3.zero) return;
+            Collider own = s.c[i];
+            Bounds b = s.b[i];
+            b.Expand(2f * own.contactOffset);
+            if (s.c[j].isTrigger || s.rb[j] == rb || !PhysicsMath.Intersects(b, s.b[j])) return;
+            Collider c = s.c[j];
+            if (!Related(c, rb) && !GetIgnoreCollision(own, c) && c.OverlapsBox(b.center, b.extents, Quaternion.identity, b)) now.Add(Pair(own, c));
         }
 
         private static Vector3 Velocity(Collider c) { Rigidbody rb = c.attachedRigidbody; return rb != null ? rb.StepVelocity : Vector3.zero; }
@@ -131,19 +136,7 @@ namespace UnityEngine
         private static void Triggers(Snapshot s, List<Action> sends)
         {
             var now = new HashSet<(Collider, Collider)>();
-            int n = s.c.Length;
-            for (int i = 0; i < n; i++)
-            {
-                if (!s.live[i] || !s.c[i].isTrigger) continue;
-                Collider t = s.c[i];
-                Bounds tb = s.b[i];
-                for (int j = 0; j < n; j++)
-                {
-                    if (j == i || !s.live[j] || (s.rb[i] == null && s.rb[j] == null) || s.rb[i] == s.rb[j] || !PhysicsMath.Intersects(tb, s.b[j])) continue;
-                    Collider c = s.c[j];
-                    if (!GetIgnoreCollision(t, c) && c.OverlapsBox(tb.center, tb.extents, Quaternion.identity, tb)) now.Add(Pair(t, c));
-                }
-            }
+            foreach (var (x, y) in s.near) { Trigger(s, x, y, now); Trigger(s, y, x, now); }
             foreach (var p in now)
             {
                 var (a, b) = p;
@@ -157,6 +150,14 @@ namespace UnityEngine
                     sends.Add(() => { if (a != null && b != null) { Send(a, "OnTriggerExit", b); Send(b, "OnTriggerExit", a); } });
             }
             s_InTrigger = now;
+        }
+
+        private static void Trigger(Snapshot s, int i, int j, HashSet<(Collider, Collider)> now)
+        {
+            if (!s.c[i].isTrigger || (s.rb[i] == null && s.rb[j] == null) || s.rb[i] == s.rb[j] || !PhysicsMath.Intersects(s.b[i], s.b[j])) return;
+            Collider t = s.c[i], c = s.c[j];
+            Bounds tb = s.b[i];
+            if (!GetIgnoreCollision(t, c) && c.OverlapsBox(tb.center, tb.extents, Quaternion.identity, tb)) now.Add(Pair(t, c));
         }
 
         // ---- collision pairs ----
@@ -189,7 +190,7 @@ namespace UnityEngine
             Vector3 dir = direction.normalized;
             foreach (Collider c in Colliders)
             {
-                if (!Accepts(c, layerMask, qti)) continue;
+                if (!Accepts(c, layerMask, qti) || c.FarFrom(origin, dir, maxDistance)) continue;
                 if (c.RayTest(new ShapePose(c.transform), origin, dir, maxDistance, out float d, out Vector3 n) && (filter == null || filter(c)))
                     hits.Add(new RaycastHit(c, origin + dir * d, n, d));
             }
