@@ -171,7 +171,7 @@ namespace UnityEngine
         internal static void SetParent(Transform t, Transform p, bool worldPositionStays)
         {
             if (!p) p = null;
-            if ((object)t.m_parent == p) return;
+            if ((object)t.m_parent == p || (object)t == p) return; // made its own parent (partslotscript.Craft's second mount): left as it is
             if (p != null && p.IsChildOf(t))
             {
                 Debug.LogError($"Cannot make '{p.name}' the parent of '{t.name}': it is a child of it.");
