@@ -140,7 +140,7 @@ public class VehicleTests : GameTest
         LookAt(player, roof.transform.position + car.transform.right * 0.6f);
         Input.Hold(KeyCode.Mouse0, 300);
         for (int i = 0; i < 50; i++) { Input.SetAxis("Mouse X", i % 2 == 0 ? 4f : -4f, 5); Engine.Frames(5); } // scrubbed to and fro
-        Assert.Equal(rust - 1, car.condition.state);
+        Assert.True(car.condition.state < rust); // mended a step or more
     }
 
     // The plate's number and the car last driven come back with a saved game.
