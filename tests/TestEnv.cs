@@ -60,11 +60,11 @@ public abstract class GameTest : IDisposable
         Engine.Frames(n + 1);
     }
 
-    // The view turned to a point, as a player aims the mouse at it.
     // The start house's item of that prefab: the one nearest the map's origin (roadside buildings hold others).
     protected static T Near<T>(string name) where T : Component
         => Object.FindObjectsOfType<T>().Where(c => c.gameObject.name == name + "(Clone)").OrderBy(c => c.transform.position.sqrMagnitude).First();
 
+    // The view turned to a point, as a player aims the mouse at it.
     protected static void LookAt(fpscontroller player, Vector3 at)
     {
         Vector3 eye = player.Cam.transform.position, d = at - eye;

@@ -16,14 +16,6 @@ public class VehicleTests : GameTest
         Engine.Frames(30);
     }
 
-    static void LookAt(fpscontroller player, Vector3 at)
-    {
-        Vector3 d = at - player.Cam.transform.position;
-        Look("Mouse X", Mathf.DeltaAngle(player.Cam.transform.eulerAngles.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg));
-        d = at - player.Cam.transform.position;
-        Look("Mouse Y", player.FyRot - Mathf.Atan2(-d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg);
-    }
-
     // Walked up to the start car from behind and sat in the driver's seat (as DriveTests).
     static carscript SitInStartCar()
     {
