@@ -1,5 +1,5 @@
 // Stand-in for Unity's scene file, the developer mode parts: the developer console's window (kaposztaleves.consoleObj)
-// with its spawn list, the list's filter field and the spawn button prefab it fills the list from (spawnButtonScript:
+// with its lines, its command field, its spawn list, the list's filter field and the spawn button prefab it fills the list from (spawnButtonScript:
 // the item's picture, name and button); the colours of the developer bacons' names (building, tower), and the bacon over
 // a building (developerBaconScript: its beam and name, shown while the console's "bacon" setting is on).
 using UnityEngine;
@@ -16,6 +16,8 @@ namespace Player
             console.consoleObj = Child(console.gameObject, "Window");
             console.spawnButtonParent = Child(console.consoleObj, "SpawnList").transform;
             console.spawnFilter = Add<InputField>(console.consoleObj, "SpawnFilter");
+            console.consoleText = Add<Text>(console.consoleObj, "Text");
+            console.inputField = Add<InputField>(console.consoleObj, "Input"); // closing the window takes the keyboard from it
             if (spawnButtonPrefab == null)
             {
                 spawnButtonPrefab = Engine.NewPrefab("SpawnButton");

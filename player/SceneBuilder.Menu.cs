@@ -27,6 +27,7 @@ namespace Player
             menu.newsButton.GetComponent<Button>().onClick.AddPersistentListener(menu.newsObj, nameof(GameObject.SetActive), true);
             menu.ButtonMulti = Ui(menu.Menu, "ButtonMulti");
             (menu.SureExit = Child(menu.gameObject, "SureExit")).SetActive(false);
+            menu.GCPickups = Many<Image>(menu.gameObject, "GCPickup", 2); // beside the other crosshair images: the load's weight, fading in
             var tab = st.tabSteeringWheel.obj[0];
             Slider Show(string n) { var s = Add<Slider>(tab, n + "Show"); s.minValue = -1f; s.maxValue = 1f; s.interactable = false; return s; }
             TextMeshProUGUI Value(string n) => Add<TextMeshProUGUI>(tab, n + "Value");

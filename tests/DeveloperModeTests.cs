@@ -47,4 +47,17 @@ public class DeveloperModeTests : GameTest
         console.inputField.onSubmit.Invoke("bacon off");
         Assert.False(beam.activeSelf);
     }
+
+    // Closed again, the console gives the keyboard back: W walks the player.
+    [Fact]
+    public void AfterTheConsoleIsClosedThePlayerWalks()
+    {
+        var console = ConsoleInANewDeveloperGame();
+        Key(KeyCode.BackQuote);
+        Assert.False(console.SomeInputSelected());
+        var player = mainscript.s.player;
+        Vector3 start = player.transform.position;
+        Key(KeyCode.W, 30);
+        Assert.True(Vector3.Distance(player.transform.position, start) > 1f);
+    }
 }

@@ -34,4 +34,25 @@ public class DriveTests : GameTest
         Assert.True(Vector3.Dot(car.transform.position - start, car.transform.forward) > 3f);
         Assert.True(player.transform.IsChildOf(car.transform)); // the player rides along in the seat
     }
+
+    // E with the view to the side: out of the seat, beside the door (not inside the body), and back in at the seat.
+    [Fact]
+    public void ThePlayerGetsOutBesideTheDoorAndBackIn()
+    {
+        var player = NewGame("4242");
+        Key(KeyCode.W, 130);
+        Engine.Frames(50);
+        Key(KeyCode.E);
+        var car = StartCar();
+        Assert.True(player.Bsitting);
+        Look("Mouse X", -90f); // to the driver's door
+        Key(KeyCode.E);
+        Engine.Frames(60);
+        Assert.False(player.Bsitting);
+        Assert.True(car.transform.InverseTransformPoint(player.transform.position).x < -1f);
+
+        LookAt(player, car.GetComponentInChildren<seatscript>().transform.position);
+        Key(KeyCode.E);
+        Assert.True(player.Bsitting);
+    }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -70,13 +71,17 @@ public class ItemJobTests : GameTest
         Assert.True(gun.ActuallyShotTime > 0f);
     }
 
+    // Carried, the heavy can fades in the crosshair's weight image (and mainscript.Update runs through without an exception).
     [Fact]
     public void TheJerrycanPoursPetrolIntoTheCar()
     {
         var player = NewGame();
         var can = Near<tankscript>("gascan");
         LookAt(player, can.transform.position); // the jerrycan is behind
+        var exceptions = new List<string>();
+        Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception) exceptions.Add(m); };
         Key(KeyCode.F, 2);
+        Assert.True(menuhandler.s.GCPickups[0].color.a > 0f);
         Look("Mouse Y", 40f);
         Look("Mouse X", 180f);
         var car = StartCar(); // 10 m ahead, its filler cap at the back
@@ -89,5 +94,6 @@ public class ItemJobTests : GameTest
         Key(KeyCode.Mouse0, 120);
         Assert.True(tank.F.GetAmount() - before > 0.5f);
         Assert.Equal(inCan - can.F.GetAmount(), tank.F.GetAmount() - before, 3);
+        Assert.Empty(exceptions);
     }
 }

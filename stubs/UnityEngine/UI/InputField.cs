@@ -53,6 +53,7 @@ namespace UnityEngine.UI
             m_Focused = false;
             onEndEdit.Invoke(text);
         }
+        protected virtual void OnDisable() => DeactivateInputField(); // an input field gives up the keyboard when disabled
         public override void Select() { base.Select(); ActivateInputField(); }
         public override void OnSelect(BaseEventData eventData) => ActivateInputField();
         public override void OnDeselect(BaseEventData eventData) => DeactivateInputField();
