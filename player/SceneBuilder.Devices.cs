@@ -28,6 +28,11 @@ namespace Player
             var m = g.AddComponent<musicboxscript>();
             var u = m.use = g.AddComponent<usablescript>();
             u.rotateAble = true; u.rotateText = ls.w.crank;
+            // the crank, at its front: a VR hand gripping it turns it by moving in circles before it, as the mouse does
+            // (across: about its up axis, the mouse's X; up and down: about its right axis, the mouse's Y)
+            u.RT1 = u.RT2 = PrefabChild(g, "Crank").transform;
+            u.RT1.localPosition = new Vector3(0f, 0f, 0.06f);
+            u.Xto1Y = u.Yto2X = true;
             g.GetComponent<tosaveitemscript>().usables = new[] { u };
             m.notes = new List<musicboxscript.noteinprogram>();
             m.rots = new musicboxscript.rot[0];

@@ -56,13 +56,6 @@ namespace Player
             Add<displaySelectMain>(root);
             Add<soundMainScript>(root);
             Add<buttonSoundMain>(root);
-            var hands = Add<vrHandsScript>(root);
-            hands.vrLH = Add<vrInteractHandScript>(hands.gameObject, "vrLH");
-            hands.vrRH = Add<vrInteractHandScript>(hands.gameObject, "vrRH");
-            hands.LH = Add<handControllerInputScript>(hands.gameObject, "LH");
-            hands.RH = Add<handControllerInputScript>(hands.gameObject, "RH");
-            hands.vrLH.input = hands.LH;
-            hands.vrRH.input = hands.RH;
             Add<reflectionMainScript>(root);
             new GameObject("CustomSpace"); // the particle systems' simulation space, found by name
             DevConsole(Add<kaposztaleves>(menu.gameObject, "Console"), main);
@@ -108,7 +101,7 @@ namespace Player
             save.saveScreen = saveScreen;
             SettingsScreen(root, settings, gamemode);
             Menu(menu, settings);
-            Vr(main, main2, canvas, hands);
+            Vr(main, main2, canvas);
 
             FillTree(root);
             VrAfterFill(main, main2);
@@ -284,6 +277,7 @@ namespace Player
             MapTerrain(imageMap, im); // the terrain's height and biome read the image (terrainGenSettings.Height, Biome)
             FillTree(imageMap);
             PlayerDisplays(playerPrefab.GetComponent<fpscontroller>());
+            VrHands(playerPrefab.GetComponent<fpscontroller>().CamParent);
             FillTree(playerPrefab);
             OwnSensors(playerPrefab);
             // itemdatabase's prefabs (items, buildings, roads, cars): blank ones, but the start house

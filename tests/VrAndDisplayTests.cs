@@ -86,6 +86,30 @@ public class VrAndDisplayTests : GameTest
         Assert.True(Quaternion.Angle(right[2].fingerJoints[0].T.localRotation, Quaternion.Euler(80f, 0f, 0f)) < 5f);
     }
 
+    // In a game the hands are in the player's tracking space: the right hand's grip at the music box's crank takes it,
+    // and the hand moved in circles before the crank turns it, playing the box.
+    [Fact]
+    public void TheRightHandsGripTurnsTheMusicBoxsCrank()
+    {
+        VrWithTheHeadset();
+        NewGame();
+        var box = Near<musicboxscript>("musicbox");
+        var space = vrHandsScript.s.transform.parent;
+        Transform crank = box.use.RT1, b = box.transform;
+        for (int i = 0; i < 30; i++) // the grip held, the hand in 3 cm circles 5 cm before the crank
+        {
+            var at = crank.position + b.forward * 0.05f + (b.right * Mathf.Cos(i * 0.5f) + b.up * Mathf.Sin(i * 0.5f)) * 0.03f;
+            var p = space.InverseTransformPoint(at);
+            Input.SetAxis("RightHand DevicePosition X", p.x);
+            Input.SetAxis("RightHand DevicePosition Y", p.y);
+            Input.SetAxis("RightHand DevicePosition Z", p.z);
+            Input.HoldButton("RightHand GripButton");
+            Engine.Frames(1);
+        }
+        Assert.Same(box.use, vrHandsScript.s.vrRH.use);
+        Assert.True(box.currentTime > 0.5f);
+    }
+
     // In VR the multiplayer window (T in the main menu) takes the place of the main canvas in the world, just in front.
     [Fact]
     public void InVrTheMultiplayerWindowTakesTheMainCanvassPlace()
