@@ -377,7 +377,7 @@ namespace Player
         }
 
         // The start house (itemdatabase.pois[1]): a poiScript whose fixed spawn holds one inactive start car per
-        // itemdatabase.CarType, 10 m in front of it; fixedSpawnScript switches on mainscript.StartCar's.
+        // itemdatabase.CarType, 10 m in front of it; fixedSpawnScript switches on mainscript.StartCar's. Its yard is level.
         static GameObject StartHouse()
         {
             var house = Engine.NewPrefab("bkezdohaz");
@@ -393,6 +393,11 @@ namespace Player
                 Car(car);
                 fs.startCars.Add(car);
             }
+            // its yard, the ground poiGenScript levels (the marker's scale): 90 m square, so that it reaches the terrain's
+            // vertices around the house (31 m apart) and the ground is level where the house's vehicles stand
+            var yard = PrefabChild(house, "Ground");
+            yard.transform.localScale = new Vector3(90f, 1f, 90f);
+            yard.AddComponent<terrainHeightAlignToBuildingScript>();
             DevBacon(house);
             FillTree(house);
             FillTree(poi.fixedSpawn);

@@ -185,7 +185,7 @@ public class VehicleTests : GameTest
         var trailer = Object.FindObjectsOfType<utanfutoscript>().Single();
         var grip = trailer.GetComponent<tosaveitemscript>().attachable;
         var car = StartCar();
-        WalkTo(player, grip.transform.position + (trailer.transform.forward + trailer.transform.right) * 1.5f, 0.3f); // round the trailer
+        WalkTo(player, grip.transform.position + trailer.transform.forward * 1.5f, 0.3f); // in front of the trailer, which it follows
         WalkTo(player, grip.transform.position, 1.5f);
         LookAt(player, grip.transform.position);
         Key(KeyCode.F, 2); // pick up the grip: the trailer comes along
@@ -205,6 +205,16 @@ public class VehicleTests : GameTest
         StartAndGo(100);
         Assert.True(Vector3.Dot(trailer.transform.position - from, car.transform.forward) > 3f);
         Assert.InRange((grip.transform.position - hook.transform.position).magnitude, 0f, 0.1f);
+    }
+
+    // With this seed the bus's spot was on a slope, higher than the house: the yard is level, and it stands on its wheels.
+    [Fact]
+    public void TheBusStandsOnItsWheelsAtTheStartHouse()
+    {
+        NewGame("4242");
+        Engine.Frames(70);
+        var bus = Object.FindObjectsOfType<busdoorscripts>().Single();
+        Assert.All(bus.GetComponentsInChildren<WheelCollider>(), w => Assert.True(w.isGrounded));
     }
 
     [Fact]

@@ -11,6 +11,7 @@ public class WorkshopTests : GameTest
         var player = NewGame();
         var car = StartCar(); // 10 m ahead, its back to the player
         while (car.transform.position.z - player.transform.position.z > 3.5f) Key(KeyCode.W, 5);
+        Key(KeyCode.A, 15); // behind its left back wheel: from straight behind, the tailgate's slot is in the way
         Engine.Frames(30);
         var slot = car.DrivenWheelSlots[0];
         var wheel = slot.part;
