@@ -64,6 +64,7 @@ namespace Player
             fps.ctrlDuckValue = 0.5f; fps.duckValue = 1f; fps.duckSens = 1f; fps.FduckLerp = 5f; fps.FHeadLerp = 10f;
             fps.minBodyRadius = 0.2f; fps.maxBodyRadius = 0.3f; fps.FleanDist = 0.5f; fps.FsensLean = 1f;
             fps.walkBobSpeed = 8f; fps.walkBobSpeedRB = 1f; fps.maxWalkBob = 0.05f; fps.walkbobSoundF = 0.04f;
+            fps.pushgripForce = 150f; fps.pushGripDistance = 2f; // walking a bike by its handlebar: the push, the reach before he lets go
             fps.PedalingRpm = 90f; fps.PedalingNm = 120f; // a bike's pedals: the cadence and the push of the legs
             fps.FrayRange = 2.5f; fps.CanGetOutDist = 1.5f; fps.GetOutStepTimesH = 4; fps.GetOutStepTimesV = 3; fps.GetOutStepH = 0.4f; fps.GetOutStepV = 0.4f;
             fps.LeftLegWalkWayPoints = new[] { At("LeftLegStep0", body, 0f), At("LeftLegStep1", body, 0.2f) };
@@ -143,7 +144,7 @@ namespace Player
             var rb = c.RB = g.GetComponent<Rigidbody>();
             rb.mass = f.mass;
             rb.drag = 0.1f; // stands in for the rolling and air resistance that the stand-in's physics leaves out
-            c.BhandBrake = true; // parked with the handbrake pulled (Space lets it go), or it rolls down the slope it stands on
+            c.BhandBrake = !f.bike; // parked with the handbrake pulled (Space lets it go), or it rolls down the slope it stands on; a bike's is free, to walk it
             c.differentialRatio = 3.5f; c.steerAngle = 30f; c.brakePower = 3000f; c.maxHandBrake = 3000f;
             c.startingTime = 0.5f; c.hasReverse = true; c.lowFuelValue = 5f; c.lowOilValue = 1f;
 

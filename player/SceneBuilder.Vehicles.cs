@@ -128,12 +128,13 @@ namespace Player
         }
 
         // The start house's vehicles, in its fixed spawn beside the start car (so they come after the loot and the buried
-        // gold have drawn their random numbers): a bike, a trailer and a sled to the sides, a bus to the right, a siphon
-        // hose behind; a wire brush by the start car. Each is saved from its start on, as the start car is.
+        // gold have drawn their random numbers), on its level yard: a trailer and a sled to the left, a bike behind them, a
+        // bus to the right, a siphon hose behind; a wire brush by the start car. Each is saved from its start on, as the
+        // start car is.
         static void VehicleLoot()
         {
             var spawn = dbPrefabs[typeof(itemdatabase).GetField("bkezdohaz")].GetComponent<poiScript>().fixedSpawn.transform;
-            foreach (var (field, x, z) in new[] { ("gbike01full", -6.5f, 0f), ("gutanfutofull", -3.5f, 4f), ("gszanko", -3f, -2.5f),
+            foreach (var (field, x, z) in new[] { ("gbike01full", -4f, -6.5f), ("gutanfutofull", -3.5f, 4f), ("gszanko", -3f, -2.5f),
                 ("gbus01full", 9f, 6f), ("gleszivocso", 0f, -2.2f), ("gdrotkefe01", 2f, 7.5f) })
             {
                 var g = UnityEngine.Object.Instantiate(dbPrefabs[typeof(itemdatabase).GetField(field)], spawn);
@@ -583,6 +584,15 @@ namespace Player
             b.pedalsInverse = new Transform[0]; b.pedalFeetHolder = new Transform[0]; b.pedalAxisIndex = new int[0];
             b.ratio = 3f; b.pedalingSpeedModifier = 6f; b.pedalInputDebounce = 0.5f; b.gas_press = b.gas_tap = 1f;
             c.balanced = true; c.balanceP = 200f; c.balanceD = 20f; c.balanceMaxForce = 2000f; // it keeps itself upright
+            // its handlebar (pushgripable): standing beside the bike, F at it takes it (push and steer) and walks the bike
+            var bar = Add<pushgripable>(g, "Handlebar");
+            bar.transform.localPosition = new Vector3(0f, 1.1f, 0.45f);
+            var barBox = bar.gameObject.AddComponent<BoxCollider>();
+            barBox.isTrigger = true; barBox.size = new Vector3(0.6f, 0.15f, 0.15f);
+            bar.HT = Child(bar.gameObject, "Grip").transform; // the left grip, where a hand holds it
+            bar.HT.localPosition = new Vector3(-0.3f, 0f, 0f);
+            bar.car = c;
+            c.pushgrip = new[] { bar };
         }
 
         // The bus's front door: two leaves (busdooropenscript) that a button by the door opens and closes (busdoorscripts),

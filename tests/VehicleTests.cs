@@ -171,11 +171,30 @@ public class VehicleTests : GameTest
         LookAt(player, bike.seat.transform.position);
         Key(KeyCode.E);
         Assert.True(bike.seat.inUse);
-        Key(KeyCode.Space); // its brake let go
         Vector3 from = bike.transform.position;
         Key(KeyCode.W, 100);
         Assert.True(Vector3.Dot(bike.transform.position - from, bike.transform.forward) > 2f);
         Assert.False(bike.GetComponentInParent<carscript>().Engine.running); // by the legs alone
+    }
+
+    // Standing beside the bike, F at its handlebar takes it: W walks it ahead, D steers it round a bend.
+    [Fact]
+    public void TheBikeIsWalkedByItsHandlebar()
+    {
+        var player = NewGame();
+        var bar = Object.FindObjectsOfType<pushgripable>().Single();
+        var bike = bar.car;
+        WalkTo(player, bar.transform.position + bike.transform.right * 0.8f, 0.2f);
+        LookAt(player, bar.transform.position);
+        Key(KeyCode.F);
+        Assert.Same(bar, player.pushgrip);
+        Vector3 from = bike.transform.position, ahead = bike.transform.forward;
+        Key(KeyCode.W, 150);
+        Assert.True(Vector3.Dot(bike.transform.position - from, ahead) > 2f);
+        Input.Hold(KeyCode.D, 80);
+        Key(KeyCode.W, 80);
+        Assert.True(Vector3.SignedAngle(ahead, bike.transform.forward, Vector3.up) > 45f);
+        Assert.True(player.pushgripping);
     }
 
     [Fact]
