@@ -726,6 +726,7 @@ namespace Player
             s.cols = new Collider[] { g.GetComponent<BoxCollider>() };
             s.source = g.AddComponent<AudioSource>();
             s.source.clip = AudioClip.Create("Sled", 4410, 1, 44100, false);
+            s.source.loop = true; // started once as it is sat on, its volume set by the speed
             s.slideAboveMass = 50f; s.moveForce = 300f; s.maxSpeed = 6f; s.velocityForwardLerp = 2f; s.turnForce = 1f; s.angularVelocityLerp = 2f;
             s.soundMinSpeed = 0.5f; s.soundMaxSpeed = 6f; s.soundMaxVolume = 1f; s.soundMinPitch = 0.8f; s.soundMaxPitch = 1.2f; s.soundPitchMaxSpeed = 6f;
             var com = g.AddComponent<setcenterofmass>();

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // The vehicles of a new game, as a player uses them: the start car's lights, meters, doors, horn, plate and tank; the bike,
-// the trailer and the bus that stand about the start house.
+// the sled, the trailer and the bus that stand about the start house.
 public class VehicleTests : GameTest
 {
     // Turned towards a point and walked up to it until this close (on the ground's plane).
@@ -195,6 +195,20 @@ public class VehicleTests : GameTest
         Key(KeyCode.W, 80);
         Assert.True(Vector3.SignedAngle(ahead, bike.transform.forward, Vector3.up) > 45f);
         Assert.True(player.pushgripping);
+    }
+
+    // The sled's sound, started as it is sat on, lasts while it slides.
+    [Fact]
+    public void TheSledSoundsWhileItSlides()
+    {
+        var player = NewGame();
+        var sled = Object.FindObjectsOfType<szankoScript>().Single();
+        WalkTo(player, sled.seats[0].transform.position, 1.2f);
+        LookAt(player, sled.seats[0].transform.position);
+        Key(KeyCode.E);
+        Assert.True(sled.seats[0].inUse);
+        Key(KeyCode.W, 60);
+        Assert.True(sled.source.isPlaying);
     }
 
     [Fact]
