@@ -113,6 +113,8 @@ namespace Player
             box.isTrigger = true;
             box.center = new Vector3(0f, 1.75f, -0.3f); box.size = new Vector3(0.8f, 3.5f, 1.2f);
             l.T = l.transform; l.Col = box; l.speed = 1f;
+            var rails = PrefabChild(l.gameObject, "Rails").AddComponent<BoxCollider>(); // its rails and rungs, solid: the climber stays against them
+            rails.center = new Vector3(0f, 1.75f, 0.05f); rails.size = new Vector3(0.5f, 3.5f, 0.1f);
             playerPrefab.GetComponent<fpscontroller>().FladderSpeed = 2f;
         }
 

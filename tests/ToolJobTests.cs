@@ -79,6 +79,8 @@ public class ToolJobTests : GameTest
         Key(KeyCode.W, 30);
         Assert.Same(ladder, player.TLadder);
         Assert.True(player.transform.position.y - y > 0.5f);
+        for (int i = 0; i < 20 && player.transform.position.y - y < 2.5f; i++) Key(KeyCode.W, 3);
+        Assert.InRange(ladder.transform.InverseTransformPoint(player.transform.position).z, -0.5f, 0.05f); // against its rails, not through them
     }
 
     [Fact]
