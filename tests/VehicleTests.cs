@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // The vehicles of a new game, as a player uses them: the start car's lights, meters, doors, horn, plate and tank; the bike,
-// the trailer and the bus that stand about the start house.
+// the sled, the trailer and the bus that stand about the start house.
 public class VehicleTests : GameTest
 {
     // Turned towards a point and walked up to it until this close (on the ground's plane).
@@ -171,11 +171,44 @@ public class VehicleTests : GameTest
         LookAt(player, bike.seat.transform.position);
         Key(KeyCode.E);
         Assert.True(bike.seat.inUse);
-        Key(KeyCode.Space); // its brake let go
         Vector3 from = bike.transform.position;
         Key(KeyCode.W, 100);
         Assert.True(Vector3.Dot(bike.transform.position - from, bike.transform.forward) > 2f);
         Assert.False(bike.GetComponentInParent<carscript>().Engine.running); // by the legs alone
+    }
+
+    // Standing beside the bike, F at its handlebar takes it: W walks it ahead, D steers it round a bend.
+    [Fact]
+    public void TheBikeIsWalkedByItsHandlebar()
+    {
+        var player = NewGame();
+        var bar = Object.FindObjectsOfType<pushgripable>().Single();
+        var bike = bar.car;
+        WalkTo(player, bar.transform.position + bike.transform.right * 0.8f, 0.2f);
+        LookAt(player, bar.transform.position);
+        Key(KeyCode.F);
+        Assert.Same(bar, player.pushgrip);
+        Vector3 from = bike.transform.position, ahead = bike.transform.forward;
+        Key(KeyCode.W, 150);
+        Assert.True(Vector3.Dot(bike.transform.position - from, ahead) > 2f);
+        Input.Hold(KeyCode.D, 80);
+        Key(KeyCode.W, 80);
+        Assert.True(Vector3.SignedAngle(ahead, bike.transform.forward, Vector3.up) > 45f);
+        Assert.True(player.pushgripping);
+    }
+
+    // The sled's sound, started as it is sat on, lasts while it slides.
+    [Fact]
+    public void TheSledSoundsWhileItSlides()
+    {
+        var player = NewGame();
+        var sled = Object.FindObjectsOfType<szankoScript>().Single();
+        WalkTo(player, sled.seats[0].transform.position, 1.2f);
+        LookAt(player, sled.seats[0].transform.position);
+        Key(KeyCode.E);
+        Assert.True(sled.seats[0].inUse);
+        Key(KeyCode.W, 60);
+        Assert.True(sled.source.isPlaying);
     }
 
     [Fact]
@@ -185,7 +218,7 @@ public class VehicleTests : GameTest
         var trailer = Object.FindObjectsOfType<utanfutoscript>().Single();
         var grip = trailer.GetComponent<tosaveitemscript>().attachable;
         var car = StartCar();
-        WalkTo(player, grip.transform.position + (trailer.transform.forward + trailer.transform.right) * 1.5f, 0.3f); // round the trailer
+        WalkTo(player, grip.transform.position + trailer.transform.forward * 1.5f, 0.3f); // in front of the trailer, which it follows
         WalkTo(player, grip.transform.position, 1.5f);
         LookAt(player, grip.transform.position);
         Key(KeyCode.F, 2); // pick up the grip: the trailer comes along
@@ -205,6 +238,16 @@ public class VehicleTests : GameTest
         StartAndGo(100);
         Assert.True(Vector3.Dot(trailer.transform.position - from, car.transform.forward) > 3f);
         Assert.InRange((grip.transform.position - hook.transform.position).magnitude, 0f, 0.1f);
+    }
+
+    // With this seed the bus's spot was on a slope, higher than the house: the yard is level, and it stands on its wheels.
+    [Fact]
+    public void TheBusStandsOnItsWheelsAtTheStartHouse()
+    {
+        NewGame("4242");
+        Engine.Frames(70);
+        var bus = Object.FindObjectsOfType<busdoorscripts>().Single();
+        Assert.All(bus.GetComponentsInChildren<WheelCollider>(), w => Assert.True(w.isGrounded));
     }
 
     [Fact]
