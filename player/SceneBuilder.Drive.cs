@@ -66,14 +66,14 @@ namespace Player
             fps.walkBobSpeed = 8f; fps.walkBobSpeedRB = 1f; fps.maxWalkBob = 0.05f; fps.walkbobSoundF = 0.04f;
             fps.pushgripForce = 150f; fps.pushGripDistance = 2f; // walking a bike by its handlebar: the push, the reach before he lets go
             fps.PedalingRpm = 90f; fps.PedalingNm = 120f; // a bike's pedals: the cadence and the push of the legs
-            fps.FrayRange = 2.5f; fps.CanGetOutDist = 1.5f; fps.GetOutStepTimesH = 4; fps.GetOutStepTimesV = 3; fps.GetOutStepH = 0.6f; fps.GetOutStepV = 0.3f;
+            fps.FrayRange = 2.5f; fps.CanGetOutDist = 1.5f; fps.GetOutStepTimesH = 4; fps.GetOutStepTimesV = 3; fps.GetOutStepH = 1f; fps.GetOutStepV = 0.3f;
             fps.LeftLegWalkWayPoints = new[] { At("LeftLegStep0", body, 0f), At("LeftLegStep1", body, 0.2f) };
             fps.RightLegWalkWayPoints = new[] { At("RightLegStep0", body, 0f), At("RightLegStep1", body, 0.2f) };
             var sv = fps.survival; // full health and stomach (Restart fills from these)
             sv.maxHp = sv.maxFood = sv.maxWater = sv.maxShit = 100f;
             sv.maxHealingSpeed = 1f; sv.healingToiletFullModfiier = 0.5f;
             fps.weightM = fps.weightM2 = 1f; // nothing held
-            fps.getOutLayer = 1 | (1 << 10); // the default layer (the ground, bodies, buildings): where a standing player can't be
+            fps.getOutLayer = 1 | (1 << 10); // where a standing player can't be: the default layer (the ground, bodies, buildings), a seated body
             fps.useLayer = fps.pickupLayer = fps.pushLayer = fps.attachLayer = fps.pointingLayer = NotPlayer;
         }
 

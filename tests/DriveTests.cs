@@ -43,6 +43,7 @@ public class DriveTests : GameTest
         Key(KeyCode.W, 130);
         Engine.Frames(50);
         Key(KeyCode.E);
+        Engine.Frames(40); // the head settles in the seat
         var car = StartCar();
         Assert.True(player.Bsitting);
         Look("Mouse X", -90f); // to the driver's door
