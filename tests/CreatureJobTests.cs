@@ -24,6 +24,22 @@ public class CreatureJobTests : GameTest
         Assert.Contains(weeds, w => (w.transform.position - w.GetComponent<tosaveitemscript>().startPos).magnitude > 1f);
     }
 
+    // A tumbleweed rests on the ground until a gust: the ball rolls downwind, slowed only by its drag.
+    [Fact]
+    public void ATumbleweedRollsMoreThanAMetreDownwindInAGust()
+    {
+        NewGame();
+        thumbleweedScript w = null;
+        for (int i = 0; i < 3000 && w == null; i++)
+        {
+            Engine.Frames(1);
+            w = System.Array.Find(Object.FindObjectsOfType<thumbleweedScript>(), t => t.windLiveTime > 0f);
+        }
+        Vector3 from = w.transform.position;
+        while (w.windLiveTime > 0f) Engine.Frames(1);
+        Assert.True(Vector3.Dot(w.transform.position - from, w.wind.normalized) > 1f);
+    }
+
     // On the night its spawner (and mainscript) picked, the creature comes 20 to 40 m behind the player, facing him; the horror sound plays.
     [Fact]
     public void OnItsNightACreatureComesBehindThePlayerAndTheHorrorSoundPlays()

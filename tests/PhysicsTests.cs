@@ -20,6 +20,17 @@ public class PhysicsTests : GameTest
     }
 
     [Fact]
+    public void AfterADuckTheEyeIsBackAtItsHeight()
+    {
+        var player = NewGame();
+        Engine.Frames(30);
+        float eye = player.Cam.transform.position.y;
+        Input.Hold(KeyCode.LeftControl, 60); // the feet ball is off while ducked, the body asleep on the ground
+        Engine.Frames(170);
+        Assert.Equal(eye, player.Cam.transform.position.y, 2);
+    }
+
+    [Fact]
     public void TheBreadDroppedFromTheHandComesToRestOnTheTerrain()
     {
         var player = NewGame();

@@ -29,6 +29,7 @@ namespace UnityEngine
             set => sharedMaterial = value;
         }
 
+        [System.NonSerialized] internal int m_LiveStep = -1; // the last physics step it was live in
         internal bool IsLive => m_Enabled && gameObject != null && gameObject.activeInHierarchy;
 
         public Bounds bounds => WorldBounds(new ShapePose(transform));

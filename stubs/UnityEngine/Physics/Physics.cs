@@ -26,10 +26,13 @@ namespace UnityEngine
         private static Collider[] s_Step; // the live colliders, gathered once per step
         internal static Collider[] Colliders => s_Step ?? Object.FindObjectsOfType<Collider>();
 
+        private static int s_StepNo;
+
         public static void EngineFixedStep(float dt)
         {
             if (simulationMode != SimulationMode.FixedUpdate || dt <= 0f) return;
             s_Step = Object.FindObjectsOfType<Collider>();
+            s_StepNo++;
             var sends = new List<Action>();
             try
             {
@@ -65,6 +68,9 @@ namespace UnityEngine
                     if (!live[i]) continue;
                     b[i] = cols[i].bounds;
                     rb[i] = cols[i].attachedRigidbody;
+                    // a collider not live the step before (switched on, or new) wakes its body, which then rises out of what it is in
+                    if (cols[i].m_LiveStep != s_StepNo - 1) rb[i]?.WakeUp();
+                    cols[i].m_LiveStep = s_StepNo;
                 }
                 // the pairs whose boxes meet along x, each once (sweep and prune): only these can touch
                 int[] order = Enumerable.Range(0, cols.Length).Where(i => live[i]).OrderBy(i => b[i].min.x).ToArray();

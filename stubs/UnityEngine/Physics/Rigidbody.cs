@@ -2,8 +2,9 @@
 // forces the code added and gravity (useGravity), and stops on the first non-trigger collider below its own colliders: a
 // ray down from each of them finds the ground, the body is lifted out of it (up to a step of 0.35 m; what is higher is a
 // wall that sends it back sideways) or set on it, its downward velocity ends and friction (the two colliders' average
-// dynamic friction) slows its sideways motion while it rests there. Frozen axes are kept. No body pushes another; the
-// wheel colliders hold a car up. A body still (under 1 mm/s) for half a second sleeps until something moves it.
+// dynamic friction) slows its sideways motion while it rests there (a ball free to turn rolls on instead). Frozen axes
+// are kept. No body pushes another; the wheel colliders hold a car up. A body still (under 1 mm/s) for half a second
+// sleeps until something moves it or one of its colliders is switched on (Physics.EngineFixedStep).
 using System;
 
 namespace UnityEngine
@@ -236,8 +237,13 @@ namespace UnityEngine
             if (wall && -gap > fell + 0.35f) return false;
             transform.position += Vector3.up * -gap;
             if (m_Velocity.y < 0f) m_Velocity.y = 0f;
-            // friction while it rests: the sideways motion slows by mu * g, the turning dies out
+            // friction while it rests: the sideways motion slows by mu * g, the turning dies out; a ball free to turn rolls
             var side = new Vector3(m_Velocity.x, 0f, m_Velocity.z);
+            if (mine is SphereCollider && (constraints & RigidbodyConstraints.FreezeRotation) == 0)
+            {
+                m_AngularVelocity = Vector3.Cross(Vector3.up, side) / Math.Max(mine.bounds.extents.y, 0.01f);
+                return true;
+            }
             float mu = (Friction(mine) + Friction(ground)) * 0.5f, slow = mu * Physics.gravity.magnitude * dt, v = side.magnitude;
             side = v <= slow ? Vector3.zero : side * ((v - slow) / v);
             m_Velocity = new Vector3(side.x, m_Velocity.y, side.z);
