@@ -133,7 +133,7 @@ namespace Player
         static void VehicleLoot()
         {
             var spawn = dbPrefabs[typeof(itemdatabase).GetField("bkezdohaz")].GetComponent<poiScript>().fixedSpawn.transform;
-            foreach (var (field, x, z) in new[] { ("gbike01full", -6.5f, 0f), ("gutanfutofull", -3.5f, 4f), ("gszanko", -3f, -2.5f),
+            foreach (var (field, x, z) in new[] { ("gbike01full", -6.5f, 0f), ("gutanfutofull", -5f, 4f), ("gszanko", -3f, -2.5f),
                 ("gbus01full", 9f, 6f), ("gleszivocso", 0f, -2.2f), ("gdrotkefe01", 2f, 7.5f) })
             {
                 var g = UnityEngine.Object.Instantiate(dbPrefabs[typeof(itemdatabase).GetField(field)], spawn);

@@ -58,7 +58,7 @@ public class SaveScreenTests : GameTest
         menuhandler.s.PressedSaveLoad();
         Screen.SelectSlot(0);
         Screen.PressedLoad();
-        Engine.Frames(30);
+        Engine.Frames(100); // the loaded tyres size the car's wheels after a second
 
         Assert.Equal(12345, menuhandler.s.currentMainMap.seed);
         Assert.Equal(stood, mainscript.s.player.transform.position);

@@ -29,6 +29,7 @@ public class ToolJobTests : GameTest
     {
         var player = NewGame();
         var beer = Near<tankscript>("beer");
+        WalkTo(player, new Vector3(0f, 0f, beer.transform.position.z), 0.3f); // round the computer on the floor
         PickUp(player, beer.GetComponent<pickupable>());
         Look("Mouse Y", 40f); // up, off the ground
         player.survival.water = 50f; // thirsty
@@ -66,6 +67,7 @@ public class ToolJobTests : GameTest
         Key(KeyCode.F, 30); // the push key
         Engine.Frames(30);
         Assert.True(Vector3.Dot(barrel.transform.position - before, away) > 0.2f);
+        Assert.InRange(Vector3.Angle(barrel.transform.up, Vector3.up), 0f, 3f); // pushed high, it tipped and came back onto its base
     }
 
     [Fact]

@@ -207,6 +207,32 @@ public class VehicleTests : GameTest
         Assert.InRange((grip.transform.position - hook.transform.position).magnitude, 0f, 0.1f);
     }
 
+    // The trailer turns about its grip on its wheels: let go, its nose rests on the ground; taken again and put to the
+    // hook, it hitches, its wheels on the ground.
+    [Fact]
+    public void TheTrailersGripLetGoAndTakenAgainHitches()
+    {
+        var player = NewGame();
+        var trailer = Object.FindObjectsOfType<utanfutoscript>().Single();
+        var grip = trailer.GetComponent<tosaveitemscript>().attachable;
+        WalkTo(player, grip.transform.position + (trailer.transform.forward + trailer.transform.right) * 1.5f, 0.3f); // round the trailer
+        WalkTo(player, grip.transform.position, 1.5f);
+        LookAt(player, grip.transform.position);
+        Key(KeyCode.F, 2);
+        Key(KeyCode.F); // let go
+        Engine.Frames(50);
+        LookAt(player, grip.transform.position);
+        Key(KeyCode.F, 2); // taken again
+        Assert.Same(grip.GetComponent<pickupable>(), player.pickedUp);
+        var hook = StartCar().GetComponentInChildren<attachTargetscript>();
+        WalkTo(player, hook.transform.position, 1.6f);
+        LookAt(player, hook.transform.position);
+        Key(KeyCode.F, 2); // hitch it
+        Assert.True(grip.attached);
+        Engine.Frames(20);
+        Assert.All(trailer.wheels, w => Assert.True(w.isGrounded));
+    }
+
     [Fact]
     public void ABusDoorOpens()
     {

@@ -1,5 +1,6 @@
 // Stand-in for the Unity joints (Joint, FixedJoint, HingeJoint, CharacterJoint, ConfigurableJoint) and their value
-// structs (Unity engine): they hold the values the code sets; a joint's body follows its connected body (Follow).
+// structs (Unity engine): they hold the values the code sets; a joint's body follows its connected body (Follow), turning
+// about the anchor when its rotation is free.
 using System;
 
 namespace UnityEngine
@@ -61,14 +62,16 @@ namespace UnityEngine
         [NonSerialized] bool m_Anchored;
 
         // After the bodies moved in a fixed step (Physics.EngineFixedStep): the joint's body follows its connected body, its
-        // anchor put on the connected anchor along the locked axes, with that point's velocity there. Plain: the connected
-        // body is not pulled back, rotation stays free, limits and springs count as locked.
+        // anchor put on the connected anchor along the locked axes, with that point's velocity there; a body free to turn
+        // (not a FixedJoint's, nor a ConfigurableJoint's with its angular motions locked) turns about it as pushed there.
+        // Plain: the connected body is not pulled back; linear limits and springs count as locked, angular ones as free.
         internal static void FollowAll()
         {
             foreach (Joint j in Object.FindObjectsOfType<Joint>()) j.Follow();
         }
 
         internal virtual bool Locked(int axis) => true;
+        internal virtual bool Turns => true;
 
         void Follow()
         {
@@ -88,12 +91,14 @@ namespace UnityEngine
                 d -= Vector3.Project(d, axes[i]);
                 dv -= Vector3.Project(dv, axes[i]);
             }
-            body.transform.position += d;
-            body.velocity += dv;
+            // held at its anchor, the body moves there, and turns if it is free to, as its mass and inertia share the push
+            body.Shift(at, d, Turns);
+            body.Kick(target, dv, Turns);
+            if (dv != Vector3.zero) body.WakeUp();
         }
     }
 
-    public class FixedJoint : Joint { }
+    public class FixedJoint : Joint { internal override bool Turns => false; }
 
     public class HingeJoint : Joint
     {
@@ -153,6 +158,8 @@ namespace UnityEngine
         public bool configuredInWorldSpace;
         public bool swapBodies;
 
+        internal override bool Turns => angularXMotion != ConfigurableJointMotion.Locked || angularYMotion != ConfigurableJointMotion.Locked
+                                         || angularZMotion != ConfigurableJointMotion.Locked;
         internal override bool Locked(int axis) => (axis == 0 ? xMotion : axis == 1 ? yMotion : zMotion) != ConfigurableJointMotion.Free;
     }
 }

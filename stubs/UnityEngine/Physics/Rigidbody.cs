@@ -1,11 +1,14 @@
 // Stand-in for UnityEngine.Rigidbody (Unity engine): holds its values; each fixed step it moves by its velocity, the
 // forces the code added and gravity (useGravity), and stops on the first non-trigger collider below its own colliders: a
-// ray down from each of them finds the ground, the body is lifted out of it (up to a step of 0.35 m; what is higher is a
-// wall that sends it back sideways) or set on it, its downward velocity ends and friction (the two colliders' average
-// dynamic friction) slows its sideways motion while it rests there (a ball free to turn rolls on instead). Frozen axes
-// are kept. No body pushes another; the wheel colliders hold a car up. A body still (under 1 mm/s) for half a second
-// sleeps until something moves it or one of its colliders is switched on (Physics.EngineFixedStep).
+// ray down from the lowest point of each of them (under the centre of mass, or the edge it is tipped on) finds the
+// ground, and that point is lifted out of it (up to a step of 0.35 m above the body's bottom; what is higher is a wall
+// that holds nothing up and sends it back sideways) or set on it, its fall ending there and the body turning as pushed
+// there (tipped on an edge, it turns down onto a face); friction (the two colliders' average dynamic friction) slows its
+// sideways motion while it rests (a ball free to turn rolls on instead). Frozen axes are kept. No body pushes another;
+// the wheel colliders hold a car up. A body still (under 1 mm/s) for half a second sleeps until something moves it or
+// one of its colliders is switched on (Physics.EngineFixedStep).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -147,6 +150,36 @@ namespace UnityEngine
             AddForce(dir * (explosionForce * scale), mode);
         }
 
+        // A push at a point of the body that moves the point by d along d (Shift) or changes its velocity by v along v
+        // (Kick): the body moves, and turns if it may, as its mass and inertia share the push.
+        internal void Shift(Vector3 at, Vector3 d, bool turns = true)
+        {
+            Vector3 com = worldCenterOfMass, turn = Push(at - com, d, turns, out Vector3 move);
+            float angle = turn.magnitude;
+            if (angle > 1e-9f)
+            {
+                Quaternion q = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, turn / angle);
+                transform.rotation = q * transform.rotation;
+                transform.position = com + q * (transform.position - com);
+            }
+            transform.position += move;
+        }
+        internal void Kick(Vector3 at, Vector3 v, bool turns = true)
+        {
+            m_AngularVelocity += Push(at - worldCenterOfMass, v, turns, out Vector3 move);
+            m_Velocity += move;
+        }
+        private Vector3 Push(Vector3 r, Vector3 p, bool turns, out Vector3 move)
+        {
+            move = p;
+            float len = p.magnitude;
+            if (len < 1e-9f || !turns || (constraints & RigidbodyConstraints.FreezeRotation) != 0) return Vector3.zero;
+            Vector3 n = p / len, w = ApplyInverseInertia(Vector3.Cross(r, n));
+            float k = len / (1f / mass + Vector3.Dot(Vector3.Cross(w, r), n));
+            move = n * (k / mass);
+            return w * k;
+        }
+
         private Vector3 ApplyInverseInertia(Vector3 worldTorque)
         {
             Quaternion frame = transform.rotation * inertiaTensorRotation;
@@ -203,14 +236,16 @@ namespace UnityEngine
             {
                 t.position = pos + (newCom - com);
             }
-            // what it ran into higher than a step is a wall: it goes back sideways to where it was
+            // what it ran into higher than a step is a wall: it goes back sideways to where it was, unless it was in it there
+            // too (the wall came to it)
             float fell = Math.Max(0f, -m_Velocity.y * dt);
             if ((c & RigidbodyConstraints.FreezePositionY) == 0 && !Rest(dt, fell, true))
             {
                 Vector3 back = pos - t.position;
-                t.position += new Vector3(back.x, 0f, back.z);
-                m_Velocity.x = m_Velocity.z = 0f;
-                Rest(dt, fell, false);
+                back.y = 0f;
+                t.position += back;
+                if (Rest(dt, fell, true)) m_Velocity.x = m_Velocity.z = 0f;
+                else { t.position -= back; Rest(dt, fell, false); }
             }
             // a body that stays still for half a second sleeps until something moves it
             if (m_Velocity.sqrMagnitude + m_AngularVelocity.sqrMagnitude < 1e-6f) { if (++m_Still >= 25) Sleep(); }
@@ -219,24 +254,41 @@ namespace UnityEngine
 
         private bool Rest(float dt, float fell, bool wall)
         {
-            float gap = float.PositiveInfinity;
-            Collider mine = null, ground = null;
+            Vector3 com = worldCenterOfMass, at = com;
+            var under = new List<(Collider, Vector3, bool, RaycastHit)>();
+            float bottom = float.PositiveInfinity;
             foreach (Collider own in GetComponentsInChildren<Collider>())
             {
                 if (own.isTrigger || !own.IsLive || own is WheelCollider || own.attachedRigidbody != this) continue;
                 Bounds b = own.bounds;
                 if (b.size == Vector3.zero) continue;
-                float h = b.extents.y;
+                // where it touches the ground: under its centre of mass, or, tilted off that face, the edge or corner it tips on
+                Vector3 low = own.ClosestPoint(com + Physics.gravity * 1000f), mid = own.ClosestPoint(new Vector3(com.x, b.min.y, com.z));
+                bool face = mid.y - low.y <= 0.05f * new Vector2(mid.x - low.x, mid.z - low.z).magnitude; // within 3 degrees
+                if (face) low = mid;
+                bottom = Math.Min(bottom, low.y);
                 Collider me = own;
-                if (!Physics.Nearest(b.center + Vector3.up * fell, Vector3.down, out RaycastHit hit, fell + h + 0.01f, Physics.AllLayers,
-                        QueryTriggerInteraction.Ignore, g => !(g is WheelCollider) && !Physics.Related(g, this) && !Physics.GetIgnoreCollision(me, g))) continue;
-                float d = b.min.y - hit.point.y;
-                if (d < gap) { gap = d; mine = own; ground = hit.collider; }
+                if (Physics.Nearest(new Vector3(low.x, b.center.y + fell, low.z), Vector3.down, out RaycastHit hit, fell + b.center.y - low.y + 0.01f, Physics.AllLayers,
+                        QueryTriggerInteraction.Ignore, g => !(g is WheelCollider) && !Physics.Related(g, this) && !Physics.GetIgnoreCollision(me, g)))
+                    under.Add((own, low, face, hit));
+            }
+            // what is higher than a step above the body's bottom is a wall, that holds it up only where nothing lower does
+            float gap = float.PositiveInfinity;
+            Collider mine = null, ground = null;
+            bool flat = false, onWall = true;
+            foreach (var (own, low, face, hit) in under)
+            {
+                bool high = hit.point.y - bottom > fell + 0.35f;
+                if (high && wall) return false;
+                if (onWall && !high || onWall == high && low.y - hit.point.y < gap)
+                { gap = low.y - hit.point.y; mine = own; ground = hit.collider; at = low; flat = face; onWall = high; }
             }
             if (gap > 0.005f) return true;
-            if (wall && -gap > fell + 0.35f) return false;
-            transform.position += Vector3.up * -gap;
-            if (m_Velocity.y < 0f) m_Velocity.y = 0f;
+            // the ground holds up that point: a body on an edge turns down onto a face
+            Shift(at, Vector3.up * -gap);
+            float fall = GetPointVelocity(at).y;
+            if (fall < 0f) Kick(at, Vector3.up * -fall);
+            if (flat) m_AngularVelocity = Vector3.Project(m_AngularVelocity, Vector3.up); // on its face it tips no further
             // friction while it rests: the sideways motion slows by mu * g, the turning dies out; a ball free to turn rolls
             var side = new Vector3(m_Velocity.x, 0f, m_Velocity.z);
             if (mine is SphereCollider && (constraints & RigidbodyConstraints.FreezeRotation) == 0)
