@@ -252,10 +252,14 @@ namespace UnityEngine
             else m_Still = 0;
         }
 
+        // what Rest finds under each of a body's colliders, kept between calls (bodies rest one at a time, every step)
+        private static readonly List<(Collider, Vector3, bool, RaycastHit)> s_Under = new List<(Collider, Vector3, bool, RaycastHit)>();
+
         private bool Rest(float dt, float fell, bool wall)
         {
             Vector3 com = worldCenterOfMass, at = com;
-            var under = new List<(Collider, Vector3, bool, RaycastHit)>();
+            var under = s_Under;
+            under.Clear();
             float bottom = float.PositiveInfinity;
             foreach (Collider own in GetComponentsInChildren<Collider>())
             {
