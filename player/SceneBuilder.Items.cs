@@ -247,7 +247,8 @@ namespace Player
             e.tosave = c.GetComponent<tosaveitemscript>();
             e.tosave.wear = c.GetComponent<pickupable>().wear = wear; // read as soon as the pack hands one out, before its own start
             e.tosave.food = e;
-            e.isSmoke = e.continous = true; e.eatSpeed = 0.02f; e.hpValue = -1f; e.text = ls.w.smoke;
+            // its values are handed on every frame it is drawn on: 50 s at 50 frames a second, a few health points a cigarette
+            e.isSmoke = e.continous = true; e.eatSpeed = 0.02f; e.hpValue = -0.002f; e.text = ls.w.smoke;
             Transform At(string n, float z, float len) { var t = PrefabChild(c, n).transform; t.localPosition = new Vector3(0f, 0f, z); t.localScale = new Vector3(1f, 1f, len); return t; }
             e.parts = new[] { At("Paper", 0f, 1f).gameObject };
             e.start = new[] { At("Unlit", 0f, 1f) };

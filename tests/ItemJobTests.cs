@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 // The start house's loot, as a player meets it: the spawner places it, the pickup key takes and throws it, the
 // mouse button eats the bread, loads and fires the revolver and pours the jerrycan into the car.
@@ -95,5 +96,26 @@ public class ItemJobTests : GameTest
         Assert.True(tank.F.GetAmount() - before > 0.5f);
         Assert.Equal(inCan - can.F.GetAmount(), tank.F.GetAmount() - before, 3);
         Assert.Empty(exceptions);
+    }
+
+    [Fact]
+    public void ACigaretteSmokedToTheButtCostsALittleHealth()
+    {
+        var player = NewGame();
+        var pack = Object.Instantiate(itemdatabase.s.Item((int)itemdatabase.i.cigi), player.transform.position + player.transform.forward, Quaternion.identity);
+        mainscript.s.PostSpawn(pack);
+        pack.GetComponent<ammoscript>().SetIntAmmo(20); // full, as the shelves' loot fills it
+        Engine.Frames(30);
+        LookAt(player, pack.transform.position);
+        Key(KeyCode.F, 2);
+        Key(KeyCode.E); // one out of the pack, into the mouth
+        var cigarette = player.weared[(int)wearableType.Mouth].GetComponent<ediblescript>();
+        Key(KeyCode.CapsLock, 1300);
+        Assert.True(player.survival.toHp < 0f); // the smoke's cost, on its way to the health (that heals as well)
+        Key(KeyCode.CapsLock, 1300); // drawn on for 52 s in all
+        Engine.Frames(100);
+        Assert.Equal(0f, cigarette.hp);
+        Assert.False(player.died);
+        Assert.True(player.survival.hp > 90f);
     }
 }
