@@ -11,6 +11,8 @@ namespace Player
     {
         // Layers the player's rays and sensors skip: the sitting player (10), the standing player (12), a picked-up item (20).
         const int NotPlayer = ~((1 << 10) | (1 << 12) | (1 << 20));
+        // The player's sensors skip the sounds too (the stimulus layer): the step he just made is no ground to jump from.
+        const int PlayerSenses = NotPlayer & ~(1 << StimulLayer);
 
         // The player's body: its own Rigidbody, a capsule and feet, the ground and head-room sensors, the body's yaw
         // (BodyRot) holding the head positions and the head (Th) that pitches the camera; walking and jumping numbers.
@@ -55,7 +57,7 @@ namespace Player
             Sensor(fps.canwalljump2, new Vector3(0f, 1.8f, 0.5f), 0.2f);
             fps.sensPrefab = Engine.NewPrefab("HeadSens");
             fps.sensPrefab.layer = 12;
-            fps.sensPrefab.AddComponent<sens>().layers = NotPlayer; // the head-room sensors look for a ceiling over the ducking player
+            fps.sensPrefab.AddComponent<sens>().layers = PlayerSenses; // the head-room sensors look for a ceiling over the ducking player
             fps.sensNum = 3;
 
             fps.FdefMaxSpeed = 3f; fps.FspeedM = 0.5f; fps.FrunM = 2f; fps.FduckM = 0.5f; fps.FProneM = 0.25f; fps.FGripM = 0.5f;
@@ -64,6 +66,8 @@ namespace Player
             fps.ctrlDuckValue = 0.5f; fps.duckValue = 1f; fps.duckSens = 1f; fps.FduckLerp = 5f; fps.FHeadLerp = 10f;
             fps.minBodyRadius = 0.2f; fps.maxBodyRadius = 0.3f; fps.FleanDist = 0.5f; fps.FsensLean = 1f;
             fps.walkBobSpeed = 8f; fps.walkBobSpeedRB = 1f; fps.maxWalkBob = 0.05f; fps.walkbobSoundF = 0.04f;
+            // a step sounds the floor within 0.5 m under the feet at its kind's volume (mainscript.walkSounds), heard by the other players too
+            fps.stepScript.rayDist = 0.5f; fps.stepScript.stepSound = 1f; fps.stepScript.sync = true; fps.stepScript.syncMultiplier = 1f;
             fps.pushgripForce = 150f; fps.pushGripDistance = 2f; // walking a bike by its handlebar: the push, the reach before he lets go
             fps.PedalingRpm = 90f; fps.PedalingNm = 120f; // a bike's pedals: the cadence and the push of the legs
             fps.FrayRange = 2.5f; fps.CanGetOutDist = 1.5f; fps.GetOutStepTimesH = 4; fps.GetOutStepTimesV = 3; fps.GetOutStepH = 1f; fps.GetOutStepV = 0.3f;
@@ -96,7 +100,7 @@ namespace Player
             var col = s.gameObject.AddComponent<SphereCollider>();
             col.isTrigger = true;
             col.radius = radius;
-            s.layers = NotPlayer;
+            s.layers = PlayerSenses;
         }
 
         // The main scene's numbers that driving, the map view and sleeping read: top speed, engine temperatures and consumption, the
@@ -127,6 +131,11 @@ namespace Player
             var st = m.Audio.AddComponent<stimulscript>();
             st.sound = true;
             st.stimuls.Add(new stimul(Vector3.zero, stimulType.threat, 0f));
+            // the floors a step finds (stepSoundScript): the ground, buildings and cars (layer 0) and sand (mainscript.sandLayer, sandLayer2);
+            // a step's volume and sound on each mainscript.walkSoundType: road, desert, winter, grass, wood
+            m.floorLayerMask = 1 | (1 << mainscript.sandLayer) | (1 << mainscript.sandLayer2);
+            foreach (float v in new[] { 0.5f, 0.4f, 0.5f, 0.3f, 0.7f })
+                m.walkSounds.Add(new mainscript.walkSound { volume = v, clips = new List<AudioClip> { AudioClip.Create("Step", 22050, 1, 44100, false) } });
             m.kerekagyProperties = new[]
             {
                 new mainscript.kerekagyProperty { radius = 0.35f, mass = 20f, slip1 = 1f, slip2 = 1f },

@@ -23,6 +23,19 @@ public class WildlifeTests : GameTest
         Assert.True(Vector3.Angle(npc.transform.forward, player.position - npc.transform.position) < 20f);
     }
 
+    // A rabbit 3 m beside the player hears his running steps and flees.
+    [Fact]
+    public void ARabbitFleesFromThePlayersRunningSteps()
+    {
+        var player = NewGame().transform;
+        var rabbit = Spawn<aiscript>(itemdatabase.i.nyul, player.position + new Vector3(3f, 0f, 0f));
+        Engine.Frames(50);
+        Assert.NotEqual(aiscript.aiState.flee, rabbit.state);
+        Input.Hold(KeyCode.LeftShift, 60);
+        Key(KeyCode.W, 60);
+        Assert.Equal(aiscript.aiState.flee, rabbit.state);
+    }
+
     // In a peaceful game a building's creature spawner never hands out the NPC (humanmonster), only rabbits.
     [Fact]
     public void APeacefulGameSpawnsNoNpc()
