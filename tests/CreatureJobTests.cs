@@ -40,6 +40,20 @@ public class CreatureJobTests : GameTest
         Assert.True(Vector3.Dot(w.transform.position - from, w.wind.normalized) > 1f);
     }
 
+    // A tumbleweed let go at rest on a slope of the terrain rolls down it.
+    [Fact]
+    public void ATumbleweedLetGoOnASlopeRollsDownIt()
+    {
+        NewGame();
+        RaycastHit hit = default;
+        for (int i = 0; i < 10000 && (hit.collider?.name != "Terrain" || Vector3.Angle(hit.normal, Vector3.up) < 15f); i++)
+            Physics.Raycast(new Vector3(i % 100 * 4f - 200f, 1000f, i / 100 * 4f - 200f), Vector3.down, out hit);
+        var w = Object.Instantiate(menuhandler.s.currentMainMap.thumbleweeds[0].prefab, hit.point + hit.normal * 0.5f, Quaternion.identity);
+        Engine.Frames(200);
+        Vector3 moved = w.transform.position - hit.point, down = new Vector3(hit.normal.x, 0f, hit.normal.z).normalized;
+        Assert.True(Vector3.Dot(moved, down) > 2f);
+    }
+
     // On the night its spawner (and mainscript) picked, the creature comes 20 to 40 m behind the player, facing him; the horror sound plays.
     [Fact]
     public void OnItsNightACreatureComesBehindThePlayerAndTheHorrorSoundPlays()

@@ -4,9 +4,9 @@
 // ground, and that point is lifted out of it (up to a step of 0.35 m above the body's bottom; what is higher is a wall
 // that holds nothing up and sends it back sideways) or set on it, its fall ending there and the body turning as pushed
 // there (tipped on an edge, it turns down onto a face); friction (the two colliders' average dynamic friction) slows its
-// sideways motion while it rests (a ball free to turn rolls on instead). Frozen axes are kept. No body pushes another;
-// the wheel colliders hold a car up. A body still (under 1 mm/s) for half a second sleeps until something moves it or
-// one of its colliders is switched on (Physics.EngineFixedStep).
+// sideways motion while it rests (a ball free to turn rolls on instead, and down the slope it rests on). Frozen axes are
+// kept. No body pushes another; the wheel colliders hold a car up. A body still (under 1 mm/s) for half a second sleeps
+// until something moves it or one of its colliders is switched on (Physics.EngineFixedStep).
 using System;
 using System.Collections.Generic;
 
@@ -279,13 +279,14 @@ namespace UnityEngine
             // what is higher than a step above the body's bottom is a wall, that holds it up only where nothing lower does
             float gap = float.PositiveInfinity;
             Collider mine = null, ground = null;
+            Vector3 normal = Vector3.up;
             bool flat = false, onWall = true;
             foreach (var (own, low, face, hit) in under)
             {
                 bool high = hit.point.y - bottom > fell + 0.35f;
                 if (high && wall) return false;
                 if (onWall && !high || onWall == high && low.y - hit.point.y < gap)
-                { gap = low.y - hit.point.y; mine = own; ground = hit.collider; at = low; flat = face; onWall = high; }
+                { gap = low.y - hit.point.y; mine = own; ground = hit.collider; normal = hit.normal; at = low; flat = face; onWall = high; }
             }
             if (gap > 0.005f) return true;
             // the ground holds up that point: a body on an edge turns down onto a face
@@ -293,10 +294,14 @@ namespace UnityEngine
             float fall = GetPointVelocity(at).y;
             if (fall < 0f) Kick(at, Vector3.up * -fall);
             if (flat) m_AngularVelocity = Vector3.Project(m_AngularVelocity, Vector3.up); // on its face it tips no further
-            // friction while it rests: the sideways motion slows by mu * g, the turning dies out; a ball free to turn rolls
+            // friction while it rests: the sideways motion slows by mu * g, the turning dies out; a ball free to turn rolls,
+            // down a slope as gravity along the ground pulls it (a solid ball: 5/7 g sin(angle))
             var side = new Vector3(m_Velocity.x, 0f, m_Velocity.z);
             if (mine is SphereCollider && (constraints & RigidbodyConstraints.FreezeRotation) == 0)
             {
+                Vector3 pull = Vector3.ProjectOnPlane(Physics.gravity, normal) * (5f / 7f * dt);
+                side += new Vector3(pull.x, 0f, pull.z);
+                m_Velocity = new Vector3(side.x, m_Velocity.y, side.z);
                 m_AngularVelocity = Vector3.Cross(Vector3.up, side) / Math.Max(mine.bounds.extents.y, 0.01f);
                 return true;
             }
