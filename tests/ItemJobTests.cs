@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 // The start house's loot, as a player meets it: the spawner places it, the pickup key takes and throws it, the
 // mouse button eats the bread, loads and fires the revolver and pours the jerrycan into the car.
@@ -102,9 +101,9 @@ public class ItemJobTests : GameTest
     public void ACigaretteSmokedToTheButtCostsALittleHealth()
     {
         var player = NewGame();
-        var pack = Object.Instantiate(itemdatabase.s.Item((int)itemdatabase.i.cigi), player.transform.position + player.transform.forward, Quaternion.identity);
-        mainscript.s.PostSpawn(pack);
-        pack.GetComponent<ammoscript>().SetIntAmmo(20); // full, as the shelves' loot fills it
+        var pack = Spawn<ammoscript>(itemdatabase.i.cigi, player.transform.position + player.transform.forward);
+        mainscript.s.PostSpawn(pack.gameObject);
+        pack.SetIntAmmo(20); // full, as the shelves' loot fills it
         Engine.Frames(30);
         LookAt(player, pack.transform.position);
         Key(KeyCode.F, 2);

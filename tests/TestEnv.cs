@@ -64,6 +64,10 @@ public abstract class GameTest : IDisposable
     protected static T Near<T>(string name) where T : Component
         => Object.FindObjectsOfType<T>().Where(c => c.gameObject.name == name + "(Clone)").OrderBy(c => c.transform.position.sqrMagnitude).First();
 
+    // An item of the item database put into the world at a point.
+    protected static T Spawn<T>(itemdatabase.i item, Vector3 at, float yaw = 0f) where T : Component
+        => Object.Instantiate(itemdatabase.s.items[(int)item], at, Quaternion.Euler(0f, yaw, 0f)).GetComponent<T>();
+
     // The view turned to a point, as a player aims the mouse at it.
     protected static void LookAt(fpscontroller player, Vector3 at)
     {

@@ -7,9 +7,6 @@ using Object = UnityEngine.Object;
 // buildings' spawners hand out, what their senses hear, the vulture over the map, and the birds.
 public class WildlifeTests : GameTest
 {
-    static T Spawn<T>(itemdatabase.i item, Vector3 at, float yaw = 0f) where T : Component
-        => Object.Instantiate(itemdatabase.s.items[(int)item], at, Quaternion.Euler(0f, yaw, 0f)).GetComponent<T>();
-
     // An NPC 8 m ahead, its back to the player, hears him hum (CapsLock), looks at him and turns to him.
     [Fact]
     public void AnNpcHearsThePlayerHumAndTurnsToHim()
