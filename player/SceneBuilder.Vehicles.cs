@@ -45,7 +45,7 @@ namespace Player
             var own = Owners().Where(o => o.Value.type == type && PartKind(o.Value.role) != null).Select(o => (o.Value.role, field: o.Key)).ToList();
             var baseType = VehicleTypes.Where(t => t != type && type.StartsWith(t)).OrderByDescending(t => t.Length).FirstOrDefault();
             if (baseType != null) own.AddRange(NamedParts(baseType).Where(p => !own.Exists(o => o.role == p.role)));
-            if (own.Exists(p => PartKind(p.role) == "engine")) own.RemoveAll(p => p.role == "enginediesel"); // one engine in the slot
+            if (own.Exists(p => PartKind(p.role) == "engine" && p.role != "enginediesel")) own.RemoveAll(p => p.role == "enginediesel"); // one engine in the slot
             return own;
         }
 
@@ -240,16 +240,16 @@ namespace Player
             var meters = new List<carscript.kmhslottype>();
             foreach (var (role, field) in named)
             {
-                string kind = PartKind(role), owner = FieldType(field);
+                string kind = PartKind(role), owner = FieldType(field), fit = field == "gmediumroundheadlight" || field == "gbusheadlight" ? "headlight" : role; // the default headlights fit either side
                 int index = named.FindAll(p => PartKind(p.role) == kind).FindIndex(p => p.role == role);
                 var at = PartPlace(kind, role, index);
-                var slot = kind == "engine" ? c.EngineSlot : VehicleSlot(g, "Slot_" + role, f.At(at.x, at.y, at.z), owner, role, PartSize(SizeKind(kind, role)) * 0.9f);
+                var slot = kind == "engine" ? c.EngineSlot : VehicleSlot(g, "Slot_" + role, f.At(at.x, at.y, at.z), owner, fit, PartSize(SizeKind(kind, role)) * 0.9f);
                 if (kind == "engine") { slot.maintipus = new[] { owner }; slot.name = "Slot_" + role; }
                 if (kind == "coolant") c.coolantSlot = slot;
                 if (kind == "headlight") c.headlights.Add(slot);
                 if (kind == "meter") meters.Add(new carscript.kmhslottype { slots = new[] { slot }, types = new[] { "speed", "rpm", "fuel", "temp" }, modifier = 1f });
                 if (!whole) continue;
-                var part = NamedPart(Child(slot.gameObject, field), owner, role, field);
+                var part = NamedPart(Child(slot.gameObject, field), owner, fit, field);
                 Mount(slot, part);
                 var plate = part.GetComponentInChildren<rendszamscript>();
                 if (plate != null && role.StartsWith("f")) front = plate; else if (plate != null) rear = plate;
