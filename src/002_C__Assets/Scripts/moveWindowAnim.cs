@@ -80,7 +80,7 @@ public class moveWindowAnim : MonoBehaviour
             _f = Mathf.Clamp(_f, 0f, 1f);
             for (int i = 0; i < time.Length; i++)
             {
-                if (_f > time[i])
+                if (_f >= time[i])
                 {
                     i1 = i;
                 }
