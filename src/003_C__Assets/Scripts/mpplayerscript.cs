@@ -155,11 +155,19 @@ public class mpplayerscript : MonoBehaviour
             if (currentSpeak.clip.samples > 0 &&
                 (currentSpeak.timeSamples >= 0 && currentSpeak.timeSamples < currentSpeak.clip.samples))
             {
-                audioCurrent = new float[currentSpeak.clip.samples];
+                if (audioCurrent == null || audioCurrent.Length != 256)
+                {
+                    audioCurrent = new float[256];
+                }
                 currentSpeak.GetOutputData(audioCurrent, 0);
+                float _peak = 0f;
+                for (int i = 0; i < audioCurrent.Length; i++)
+                {
+                    _peak = Mathf.Max(_peak, Mathf.Abs(audioCurrent[i]));
+                }
                 lipTarget = Mathf.InverseLerp(lipMin, 
                     lipMax, 
-                    Mathf.Abs(audioCurrent[currentSpeak.timeSamples]));
+                    _peak);
             }
             else
             {
