@@ -304,9 +304,9 @@ public class enginescript : MonoBehaviour
             }
 
             //sound
-            if (SStart != null && !kickstart)
+            if (!kickstart)
             {
-                if (Time.time - lastStarted > SStart.length * engineStartTimeModifier)
+                if (SStart != null && Time.time - lastStarted > SStart.length * engineStartTimeModifier)
                 {
                     if (gearstick != null)
                     {
@@ -327,9 +327,9 @@ public class enginescript : MonoBehaviour
             }
         }
 
-        if (SStart != null && kickstart && wrpm > shutdownRpm && !running && ignition)
+        if (kickstart && wrpm > shutdownRpm && !running && ignition)
         {
-            if (Time.time - lastStarted > SStart.length)
+            if (SStart != null && Time.time - lastStarted > SStart.length)
             {
                 lastStarted = Time.time;
                 // ReSharper disable once SpecifyACultureInStringConversionExplicitly
