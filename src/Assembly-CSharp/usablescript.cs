@@ -887,7 +887,7 @@ public class usablescript : MonoBehaviour {
 			}
 			else
 			{
-				return _state;
+				return _state < 0 ? maxTurnState : _state;
 			}
 		}
 	}
