@@ -113,7 +113,14 @@ public class setcenterofmass : MonoBehaviour
     public void UnPause()
     {
         R = GetComponent<Rigidbody>();
-        if (hadRigidbodyOnPause && R != null) Pause();
+        if (hadRigidbodyOnPause && R != null)
+        {
+            Pause();
+            if (j != null)
+                DestroyImmediate(j);
+            DestroyImmediate(R);
+            R = null;
+        }
         if (R == null && hadRigidbodyOnPause)
         {
             R = gameObject.AddComponent<Rigidbody>();
