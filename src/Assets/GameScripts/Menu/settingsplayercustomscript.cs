@@ -322,6 +322,8 @@ public class settingsplayercustomscript : MonoBehaviour
 
     private void ResetOutfit(int _i)
     {
+        bool prevPlayerSelected = playerSelected;
+        playerSelected = false;
         for (int i = 0; i < outfit.characters[_i].ch.segments.Length; i++)
         {
             outfit.characters[_i].ch.segments[i].Ccolor = outfit.characters[_i].ch.segments[i].defColor;
@@ -333,6 +335,24 @@ public class settingsplayercustomscript : MonoBehaviour
 
             ColorChange(_i, i, v1, v3, v2);
         }
+        playerSelected = prevPlayerSelected;
+    }
+
+    private bool OutfitMatchesModels()
+    {
+        if (outfitToSave.player1Characters == null || outfitToSave.player2Characters == null)
+            return false;
+        if (outfitToSave.player1Characters.Length != outfit.characters.Length || outfitToSave.player2Characters.Length != outfit.characters.Length)
+            return false;
+        for (int i = 0; i < outfit.characters.Length; i++)
+        {
+            int len = outfit.characters[i].ch.segments.Length;
+            Character c1 = outfitToSave.player1Characters[i];
+            Character c2 = outfitToSave.player2Characters[i];
+            if (c1 == null || c2 == null || c1.segments == null || c2.segments == null || c1.segments.Length != len || c2.segments.Length != len)
+                return false;
+        }
+        return true;
     }
 
     public void SwitchPlayer()
@@ -395,7 +415,7 @@ public class settingsplayercustomscript : MonoBehaviour
         {
             FullReset();
         }
-        if (outfitToSave.player1Characters == null)
+        if (!OutfitMatchesModels())
         {
             FullReset();
         }
