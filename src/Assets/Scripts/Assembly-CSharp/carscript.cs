@@ -2315,7 +2315,7 @@ public class carscript : MonoBehaviour
         {
             if (v * crashHornMultiplier > Random.Range(mainscript.s.crashSpeedMinHorn, mainscript.s.crashSpeedMaxHorn) && Random.Range(0f, 1f) < mainscript.s.crashHornChance)
             {
-                if (blood.ON)
+                if (blood != null && blood.ON)
                 {
                     HornHit(2f, 5f);
                 }
