@@ -85,6 +85,9 @@ public class musicboxscript : MonoBehaviour
                 while ((read < program[i].Length) && (program[i][read] == ' ') && (program[i][read] != '|'))
                     read++;
 
+                if (read >= program[i].Length)
+                    break;
+
                 while ((read < program[i].Length) && ((program[i][read] != ' ') && (program[i][read] != '|')))
                 {
                     asd += program[i][read];
