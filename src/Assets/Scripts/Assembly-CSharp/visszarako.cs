@@ -45,7 +45,7 @@ public class visszarako : MonoBehaviour
 
     public void Visszarakas(Vector3 dir, bool warp)
     {
-        if (world)
+        if (world && ((warp && terrain) || dont))
         {
             coord.x += dir.x;
             coord.y += dir.y;
