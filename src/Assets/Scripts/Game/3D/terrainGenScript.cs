@@ -51,6 +51,7 @@ public class terrainGenScript : MonoBehaviour
 
     int control;
     bool running;
+    readonly object genLock = new object();
 
     bool control2;
     public List<tileData> toGen;
@@ -62,13 +63,18 @@ public class terrainGenScript : MonoBehaviour
     {
         if (!isActiveAndEnabled || (isDistantTerrain && !settingsscript.s.S.BFarTerrain))
         {
-            coordsNeeded.Clear();
-            CheckRemove();
-            DoRemove();
+            lock (genLock)
+            {
+                coordsNeeded.Clear();
+                CheckRemove();
+                DoRemove();
+            }
             return;
         }
         if(mapSetting.useAsync2)
             {
+                lock (genLock)
+                {
                 if(control2)
                 {
                     if(toGen.Count>0)
@@ -81,6 +87,7 @@ public class terrainGenScript : MonoBehaviour
                 }else
                 {
                     DoRemove();
+                }
                 }
                 control2 = !control2;
 
@@ -112,28 +119,48 @@ public class terrainGenScript : MonoBehaviour
 
     private async void CheckAndGen()
     {
-        await Task.Run(()=>
+        try
         {
-            DoCheckAndGen();
-            return;
-        });
+            await Task.Run(()=>
+            {
+                DoCheckAndGen();
+                return;
+            });
+        }
+        finally
+        {
+            running=false;
+        }
     }
 
     void DoCheckAndGen()
     {
-        CheckPlace();
-        CheckRemove();
-
-        for (int i = 0; i < coordsNeeded.Count; i++)
+        List<Vector3d> needed;
+        lock (genLock)
         {
-            if (!terrains.ContainsKey(coordsNeeded[i])&&!ToGenContains(coordsNeeded[i]))
+            CheckPlace();
+            CheckRemove();
+            needed = new List<Vector3d>(coordsNeeded);
+        }
+
+        for (int i = 0; i < needed.Count; i++)
+        {
+            bool need;
+            lock (genLock)
+            {
+                need = !terrains.ContainsKey(needed[i])&&!ToGenContains(needed[i]);
+            }
+            if (need)
             {
                 tileData data = new()
                 {
-                    coord = coordsNeeded[i],
-                    mesh = GenerateTileMesh(coordsNeeded[i])
+                    coord = needed[i],
+                    mesh = GenerateTileMesh(needed[i])
                 };
-                toGen.Add(data);
+                lock (genLock)
+                {
+                    toGen.Add(data);
+                }
             }
         }
         running=false;
@@ -532,11 +559,11 @@ public class terrainGenScript : MonoBehaviour
             }
         }
 
-        _mesh.v = v;
-        _mesh.t = t;
-        _mesh.u = u;
-        _mesh.n = n;
-        _mesh.c = c;
+        _mesh.v = (Vector3[])v.Clone();
+        _mesh.t = (int[])t.Clone();
+        _mesh.u = (Vector2[])u.Clone();
+        _mesh.n = (Vector3[])n.Clone();
+        _mesh.c = (Color[])c.Clone();
 
         return _mesh;
     }
