@@ -217,7 +217,7 @@ public partial class syncScript : MonoBehaviour {
                     tsis[i].transform.SetParent(null);
                     tsis[i].gameObject.SetActive(true);
                     foreach (KeyValuePair<CSteamID, playerSyncClass> p in s.players) {
-                        p.Value.mpscript.IgnoreCollision(tsis[i].transform, false);
+                        if (p.Value.mpscript != null) p.Value.mpscript.IgnoreCollision(tsis[i].transform, false);
                     }
                     s.UpdItemParent((CSteamID)0, tsis[i]);
                 }

@@ -400,7 +400,7 @@ public partial class syncScript {
             }
             UpdItemParent(sid, savedatascript.s.items[id]);
             playerSyncClass pl = GetPlayerBySteamID(sid);
-            if (pl != null && pl.player != null && savedatascript.s.items[id].HasNoAttachment()) {
+            if (pl != null && pl.player != null && pl.mpscript != null && savedatascript.s.items[id].HasNoAttachment()) {
                 if (savedatascript.s.items[id].mpequipped) {
                     savedatascript.s.items[id].SmoothMove(lpos, Quaternion.Euler(lrot), pl.mpscript.Th);
                 } else if (savedatascript.s.items[id].mppickedup) {
@@ -1185,17 +1185,17 @@ public partial class syncScript {
         _tosave.gameObject.SetActive(!_tosave.mpstored || _tosave.mpequipped);
         if (_tosave.gameObject.activeSelf) {
             foreach (KeyValuePair<CSteamID, playerSyncClass> p in players) {
-                p.Value.mpscript.IgnoreCollision(_tosave.transform, false);
+                if (p.Value.mpscript != null) p.Value.mpscript.IgnoreCollision(_tosave.transform, false);
             }
         }
         if (_tosave.mpequipped || _tosave.mppickedup || _tosave.mpweared || _tosave.mpstored) {
             if (_tosave.mpequipped || _tosave.mpweared) {
                 foreach (KeyValuePair<CSteamID, playerSyncClass> p in players) {
-                    p.Value.mpscript.IgnoreCollision(_tosave.transform, true);
+                    if (p.Value.mpscript != null) p.Value.mpscript.IgnoreCollision(_tosave.transform, true);
                 }
             }
             playerSyncClass pl = GetPlayerBySteamID(_sid);
-            if (pl != null) {
+            if (pl != null && pl.mpscript != null) {
                 pl.mpscript.IgnoreCollision(_tosave.transform, true);
                 if (_tosave.HasNoAttachment()) {
                     if (_tosave.mpequipped) {
