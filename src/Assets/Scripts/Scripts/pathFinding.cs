@@ -116,7 +116,7 @@ public class pathFinding : MonoBehaviour
 		{
 			double _ds = nodes[_c].startDist + Dist(item, startNode);
 			double _de = nodes[_c].startDist + Dist(item, endNode);
-			if (_de < nodes[item].startDist)
+			if (_ds < nodes[item].startDist)
 			{
 				nodes[item].startDist = _ds;
 			}
