@@ -398,6 +398,7 @@ public partial class fpscontroller : MonoBehaviour {
             if (cToTH >= getOutDistCalc) {
                 break;
             }
+            height = 0;
             for (int j = 0; j < GetOutStepTimesV; j++) {
                 hpoint = Th.position + Vector3.up * height + Th.forward * cToTH;
                 if (!overlap(hpoint, hh, hr - 0.05f)) {
