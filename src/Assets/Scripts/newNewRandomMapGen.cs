@@ -27,6 +27,7 @@ public class newNewRandomMapGen : MonoBehaviour
     float Rresolution;
     float halfGridSize;
     public int nulla;
+    private volatile bool threadsRunning = true;
 
     public List<MeshToGenerate> GenerateCache;
 
@@ -63,6 +64,10 @@ public class newNewRandomMapGen : MonoBehaviour
         { Init(); 
           InitNewThreads();
         }
+    void OnDestroy()
+    {
+        threadsRunning = false;
+    }
     void Update()
     {
         if (mag2disable)
@@ -79,7 +84,7 @@ public class newNewRandomMapGen : MonoBehaviour
             {
                 if (!VanOlyan(TerrainCoords[0]))
                 {
-                    ToGenerate.Add(TerrainCoords[0]);
+                    lock (ToGenerate) { ToGenerate.Add(TerrainCoords[0]); }
                 }
                 TerrainCoords.RemoveAt(0);
             }
@@ -97,6 +102,8 @@ public class newNewRandomMapGen : MonoBehaviour
             }
         }
 
+        lock (GenerateCache)
+        {
         if (GenerateCache.Count > 0)
         {
             if (Terrains.Count<genDist2*2*genDist2*2)
@@ -104,6 +111,7 @@ public class newNewRandomMapGen : MonoBehaviour
             else
             {  MoveTerrain(GenerateCache[0]); }
             GenerateCache.RemoveAt(0);
+        }
         }
     }
 
@@ -150,7 +158,7 @@ public class newNewRandomMapGen : MonoBehaviour
 
     public void Mag2()
     {
-        while(true)
+        while(threadsRunning)
         {
             if (!mag2disable)
             {
@@ -192,13 +200,16 @@ public class newNewRandomMapGen : MonoBehaviour
 
     public void Mag3()
     {
-        while(true)
+        while(threadsRunning)
         {
             if (ToGenerate.Count > 0)
             {
                 Thread.Sleep(10);
-                GenerateCache.Add(GenerateOne( resolution,  vertexDist,  halfGridSize,  Rresolution, ToGenerate[0]));
-                ToGenerate.RemoveAt(0);
+                Vector3 next;
+                lock (ToGenerate) { next = ToGenerate[0]; }
+                MeshToGenerate generated = GenerateOne( resolution,  vertexDist,  halfGridSize,  Rresolution, next);
+                lock (GenerateCache) { GenerateCache.Add(generated); }
+                lock (ToGenerate) { ToGenerate.RemoveAt(0); }
             }
         }
     }
