@@ -364,7 +364,7 @@ public class newRandomStuffSpawnScript : MonoBehaviour
             {
                 if (UnityEngine.Random.Range(0, 100) < 25 && itemdatabase.s.carTypeToCarID[(int)mainscript.s.currentCar] < itemdatabase.s.categories[categoryId].categories.Length)
                 {
-                    return itemdatabase.s.categories[categoryId].categories[itemdatabase.s.carTypeToCarID[(int)mainscript.s.currentCar]];
+                    return selectId(itemdatabase.s.categories[categoryId].categories[itemdatabase.s.carTypeToCarID[(int)mainscript.s.currentCar]]);
                 }
 
                 int rr;
@@ -376,7 +376,7 @@ public class newRandomStuffSpawnScript : MonoBehaviour
                 }
                 while (rr == itemdatabase.s.carTypeToCarID[(int)mainscript.s.currentCar] && _maxLimit < 10);
 
-                return itemdatabase.s.categories[categoryId].categories[rr];
+                return selectId(itemdatabase.s.categories[categoryId].categories[rr]);
             }
 
 
