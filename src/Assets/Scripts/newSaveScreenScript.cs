@@ -26,16 +26,19 @@ public class newSaveScreenScript : MonoBehaviour
     public void Init()
     {
         Transform t;
-        while (t = SaveEntryParent.GetChild(1))
+        while (SaveEntryParent.childCount > 1)
         {
+            t = SaveEntryParent.GetChild(1);
             DestroyImmediate(t.gameObject);
         }
-        while (t = LoadEntryParent.GetChild(1))
+        while (LoadEntryParent.childCount > 1)
         {
+            t = LoadEntryParent.GetChild(1);
             DestroyImmediate(t.gameObject);
         }
-        while (t = DeleteEntryParent.GetChild(1))
+        while (DeleteEntryParent.childCount > 1)
         {
+            t = DeleteEntryParent.GetChild(1);
             DestroyImmediate(t.gameObject);
         }
 
