@@ -109,22 +109,22 @@ public class newRoadScript : MonoBehaviour
 
         for(int i=0; i<roads.Count; ++i)
         {
-            if((i+selectedRoad>-1) && (i + selectedRoad < roads.Count))
+            if((i>-1) && (i < roads.Count))
             {
                 if (i > selectedRoad - halfMakeCount && i< selectedRoad + halfMakeCount)
                 {
-                    if (roads[selectedRoad + i].placed == null)
+                    if (roads[i].placed == null)
                     {
-                        ToSpawn.Add(roads[selectedRoad + i]);
+                        ToSpawn.Add(roads[i]);
                     }
 
                 }
                 else
                 {
-                    if (roads[selectedRoad + i].placed != null)
+                    if (roads[i].placed != null)
                     {
-                        Destroy(roads[selectedRoad + i].placed);
-                        roads[selectedRoad + i].placed = null;
+                        Destroy(roads[i].placed);
+                        roads[i].placed = null;
                     }
 
                 }
