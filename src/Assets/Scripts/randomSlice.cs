@@ -19,6 +19,8 @@ public static class randomSlice
         public List<Vector3> n = new List<Vector3>();
         public List<Vector2> uv = new List<Vector2>();
         public List<int> t = new List<int>();
+        // Submesh of each triangle (one entry per three in t).
+        public List<int> s = new List<int>();
         // Cut edges made by the last plane, for the cap.
         public List<Vector3> cut = new List<Vector3>();
         public Dictionary<long, int> edgeVerts = new Dictionary<long, int>();
@@ -159,11 +161,16 @@ public static class randomSlice
             p.n.Add(hasNormals ? _t.TransformDirection(normals[i]).normalized : Vector3.zero);
             p.uv.Add(hasUV ? uvs[i] : Vector2.zero);
         }
-        for (int i = 0; i + 2 < tris.Length; i += 3)
+        for (int sm = 0; sm < _mesh.subMeshCount; sm++)
         {
-            p.t.Add(tris[i]);
-            p.t.Add(tris[i + 1]);
-            p.t.Add(tris[i + 2]);
+            int[] st = _mesh.GetTriangles(sm);
+            for (int i = 0; i + 2 < st.Length; i += 3)
+            {
+                p.t.Add(st[i]);
+                p.t.Add(st[i + 1]);
+                p.t.Add(st[i + 2]);
+                p.s.Add(sm);
+            }
         }
         return p;
     }
@@ -184,6 +191,7 @@ public static class randomSlice
             int a = _p.t[i];
             int b = _p.t[i + 1];
             int c = _p.t[i + 2];
+            int sub = _p.s[i / 3];
             bool fa = d[a] >= 0f;
             bool fb = d[b] >= 0f;
             bool fc = d[c] >= 0f;
@@ -193,6 +201,7 @@ public static class randomSlice
                 side.t.Add(Copy(_p, side, a));
                 side.t.Add(Copy(_p, side, b));
                 side.t.Add(Copy(_p, side, c));
+                side.s.Add(sub);
                 continue;
             }
 
@@ -218,6 +227,7 @@ public static class randomSlice
             loneSide.t.Add(Copy(_p, loneSide, lone));
             loneSide.t.Add(l1);
             loneSide.t.Add(l2);
+            loneSide.s.Add(sub);
 
             int o1 = EdgeVertex(_p, otherSide, lone, p1, d);
             int o2 = EdgeVertex(_p, otherSide, lone, p2, d);
@@ -229,6 +239,8 @@ public static class randomSlice
             otherSide.t.Add(o1);
             otherSide.t.Add(q2);
             otherSide.t.Add(o2);
+            otherSide.s.Add(sub);
+            otherSide.s.Add(sub);
 
             loneSide.cut.Add(loneSide.v[l1]);
             loneSide.cut.Add(loneSide.v[l2]);
@@ -310,6 +322,7 @@ public static class randomSlice
             _p.t.Add(ci);
             _p.t.Add(ai);
             _p.t.Add(ai + 1);
+            _p.s.Add(0);
         }
         _p.cut.Clear();
     }
@@ -333,7 +346,24 @@ public static class randomSlice
         mesh.vertices = verts;
         mesh.normals = _p.n.ToArray();
         mesh.uv = _p.uv.ToArray();
-        mesh.triangles = _p.t.ToArray();
+        int subCount = Mathf.Max(_filter.sharedMesh.subMeshCount, 1);
+        mesh.subMeshCount = subCount;
+        List<int>[] subTris = new List<int>[subCount];
+        for (int sm = 0; sm < subCount; sm++)
+        {
+            subTris[sm] = new List<int>();
+        }
+        for (int i = 0; i + 2 < _p.t.Count; i += 3)
+        {
+            List<int> st = subTris[_p.s[i / 3]];
+            st.Add(_p.t[i]);
+            st.Add(_p.t[i + 1]);
+            st.Add(_p.t[i + 2]);
+        }
+        for (int sm = 0; sm < subCount; sm++)
+        {
+            mesh.SetTriangles(subTris[sm], sm);
+        }
         mesh.RecalculateBounds();
 
         GameObject g = new GameObject(_source.name + " slice " + _index);

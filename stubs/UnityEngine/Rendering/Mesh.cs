@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.Mesh and UnityEngine.MeshFilter (Unity engine): a mesh holds its vertex arrays as data and
 // computes bounds and normals for real; MeshFilter.mesh hands out an instance copy the first time, as Unity does.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -9,6 +11,7 @@ namespace UnityEngine
     {
         Vector3[] m_Vertices = new Vector3[0];
         int[] m_Triangles = new int[0];
+        int[][] m_Sub = new int[0][];
         Vector3[] m_Normals = new Vector3[0];
         Vector4[] m_Tangents = new Vector4[0];
         Vector2[] m_UV = new Vector2[0];
@@ -24,6 +27,7 @@ namespace UnityEngine
                 name = name,
                 m_Vertices = (Vector3[])m_Vertices.Clone(),
                 m_Triangles = (int[])m_Triangles.Clone(),
+                m_Sub = (int[][])m_Sub.Clone(),
                 m_Normals = (Vector3[])m_Normals.Clone(),
                 m_Tangents = (Vector4[])m_Tangents.Clone(),
                 m_UV = (Vector2[])m_UV.Clone(),
@@ -45,18 +49,31 @@ namespace UnityEngine
         public int[] triangles
         {
             get => Copy(m_Triangles);
-            set
-            {
-                var t = Copy(value);
-                foreach (int i in t)
-                    if (i < 0 || i >= m_Vertices.Length)
-                    {
-                        Debug.LogError("Failed setting triangles. Some indices are referencing out of bounds vertices.");
-                        return;
-                    }
-                m_Triangles = t;
-                RecalculateBounds();
-            }
+            set { var t = Copy(value); if (Valid(t)) { m_Sub = new[] { t }; subMeshCount = 1; RecalculateBounds(); } }
+        }
+        // Unity's triangles are all submeshes merged; setting them leaves one submesh.
+        public int subMeshCount
+        {
+            get => m_Sub.Length;
+            set { Array.Resize(ref m_Sub, value); for (int i = 0; i < value; i++) m_Sub[i] ??= new int[0]; m_Triangles = m_Sub.SelectMany(s => s).ToArray(); }
+        }
+        public int[] GetTriangles(int submesh) => Copy(m_Sub[submesh]);
+        public void SetTriangles(List<int> triangles, int submesh)
+        {
+            if (!Valid(triangles)) return;
+            m_Sub[submesh] = triangles.ToArray();
+            subMeshCount = m_Sub.Length;
+            RecalculateBounds();
+        }
+        bool Valid(IEnumerable<int> t)
+        {
+            foreach (int i in t)
+                if (i < 0 || i >= m_Vertices.Length)
+                {
+                    Debug.LogError("Failed setting triangles. Some indices are referencing out of bounds vertices.");
+                    return false;
+                }
+            return true;
         }
         public Vector3[] normals { get => Copy(m_Normals); set => m_Normals = Copy(value); }
         public Vector4[] tangents { get => Copy(m_Tangents); set => m_Tangents = Copy(value); }
@@ -72,7 +89,7 @@ namespace UnityEngine
         public void Clear() => Clear(true);
         public void Clear(bool keepVertexLayout)
         {
-            m_Vertices = new Vector3[0]; m_Triangles = new int[0]; m_Normals = new Vector3[0];
+            m_Vertices = new Vector3[0]; m_Triangles = new int[0]; m_Sub = new int[0][]; m_Normals = new Vector3[0];
             m_Tangents = new Vector4[0]; m_UV = new Vector2[0]; m_Colors = new Color[0];
             m_Bounds = new Bounds(Vector3.zero, Vector3.zero);
         }
