@@ -7,7 +7,7 @@ namespace Player
 {
     public static partial class SceneBuilder
     {
-        // Once, with the prefabs: survivalscript's numbers (per second: food lost, as much water turned to piss, half
+        // Once, with the prefabs: survivalscript's numbers (per second: food and water lost, the water to piss, half
         // the food to shit; faster in the cold and the heat; hunger and thirst hurt), the bladder's pour, the body's noises,
         // the turd (itemdatabase.gturd, item 84) and the ragdoll (itemdatabase.gragdoll, item 294) that Shit and Death
         // leave behind as saved items.
