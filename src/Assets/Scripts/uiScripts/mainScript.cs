@@ -241,7 +241,7 @@ public class mainScript2 : MonoBehaviour
                                 }
                                 else
                                 {
-                                    TextMeshProUGUI _textMesh = _tempDropDown.transform.GetChild(j).GetComponent<TextMeshProUGUI>();
+                                    TextMeshProUGUI _textMesh = _tempDropDown.GetComponentsInChildren<TextMeshProUGUI>().FirstOrDefault(x => x != _tempDropDown.captionText && x.text == _tempDropDown.options[j].text);
                                     if (_textMesh != null)
                                     {
                                         _pos = _textMesh.transform;
@@ -302,7 +302,7 @@ public class mainScript2 : MonoBehaviour
                                 }
                                 else
                                 {
-                                    TextMeshProUGUI _textMesh = _temp2.transform.GetChild(j).GetComponent<TextMeshProUGUI>();
+                                    Text _textMesh = _temp2.GetComponentsInChildren<Text>().FirstOrDefault(x => x != _temp2.captionText && x.text == _temp2.options[j].text);
                                     if (_textMesh != null)
                                     {
                                         _pos = _textMesh.transform;
