@@ -2889,7 +2889,7 @@ public class mainscript : MonoBehaviour
     }
     public float calcTempChange(float currentTemp, float heatTransfer)
     {
-        return calcTempChange(0, currentTemp, heatTransfer);
+        return calcTempChange(currentTemp, 0, heatTransfer);
     }
     public float calcTempChange(float currentTemp, float speed, float heatTransfer)
     {
