@@ -5,7 +5,7 @@ public class materialChangeScript : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        int i = 0;
+        int i = 1;
         foreach (var item in GetComponentsInChildren<Renderer>())
         {
             for (int j = 0; j < materialpairscript.m.materials.Length; j++)
