@@ -40,12 +40,12 @@ public class IKscript : MonoBehaviour {
 			lengths[i] = (bones[i].position - bones[i + 1].position).magnitude;
 			sumLength+=lengths[i];
 		}
-		endBoneOffset=target.rotation*Quaternion.Inverse(endBone.rotation);
+		endBoneOffset=Quaternion.Inverse(target.rotation)*endBone.rotation;
 
 		startDirs =new Vector3[chainLength];
 		for (int i =  chainLength-1; i >= 0; i --)
 		{
-			startDirs[i] = bones[i + 1].position - bones[i].position;
+			startDirs[i] = transform.InverseTransformVector(bones[i + 1].position - bones[i].position);
 		}
 		for(int i=0;i<bones.Length;i++){
 			bones[i].parent=transform;
@@ -53,7 +53,7 @@ public class IKscript : MonoBehaviour {
 		startRots = new Quaternion[chainLength];
 		for (int i =  chainLength-1; i >= 0; i --)
 		{
-			startRots[i] = bones[i].rotation;
+			startRots[i] = bones[i].localRotation;
 		}
 		sumLengthSqr=sumLength*sumLength;
 	}
