@@ -298,7 +298,7 @@ public class napszakvaltakozas : MonoBehaviour
 
 		RenderSettings.fogColor = nappal ? Color.Lerp(LerpColor(dayFogColors), sandStormFogColor, inSandStorm) : este ? LerpColor(nightFogColors) : reggeledik ? Color.Lerp(LerpColor(nightFogColors), Color.Lerp(LerpColor(dayFogColors), sandStormFogColor, inSandStorm), Mathf.InverseLerp(0.5f, 1, lerp)) : Color.Lerp(Color.Lerp(LerpColor(dayFogColors), sandStormFogColor, inSandStorm), LerpColor(nightFogColors), Mathf.InverseLerp(0, 0.5f, lerp));
 
-		temp = nappal ? LerpFloat(tempDays) + Mathf.Lerp(0, LerpFloat(tempAddNoons), Mathf.InverseLerp(0.3f, 0.55f, lerp)) + (Mathf.Lerp(LerpFloat(tempAddNoons), 0, Mathf.InverseLerp(0.7f, 9f, lerp)) - LerpFloat(tempAddNoons)) : este ? LerpFloat(tempNights) : reggeledik ? Mathf.Lerp(LerpFloat(tempNights), LerpFloat(tempDays), lerp) : Mathf.Lerp(LerpFloat(tempDays), LerpFloat(tempNights), lerp);
+		temp = nappal ? LerpFloat(tempDays) + Mathf.Lerp(0, LerpFloat(tempAddNoons), Mathf.InverseLerp(0.3f, 0.55f, lerp)) + (Mathf.Lerp(LerpFloat(tempAddNoons), 0, Mathf.InverseLerp(0.7f, 0.9f, lerp)) - LerpFloat(tempAddNoons)) : este ? LerpFloat(tempNights) : reggeledik ? Mathf.Lerp(LerpFloat(tempNights), LerpFloat(tempDays), lerp) : Mathf.Lerp(LerpFloat(tempDays), LerpFloat(tempNights), lerp);
 
         heathaze = Mathf.InverseLerp(heatHazeTempMin, heatHazeTempMax, temp);
 		Mheathaze.SetFloat("_Weight", heathaze);
