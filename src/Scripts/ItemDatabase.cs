@@ -524,8 +524,8 @@ public class itemdatabase : MonoBehaviour {
 					items = pi;
 					categories = null;
 				}
-				itemchances = null;
-				categorychances = cchance;
+				itemchances = kategoria ? null : cchance;
+				categorychances = kategoria ? cchance : null;
 				dependOnCar = false;
 			}
 
@@ -1723,10 +1723,10 @@ public class itemdatabase : MonoBehaviour {
 				new int[] { 9, 10, 42, 57 }, true, new int[] { 100, 100, 50, 50 });
 			// 12 - lmirror
 			categories [ (int)k.lmirror ] = new category (
-				new int[] { 41, 186, 265, 303, 387 }, true, new int[] { 100, 50, 50, 50, 40 });
+				new int[] { 41, 186, 265, 303, 387 }, false, new int[] { 100, 50, 50, 50, 40 });
 			// 13 - rmirror
 			categories [ (int)k.rmirror ] = new category (
-				new int[] { 42, 187, 266, 304, 386 }, true, new int[] { 100, 50, 50, 50, 40 });
+				new int[] { 42, 187, 266, 304, 386 }, false, new int[] { 100, 50, 50, 50, 40 });
 			// 14 - fmirror
 			categories [ (int)k.fmirror ] = new category (
 				new int[] { 40 }, false);
