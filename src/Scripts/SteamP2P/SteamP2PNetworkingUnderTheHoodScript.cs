@@ -177,6 +177,11 @@ namespace DorbeTix
 					{
 						if (networkingScript.s.voiceAudioSources[i].obj != null)
 						{
+							AudioSource voiceSource = networkingScript.s.voiceAudioSources[i].obj.GetComponent<AudioSource>();
+							if (voiceSource != null && voiceSource.clip != null)
+							{
+								Destroy(voiceSource.clip);
+							}
 							Destroy(networkingScript.s.voiceAudioSources[i].obj);
 						}
 
