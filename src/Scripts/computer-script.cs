@@ -263,7 +263,7 @@ public class computerscript : MonoBehaviour {
                     case (char)8:
                         CursorPos.x--;
                         CursorLimits();
-                        screenText[(int)(CursorPos.x + CursorPos.y * xSize)] = Input.inputString[i];
+                        screenText[(int)(CursorPos.x + CursorPos.y * xSize)] = ' ';
                         break;
                     case '\r':
                         HitEnter();
@@ -289,7 +289,7 @@ public class computerscript : MonoBehaviour {
                 if (Input.inputString[i] == (char)8) {
                     CursorPos.x--;
                     CursorLimits();
-                    screenText[(int)(CursorPos.x + CursorPos.y * xSize)] = Input.inputString[i];
+                    screenText[(int)(CursorPos.x + CursorPos.y * xSize)] = ' ';
                 }
             }
             UpdScreenText();
@@ -461,7 +461,6 @@ public class computerscript : MonoBehaviour {
         } else if (CursorPos.x > xSize - 1) {
             CursorPos.x = 0;
             CursorPos.y++;
-            ScrollDown();
         }
         if(CursorPos.y > ySize - 1) {
             CursorPos.y = ySize - 1;
