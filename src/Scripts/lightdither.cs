@@ -45,7 +45,7 @@ public class lightdither : MonoBehaviour
     void Update()
     {
         foreach(dither d  in dithers) {
-            f = Mathf.PerlinNoise(d.offsetX + Time.deltaTime * d.speed * d.speed2, d.offsetY);
+            f = Mathf.PerlinNoise(d.offsetX + Time.time * d.speed * d.speed2, d.offsetY);
             if(f < d.minThershold) {
                 d.value = d.minValue;
             }
