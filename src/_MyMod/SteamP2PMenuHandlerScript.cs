@@ -482,7 +482,11 @@ public class SteamP2PMenuHandlerScript : MonoBehaviour {
 	
 	public void APressedCreate() {
 		PressedAnything();
-		SteamMatchmaking.CreateLobby(ELobbyType.k_ELobbyTypePublic, int.Parse(IFMaxPlayers.text));
+		int maxPlayers;
+		if (!int.TryParse(IFMaxPlayers.text, out maxPlayers)) {
+			maxPlayers = 4;
+		}
+		SteamMatchmaking.CreateLobby(ELobbyType.k_ELobbyTypePublic, maxPlayers);
 	}
 
     public void APressedPasswordCancel() {
@@ -617,7 +621,11 @@ public class SteamP2PMenuHandlerScript : MonoBehaviour {
 
 	public void AChangedMaxPlayers() {
 		ChangedAnything();
-		IFMaxPlayers.SetTextWithoutNotify(Mathf.Clamp(int.Parse(IFMaxPlayers.text), 2, 250).ToString());
+		int maxPlayers;
+		if (!int.TryParse(IFMaxPlayers.text, out maxPlayers)) {
+			maxPlayers = 4;
+		}
+		IFMaxPlayers.SetTextWithoutNotify(Mathf.Clamp(maxPlayers, 2, 250).ToString());
 		if (SteamP2PNetworkingUnderTheHoodScript.IsHost()) {
 			SteamMatchmaking.SetLobbyMemberLimit(networkingScript.s.hood.ConnectedLobbyID, int.Parse(IFMaxPlayers.text));
 		}
