@@ -121,7 +121,7 @@ public void RayStuff() {
 						usedThing = MountFunc(ps1);
 					}
 				}
-				else if(!BcanDetach) { 
+				else if(!BcanDetach && ps1.part != null) { 
 					if(pickedUp == null) { 
 						if(!ps1.cantUnCraft && CanPickupSit(ps1.part.p) ) { 
 							if(ps1.part.p.CanPickup() && !ps1.part.p.cantPickupWhileMount) {
