@@ -130,6 +130,7 @@ public class attachablescript : MonoBehaviour
 			if (this.point == null)
 			{
 				this.Detach();
+				return;
 			}
 			else
 			{
