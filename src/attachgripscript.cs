@@ -31,7 +31,7 @@ public class attachgripscript : MonoBehaviour
 			}
 			else
 			{
-				this.J.anchor = this.GripPos.position - base.transform.position;
+				this.J.anchor = this.J.transform.InverseTransformPoint(this.GripPos.position);
 			}
 			this.J.connectedBody = this.Grip.GetComponent<Rigidbody>();
 			if (this.targetTosave != null)
