@@ -249,7 +249,6 @@ public partial class fpscontroller : MonoBehaviour
             RagdolReset();
         }
         ShaderHeatHaze.FStart();
-        defaultRBc = RB.constraints;
         defPhysMats = new PhysicMaterial[C.Length];
         for (int i = 0; i < C.Length; i++)
         {
@@ -261,6 +260,7 @@ public partial class fpscontroller : MonoBehaviour
         }
         if (RB != null)
         {
+            defaultRBc = RB.constraints;
             RB.interpolation = mainscript.RBI();
             RB.isKinematic = true;
         }
@@ -708,6 +708,9 @@ public partial class fpscontroller : MonoBehaviour
             C[k].sharedMaterial = defPhysMats[k];
         }
         mainscript.s.Revive();
-        RagdolReset();
+        if (prefabRagdol != null)
+        {
+            RagdolReset();
+        }
     }
 }
