@@ -85,7 +85,10 @@ public class headlightscript : MonoBehaviour
         {
             electronics.headlight = this;
         }
-        defMColor = MOFF.color;
+        if (MOFF != null)
+        {
+            defMColor = MOFF.color;
+        }
 
         for (int i = 0; i < states.Count; i ++)
         {
