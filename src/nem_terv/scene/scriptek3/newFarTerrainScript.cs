@@ -41,6 +41,12 @@ public class newFarTerrainScript : MonoBehaviour
 
     Thread TH1;
 
+    private volatile bool stopThread;
+
+    private readonly object syncLock = new object();
+
+    private bool[] pending;
+
     public int szam;
 
     public bool moved;
@@ -76,48 +82,74 @@ public class newFarTerrainScript : MonoBehaviour
 
     public void MasikMag()
     {
-        while (true)
+        while (!stopThread)
         {
             for (int i = 0; i < 9; i++)
             {
-                if (g[i])
+                bool run;
+                Vector3 pos = Vector3.zero;
+                lock (syncLock)
+                {
+                    run = g[i];
+                    if (run)
+                    {
+                        pos = V2[i];
+                        pending[i] = false;
+                    }
+                }
+                if (run)
                 {
                     szam++;
-                    m[i] = nrmg.GenerateOne(resolution, vertexDist, halfGridSize, Rresolution, V2[i]);
-                    for (int d = 0; d < m[i].v.Length; d++)
+                    newNewRandomMapGen.MeshToGenerate mesh = nrmg.GenerateOne(resolution, vertexDist, halfGridSize, Rresolution, pos);
+                    for (int d = 0; d < mesh.v.Length; d++)
                     {
-                        float magn = Vector3.ProjectOnPlane(m[i].p + m[i].v[d] - nrmg.playerPos, Vector3.up).sqrMagnitude;
+                        float magn = Vector3.ProjectOnPlane(mesh.p + mesh.v[d] - nrmg.playerPos, Vector3.up).sqrMagnitude;
 
                         if (magn < fromPlayerDist)
                         {
-                            m[i].v[d] += Vector3.down * nearDownPush * Mathf.InverseLerp(fromPlayerDist, 0f, magn);
+                            mesh.v[d] += Vector3.down * nearDownPush * Mathf.InverseLerp(fromPlayerDist, 0f, magn);
                         }
                     }
 
-                    g[i] = false;
+                    lock (syncLock)
+                    {
+                        if (!pending[i])
+                        {
+                            m[i] = mesh;
+                            g[i] = false;
+                        }
+                    }
                 }
             }
         }
+    }
+
+    void OnDestroy()
+    {
+        stopThread = true;
     }
 
     void Update()
     {
         if (moved)
         {
-            for (int i = 0; i < 9; i++)
+            lock (syncLock)
             {
-                if (!g[i] && !g2[i])
+                for (int i = 0; i < 9; i++)
                 {
-                    nrmg.UpdMesh(mf[i], m[i]);
+                    if (!g[i] && !g2[i])
+                    {
+                        nrmg.UpdMesh(mf[i], m[i]);
 
-                    g2[i] = true;
-                    break;
+                        g2[i] = true;
+                        break;
+                    }
                 }
-            }
 
-            if(!g[8] && g2[8])
-            {
-                moved = false;
+                if(!g[8] && g2[8])
+                {
+                    moved = false;
+                }
             }
         }
     }
@@ -130,11 +162,15 @@ public class newFarTerrainScript : MonoBehaviour
 
         moved = true;
 
-        for (int i = 0; i < 9; i++)
+        lock (syncLock)
         {
-            V2[i] = nrmg.playerPos + V[i];
-            g[i] = true;
-            g2[i] = false;
+            for (int i = 0; i < 9; i++)
+            {
+                V2[i] = nrmg.playerPos + V[i];
+                pending[i] = true;
+                g[i] = true;
+                g2[i] = false;
+            }
         }
     }
 
@@ -148,6 +184,7 @@ public class newFarTerrainScript : MonoBehaviour
         V2 = new Vector3[9];
         g = new bool[9];
         g2 = new bool[9];
+        pending = new bool[9];
         m = new newNewRandomMapGen.MeshToGenerate[9];
 
         V[0] = new Vector3(-gridSize, 0f, gridSize);
