@@ -20,6 +20,16 @@ public class SurvivalTests : GameTest
         Assert.True(player.bladder.F.GetAmount() < bladder / 2f);
     }
 
+    // Thirst drains at its own rate (survivalscript.waterLoss), not at hunger's.
+    [Fact]
+    public void ThirstDrainsAtItsOwnRate()
+    {
+        var sv = NewGame().survival;
+        float water = sv.water;
+        Engine.Frames(500); // 10 s
+        Assert.True(water - sv.water >= sv.waterLoss * 10f * 0.95f, $"{water - sv.water} water lost in 10 s");
+    }
+
     // F9 with dev mode on (Misc tab) kills the player; after the fade a single player game goes back to the main menu.
     [Fact]
     public void DyingInDevModeFadesBackToTheMainMenu()

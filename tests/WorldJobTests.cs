@@ -39,6 +39,25 @@ public class WorldJobTests : GameTest
         Assert.Equal(n.temp, mainscript.s.player.survival.temp);
     }
 
+    // F3 in developer mode turns the clock: the noon heat is gone by the evening, whose cooling goes on without a jump.
+    [Fact]
+    public void TheNoonHeatFadesBeforeTheEvening()
+    {
+        NewGame();
+        var n = napszakvaltakozas.s;
+        PauseMenu();
+        OpenSettings(3);
+        settingsscript.s.tabMisc.toggles[18].toggle.OnPointerClick(null); // developer mode
+        settingsscript.s.PBack();
+        menuhandler.s.PressedContinue();
+
+        Input.Hold(KeyCode.F3, 500);
+        float last = n.temp;
+        for (int i = 0; i < 500 && !n.esteledik; i++) { last = n.temp; Engine.Frames(1); }
+        Assert.True(n.esteledik);
+        Assert.InRange(n.temp - last, -1f, 1f);
+    }
+
     // The spawner's storm appears 500 m from the player, drifts with its wind, and a saved game brings it back there, as old.
     [Fact]
     public void ASandstormDriftsAndComesBackWithTheSavedGame()
