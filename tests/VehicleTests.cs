@@ -289,4 +289,18 @@ public class VehicleTests : GameTest
         Assert.True(bus.doors[0].Bopened);
         Assert.All(bus.doors[0].doors, d => Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(0f, d.transform.localEulerAngles.y)), 80f, 90f));
     }
+
+    // A spare bus headlight (the part a saved bus's headlights are loaded back from) fits the bus's empty headlight slot.
+    [Fact]
+    public void ASpareHeadlightFitsTheBusWhoseOwnCameOff()
+    {
+        var player = NewGame();
+        var bus = Spawn<carscript>(itemdatabase.i.bus01full, player.transform.position + new Vector3(20f, 2f, 0f));
+        Engine.Frames(30);
+        var slot = bus.headlights[0];
+        Assert.True(slot.UnCraft(false));
+        var spare = Spawn<partscript>(itemdatabase.i.busheadlight, slot.transform.position + Vector3.up);
+        Engine.Frames(2);
+        Assert.True(slot.CanCraft(spare));
+    }
 }
