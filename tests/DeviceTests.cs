@@ -36,6 +36,20 @@ public class DeviceTests : GameTest
     }
 
     [Fact]
+    public void BackspaceErasesATypoBeforeTheCommandRuns()
+    {
+        NewGame();
+        var computer = Object.FindObjectsOfType<computerscript>().Single();
+        Look("Mouse X", -45f);
+        Look("Mouse Y", -37f);
+        Key(KeyCode.R);
+        Key(KeyCode.Mouse0);
+        Type("10 print hi\nrunx\b\n");
+        Engine.Frames(10);
+        Assert.Contains("hi", computer.ScreenText.text.Split('\n').Select(l => l.Trim())); // ran, no syntax error
+    }
+
+    [Fact]
     public void TheMusicBoxPlaysWhenItsCrankIsTurned()
     {
         NewGame();
