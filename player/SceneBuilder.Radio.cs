@@ -38,7 +38,7 @@ namespace Player
         // A station: songs and talk as silent clips of the given seconds; the first song only plays in the given holiday.
         static mainscript.radioCH Station(string name, float fr, float[] songs, float[] talks, mainscript.holiday firstSong = mainscript.holiday.none)
         {
-            AudioClip Clip(string n, float seconds) { var a = AudioClip.Create(n, (int)(seconds * 100f), 1, 100, false); return a; }
+            AudioClip Clip(string n, float seconds) => AudioClip.Create(n, (int)(seconds * 100f), 1, 100, false);
             return new mainscript.radioCH
             {
                 name = name, FR = fr,

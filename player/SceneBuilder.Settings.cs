@@ -39,16 +39,16 @@ namespace Player
             };
 
             // dropdowns: (type, option words, default); resolution, fullscreen and display change the resolution
-            var w = new System.Func<ls.w[], int[]>(a => a.Select(x => (int)x).ToArray());
+            var WordIds = new System.Func<ls.w[], int[]>(a => a.Select(x => (int)x).ToArray());
             Options(st.tabGraphics.dropdrops[0], dropdownsetting.dropdowntype.resolution, null, 0).forceChangeRes = true;
             Options(st.tabGraphics.dropdrops[1], dropdownsetting.dropdowntype.fullscreen, null, 0).forceChangeRes = true;
             Options(st.tabGraphics.dropdrops[2], dropdownsetting.dropdowntype.screen, null, 0).forceChangeRes = true;
-            Options(st.tabGraphics.dropdrops[3], 0, w(new[] { ls.w.disabled, ls.w.pertexture, ls.w.forcedon }), 1);
-            Options(st.tabGraphics.dropdrops[4], 0, w(new[] { ls.w.forwardrenderingpath, ls.w.deferredrenderingpath }), 0);
+            Options(st.tabGraphics.dropdrops[3], 0, WordIds(new[] { ls.w.disabled, ls.w.pertexture, ls.w.forcedon }), 1);
+            Options(st.tabGraphics.dropdrops[4], 0, WordIds(new[] { ls.w.forwardrenderingpath, ls.w.deferredrenderingpath }), 0);
             Options(st.tabMisc.dropdrops[0], dropdownsetting.dropdowntype.screen, null, 0);
-            Options(st.tabMisc.dropdrops[1], 0, w(new[] { ls.w.none, ls.w.c64colorpalette, ls.w.sepia }), 0); // postprocesscontrol's LUTs
-            Options(st.tabMisc.dropdrops[2], 0, w(new[] { ls.w.none, ls.w.physLockGloveRacks, ls.w.physLockTrunk, ls.w.physLockPassenger }), 0);
-            Options(st.tabMisc.dropdrops[3], 0, w(new[] { ls.w.off, ls.w.anaglyph, ls.w.sbsLR, ls.w.sbsRL, ls.w.depthR }), 0); // S3D m3DType
+            Options(st.tabMisc.dropdrops[1], 0, WordIds(new[] { ls.w.none, ls.w.c64colorpalette, ls.w.sepia }), 0); // postprocesscontrol's LUTs
+            Options(st.tabMisc.dropdrops[2], 0, WordIds(new[] { ls.w.none, ls.w.physLockGloveRacks, ls.w.physLockTrunk, ls.w.physLockPassenger }), 0);
+            Options(st.tabMisc.dropdrops[3], 0, WordIds(new[] { ls.w.off, ls.w.anaglyph, ls.w.sbsLR, ls.w.sbsRL, ls.w.depthR }), 0); // S3D m3DType
 
             // the outfit editor: hue, brightness and saturation sliders (0-100), the player model (off, hidden in first person,
             // on) and character dropdowns, the segment button prefab (label, on/off toggle) that UpdButtons copies per segment
@@ -61,7 +61,7 @@ namespace Player
                 return sl;
             }).ToArray();
             (sp.ColorSlider, sp.BrightnessSlider, sp.SaturationSlider) = (sliders[0], sliders[1], sliders[2]);
-            sp.dropdownPlayerModel = Options(Add<dropdownsetting>(panel, "PlayerModel"), 0, w(new[] { ls.w.off, ls.w.playermodelDisableInFps, ls.w.on }), 1);
+            sp.dropdownPlayerModel = Options(Add<dropdownsetting>(panel, "PlayerModel"), 0, WordIds(new[] { ls.w.off, ls.w.playermodelDisableInFps, ls.w.on }), 1);
             sp.dropdownCharacter = Add<dropdownsetting>(panel, "Character");
             sp.dropdownCharacter.dtype = dropdownsetting.dropdowntype.strings;
             sp.dropdownCharacter.stringWords = new[] { "Man", "Woman" };

@@ -41,11 +41,11 @@ namespace Player
             ts.G = new[] { shape };
             ts.R = new Renderer[] { shape.AddComponent<MeshRenderer>() };
             ts.M = new[] { new Material { name = "turd" } };
-            turd.AddComponent<tosaveitemscript>().id = 84;
+            turd.AddComponent<tosaveitemscript>().id = (int)itemdatabase.i.turd;
             FillTree(turd);
 
             var ragdoll = fps.prefabRagdol;
-            ragdoll.AddComponent<tosaveitemscript>().id = 294;
+            ragdoll.AddComponent<tosaveitemscript>().id = (int)itemdatabase.i.ragdoll;
             // the ragdoll's bones follow the player's (fpscontroller.ragdolPos) when it falls: head and body
             var rp = ragdoll.GetComponent<ragdolPosScript>();
             rp.ragdolT = new[] { rp.head, PrefabChild(ragdoll, "Body").transform };

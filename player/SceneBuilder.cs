@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Object = UnityEngine.Object;
@@ -49,8 +50,8 @@ namespace Player
             var db = AddOff<itemdatabase>(root, "itemdatabase"); // its Awake builds the id tables from the prefab fields
             foreach (var kv in dbPrefabs) kv.Key.SetValue(db, kv.Value);
             db.gameObject.SetActive(true);
-            var itemPlaceRemoveScript_ = Add<itemPlaceRemoveScript>(root);
-            ItemStreaming(itemPlaceRemoveScript_);
+            var itemPlaceRemove = Add<itemPlaceRemoveScript>(root);
+            ItemStreaming(itemPlaceRemove);
             Add<syncScript>(root);
             DayNight(Add<napszakvaltakozas>(root));
             Add<displaySelectMain>(root);
@@ -76,7 +77,7 @@ namespace Player
             settings.keyPrefab = Add<controlsKey>(settings.gameObject, "KeyPrefab");
             settings.keyPrefab.buttontexts = Many<TMPro.TextMeshProUGUI>(settings.keyPrefab.gameObject, "Key", 3);
             settings.keyPrefab.buttons = Many<UnityEngine.UI.Button>(settings.keyPrefab.gameObject, "Button", 3);
-            main.itemPlaceRemove = itemPlaceRemoveScript_;
+            main.itemPlaceRemove = itemPlaceRemove;
             MainNumbers(main);
             Radio(main);
             ItemNumbers(main);
@@ -425,7 +426,7 @@ namespace Player
                 if (mb.GetType().Assembly != typeof(Object).Assembly) Fill(mb, mb.gameObject);
         }
 
-        static readonly Assembly Engine_ = typeof(Object).Assembly;
+        static readonly Assembly EngineAssembly = typeof(Object).Assembly;
 
         static void Fill(object target, GameObject holder)
         {
@@ -441,7 +442,7 @@ namespace Player
                     var p = Placeholder(t, f.Name, holder);
                     if (p != null) f.SetValue(target, p);
                 }
-                else if (t.IsClass && t.GetCustomAttribute<SerializableAttribute>() != null && v != null && t.Assembly != Engine_ && !(v is IList))
+                else if (t.IsClass && t.GetCustomAttribute<SerializableAttribute>() != null && v != null && t.Assembly != EngineAssembly && !(v is IList))
                     Fill(v, holder);
             }
         }
@@ -453,7 +454,7 @@ namespace Player
 
         static HashSet<FieldInfo> FindSelfFilled()
         {
-            var ops = typeof(System.Reflection.Emit.OpCodes).GetFields().Select(x => (System.Reflection.Emit.OpCode)x.GetValue(null)).ToDictionary(o => o.Value);
+            var ops = typeof(OpCodes).GetFields().Select(x => (OpCode)x.GetValue(null)).ToDictionary(o => o.Value);
             var found = new HashSet<FieldInfo>();
             var flags = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
             foreach (var type in typeof(mainscript).Assembly.GetTypes())
@@ -465,7 +466,7 @@ namespace Player
                     for (int i = 0; i < il.Length;)
                     {
                         short v = il[i++];
-                        if (v == 0xFE) v = (short)(0xFE00 | il[i++]);
+                        if (v == OpCodes.Prefix1.Value) v = (short)(0xFE00 | il[i++]);
                         var ot = ops[v].OperandType.ToString();
                         int size = ot == "InlineNone" ? 0 : ot == "InlineVar" ? 2 : ot == "InlineI8" || ot == "InlineR" ? 8 : ot == "ShortInlineR" ? 4
                             : ot == "InlineSwitch" ? 4 + 4 * BitConverter.ToInt32(il, i) : ot.StartsWith("Short") ? 1 : 4;
@@ -473,14 +474,14 @@ namespace Player
                         i += size;
                     }
                     Type[] ta = type.IsGenericType ? type.GetGenericArguments() : null, ma = m.IsGenericMethod ? m.GetGenericArguments() : null;
-                    FieldInfo F(int k) => m.Module.ResolveField(code[k].arg, ta, ma); // ldfld 0x7B, stfld 0x7D
-                    string Call(int k) => k < code.Count && code[k].op == 0x28 ? m.Module.ResolveMethod(code[k].arg, ta, ma).Name : null;
+                    FieldInfo F(int k) => m.Module.ResolveField(code[k].arg, ta, ma);
+                    string Call(int k) => k < code.Count && code[k].op == OpCodes.Call.Value ? m.Module.ResolveMethod(code[k].arg, ta, ma).Name : null;
                     var tested = new HashSet<FieldInfo>();
                     for (int k = 0; k < code.Count; k++)
-                        if (code[k].op == 0x7B && (Call(k + 1) == "op_Implicit" || k + 2 < code.Count && code[k + 1].op == 0x14 && Call(k + 2) is "op_Equality" or "op_Inequality"))
+                        if (code[k].op == OpCodes.Ldfld.Value && (Call(k + 1) == "op_Implicit" || k + 2 < code.Count && code[k + 1].op == OpCodes.Ldnull.Value && Call(k + 2) is "op_Equality" or "op_Inequality"))
                             tested.Add(F(k)); // ldfld F; (ldnull; F == null) or (bool)F
                     for (int k = 0; k < code.Count; k++)
-                        if (code[k].op == 0x7D && tested.Contains(F(k))) found.Add(F(k));
+                        if (code[k].op == OpCodes.Stfld.Value && tested.Contains(F(k))) found.Add(F(k));
                 }
             return found;
         }
@@ -496,7 +497,7 @@ namespace Player
                 Fill(w, w.gameObject);
                 return w;
             }
-            if (t.Assembly != Engine_) return null;
+            if (t.Assembly != EngineAssembly) return null;
             if (t == typeof(Rigidbody) || t == typeof(WheelCollider)) return null; // a blank body would fall, a blank wheel would hold a car up
             if (t == typeof(GameObject)) return Child(holder, name);
             if (t == typeof(Transform)) return Child(holder, name).transform;
