@@ -22,7 +22,7 @@ namespace UnityEngine.SpatialTracking
 
         void Update()
         {
-            var device = InputDevices.GetDeviceAtXRNode((XRNode)(int)poseSource); // the poses are numbered as the nodes
+            var device = InputDevices.GetDeviceAtXRNode((XRNode)poseSource); // the poses are numbered as the nodes
             if (!device.isValid) return;
             if (device.TryGetFeatureValue(CommonUsages.devicePosition, out Vector3 p)) transform.localPosition = p;
             if (device.TryGetFeatureValue(CommonUsages.deviceRotation, out Quaternion r)) transform.localRotation = r;

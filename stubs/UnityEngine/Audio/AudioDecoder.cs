@@ -6,7 +6,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-    internal static class AudioFileReader
+    internal static class AudioDecoder
     {
         public static AudioClip Decode(byte[] bytes, AudioType type, string name, out string error)
         {

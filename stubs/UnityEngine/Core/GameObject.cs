@@ -64,14 +64,12 @@ namespace UnityEngine
 
         public T GetComponent<T>()
         {
-            var l = m_components;
-            for (int i = 0; i < l.Count; i++) if (l[i] is T t) return t;
+            for (int i = 0; i < m_components.Count; i++) if (m_components[i] is T t) return t;
             return default;
         }
         public Component GetComponent(Type type)
         {
-            var l = m_components;
-            for (int i = 0; i < l.Count; i++) if (type.IsInstanceOfType(l[i])) return l[i];
+            for (int i = 0; i < m_components.Count; i++) if (type.IsInstanceOfType(m_components[i])) return m_components[i];
             return null;
         }
         public Component GetComponent(string type)

@@ -35,7 +35,7 @@ namespace UnityEngine.Networking
         internal override void Receive(byte[] bytes, string path)
         {
             base.Receive(bytes, path);
-            m_Clip = AudioFileReader.Decode(bytes, m_Type, Path.GetFileNameWithoutExtension(path), out string err);
+            m_Clip = AudioDecoder.Decode(bytes, m_Type, Path.GetFileNameWithoutExtension(path), out string err);
             error = m_Clip == null ? (err ?? "Failed to decode audio") : null;
         }
 

@@ -81,8 +81,8 @@ namespace UnityEngine
         public Color[] colors { get => Copy(m_Colors); set => m_Colors = Copy(value); }
         public Color32[] colors32
         {
-            get { var r = new Color32[m_Colors.Length]; for (int i = 0; i < r.Length; i++) r[i] = RenderMath.ToColor32(m_Colors[i]); return r; }
-            set { var v = Copy(value); m_Colors = new Color[v.Length]; for (int i = 0; i < v.Length; i++) m_Colors[i] = RenderMath.ToColor(v[i]); }
+            get { var r = new Color32[m_Colors.Length]; for (int i = 0; i < r.Length; i++) r[i] = m_Colors[i]; return r; }
+            set { var v = Copy(value); m_Colors = new Color[v.Length]; for (int i = 0; i < v.Length; i++) m_Colors[i] = v[i]; }
         }
         public Bounds bounds { get => m_Bounds; set => m_Bounds = value; }
 

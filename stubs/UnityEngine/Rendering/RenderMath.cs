@@ -1,4 +1,4 @@
-// Stand-in helper for Unity's camera math (no Unity counterpart): 4x4 matrices as float[4,4] rows/columns, colour byte conversion.
+// Stand-in helper for Unity's camera math (no Unity counterpart): 4x4 matrices as float[4,4] rows/columns, a colour value as a byte.
 using System;
 
 namespace UnityEngine
@@ -57,7 +57,5 @@ namespace UnityEngine
         }
 
         internal static byte ToByte(float f) => (byte)Math.Round(Math.Clamp(f, 0f, 1f) * 255f);
-        internal static Color32 ToColor32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-        internal static Color ToColor(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
     }
 }

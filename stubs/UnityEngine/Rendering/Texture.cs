@@ -104,14 +104,14 @@ namespace UnityEngine
         public Color32[] GetPixels32()
         {
             var r = new Color32[m_Pixels.Length];
-            for (int i = 0; i < r.Length; i++) r[i] = RenderMath.ToColor32(m_Pixels[i]);
+            for (int i = 0; i < r.Length; i++) r[i] = m_Pixels[i];
             return r;
         }
 
         public void SetPixels32(Color32[] colors)
         {
             if (colors == null || colors.Length < m_Pixels.Length) throw new ArgumentException("Array size must be at least width*height");
-            for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = RenderMath.ToColor(colors[i]);
+            for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = colors[i];
         }
 
         public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
