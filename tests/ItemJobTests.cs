@@ -50,7 +50,7 @@ public class ItemJobTests : GameTest
         // the bite goes to the stomach (toEat) and from there, bit by bit, into food
         Assert.Equal(bread.foodValue / bread.parts.Length, player.survival.toEat + player.survival.food - food, 1);
         while (bread != null) Key(KeyCode.Mouse0); // the last bite: the bread is gone and the hand is free again
-        Assert.True((object)player.pickedUp == null);
+        Assert.Null(player.pickedUp);
     }
 
     [Fact]

@@ -106,7 +106,7 @@ public class SaveLoadTests : GameTest
         sausage.food.index = 2;
         sausage.food.hp = 0.4f;
         sausage.food.ateOnce = true;
-        main.menuBackGroundSaveSprite = new Texture2D(320, 180);
+        main.menuBackGroundSaveSprite = new Texture2D(newSaveScreenScript.saveThumbnailWidth, newSaveScreenScript.saveThumbnailHeight);
         save.saveScreen.Save(main.menuBackGroundSaveSprite, "trip");
 
         // Loading rebuilds the scene; menuhandler reads the save, sets the world from it, and the map places the items.
@@ -132,7 +132,7 @@ public class SaveLoadTests : GameTest
     public void SaveIsNamedCleanlyKeepsItsPropertiesAndBecomesTheOneToContinue()
     {
         BuildScene();
-        save.saveScreen.Save(new Texture2D(320, 180), "trip\u200B"); // TextMeshPro's input text ends in a zero-width space
+        save.saveScreen.Save(new Texture2D(newSaveScreenScript.saveThumbnailWidth, newSaveScreenScript.saveThumbnailHeight), "trip\u200B"); // TextMeshPro's input text ends in a zero-width space
 
         Assert.Equal(new[] { "TLDsaveData_trip.tlds", "TLDsaveProp_trip.tldsp", "TLDsaveThumb_trip.jpg" },
             Directory.GetFiles(SaveFolder).Select(Path.GetFileName).OrderBy(n => n));

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs that ran only once the start's scene gave them their numbers and wiring (issue 14), each through the start.
+// Jobs that ran only once the start's scene gave them their numbers and wiring, each through the start.
 public class SceneNumbersTests : GameTest
 {
     // An image map picked in the game mode window: the terrain is built from the height image, low in its dark west

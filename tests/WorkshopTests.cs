@@ -24,7 +24,7 @@ public class WorkshopTests : GameTest
         Key(KeyCode.F, 2); // let go at the empty slot: it goes back on
         Assert.Same(wheel, slot.part);
         Assert.Same(slot, wheel.slot);
-        Assert.True((object)player.pickedUp == null);
+        Assert.Null(player.pickedUp);
     }
 
     [Fact]
