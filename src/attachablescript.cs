@@ -169,19 +169,19 @@ public class attachablescript : MonoBehaviour
 
 	public void RefreshRB()
 	{
-		Transform transform = null;
+		Transform attachTo = null;
 		if (this.ConnectCars)
 		{
-			transform = this.originalTarget;
+			attachTo = this.originalTarget;
 		}
 		else
 		{
-			transform = this.point;
+			attachTo = this.point;
 		}
 		Rigidbody rigidbody;
-		if (transform.root.GetComponent<Rigidbody>() != null)
+		if (attachTo.root.GetComponent<Rigidbody>() != null)
 		{
-			rigidbody = transform.root.GetComponent<Rigidbody>();
+			rigidbody = attachTo.root.GetComponent<Rigidbody>();
 		}
 		else
 		{
@@ -194,7 +194,7 @@ public class attachablescript : MonoBehaviour
 		}
 		this.J.connectedBody = rigidbody;
 		this.J.connectedAnchor = this.J.connectedBody.transform.InverseTransformPoint(this.point.position);
-		this.RefreshSaveData(transform);
+		this.RefreshSaveData(attachTo);
 	}
 
 	public void RefreshSaveData(Transform select)
@@ -255,12 +255,12 @@ public class attachablescript : MonoBehaviour
 	public void Attach(attachTargetscript Ptarget)
 	{
 		this.target = Ptarget;
-		Transform transform = new GameObject().transform;
-		transform.gameObject.name = "attachPoint";
-		transform.parent = Ptarget.target;
-		transform.position = Ptarget.target.position;
-		transform.rotation = Ptarget.target.rotation;
-		this.Attach(transform, Ptarget);
+		Transform attachPoint = new GameObject().transform;
+		attachPoint.gameObject.name = "attachPoint";
+		attachPoint.parent = Ptarget.target;
+		attachPoint.position = Ptarget.target.position;
+		attachPoint.rotation = Ptarget.target.rotation;
+		this.Attach(attachPoint, Ptarget);
 	}
 
 	public void Attach(Transform Ppoint, attachTargetscript Ptarget)
@@ -508,59 +508,59 @@ public class attachablescript : MonoBehaviour
 	public void Load(Vector3d _pos)
 	{
 		this.tempDisableColliderAttachPoint = true;
-		Transform transform = null;
+		Transform attachPoint = null;
 		if (this.targetTosave != null)
 		{
-			transform = new GameObject().transform;
-			transform.gameObject.name = "attachPoint";
+			attachPoint = new GameObject().transform;
+			attachPoint.gameObject.name = "attachPoint";
 			if (this.hasColliderOrTarget)
 			{
 				if (this.colliderOrTarget)
 				{
 					if (this.colliderOrTargetId >= 0 && this.targetTosave.P != null && this.colliderOrTargetId < this.targetTosave.P.cols.Length)
 					{
-						transform.parent = this.targetTosave.P.cols[this.colliderOrTargetId].transform;
-						transform.position = this.targetTosave.transform.TransformPoint((Vector3)_pos);
-						this.Attach(transform, this.targetTosave.P.cols[this.colliderOrTargetId].GetComponent<Collider>());
+						attachPoint.parent = this.targetTosave.P.cols[this.colliderOrTargetId].transform;
+						attachPoint.position = this.targetTosave.transform.TransformPoint((Vector3)_pos);
+						this.Attach(attachPoint, this.targetTosave.P.cols[this.colliderOrTargetId].GetComponent<Collider>());
 					}
 					else
 					{
-						transform.parent = this.targetTosave.transform;
-						transform.position = this.targetTosave.transform.TransformPoint((Vector3)_pos);
+						attachPoint.parent = this.targetTosave.transform;
+						attachPoint.position = this.targetTosave.transform.TransformPoint((Vector3)_pos);
 					}
 				}
 				else if (this.colliderOrTargetId >= 0 && this.colliderOrTargetId < this.targetTosave.attachTargets.Length)
 				{
-					transform.parent = this.targetTosave.attachTargets[this.colliderOrTargetId].target.parent;
+					attachPoint.parent = this.targetTosave.attachTargets[this.colliderOrTargetId].target.parent;
 					this.target = this.targetTosave.attachTargets[this.colliderOrTargetId];
-					transform.position = this.targetTosave.transform.TransformPoint((Vector3)_pos);
+					attachPoint.position = this.targetTosave.transform.TransformPoint((Vector3)_pos);
 					this.Attach(this.target);
 				}
 				else
 				{
-					transform.parent = this.targetTosave.transform;
-					transform.position = this.targetTosave.transform.TransformPoint((Vector3)_pos);
+					attachPoint.parent = this.targetTosave.transform;
+					attachPoint.position = this.targetTosave.transform.TransformPoint((Vector3)_pos);
 				}
 			}
 			else
 			{
-				transform.parent = this.targetTosave.transform;
-				transform.position = this.targetTosave.transform.TransformPoint((Vector3)_pos);
-				this.Attach(transform);
+				attachPoint.parent = this.targetTosave.transform;
+				attachPoint.position = this.targetTosave.transform.TransformPoint((Vector3)_pos);
+				this.Attach(attachPoint);
 			}
 		}
 		if (!this.attached)
 		{
-			if (transform != null)
+			if (attachPoint != null)
 			{
-				this.Attach(transform);
+				this.Attach(attachPoint);
 			}
 			else
 			{
-				transform = new GameObject().transform;
-				transform.gameObject.name = "attachPoint";
-				transform.position = mainscript.UnityPosFromGlobal(_pos);
-				this.Attach(transform);
+				attachPoint = new GameObject().transform;
+				attachPoint.gameObject.name = "attachPoint";
+				attachPoint.position = mainscript.UnityPosFromGlobal(_pos);
+				this.Attach(attachPoint);
 			}
 		}
 		this.tempDisableColliderAttachPoint = false;

@@ -90,17 +90,17 @@ public partial class fpscontroller : MonoBehaviour
             return;
         }
         survival.shit -= survival.maxShit * 0.3f;
-        int num = UnityEngine.Random.Range(0, soundMainScript.s.GetLength(soundenum.shit));
-        float num2 = UnityEngine.Random.Range(minFartVolume, maxFartVolume);
-        float num3 = UnityEngine.Random.Range(minFartPitch, maxFartPitch);
+        int clipIndex = UnityEngine.Random.Range(0, soundMainScript.s.GetLength(soundenum.shit));
+        float soundVolume = UnityEngine.Random.Range(minFartVolume, maxFartVolume);
+        float soundPitch = UnityEngine.Random.Range(minFartPitch, maxFartPitch);
         Instantiate(GTurd, piss.transform.position, Quaternion.identity).GetComponent<tosaveitemscript>().FStart();
-        SFart.volume = num2;
-        SFart.pitch = num3;
-        SFart.clip = soundMainScript.s.GetClip(soundenum.shit, num);
+        SFart.volume = soundVolume;
+        SFart.pitch = soundPitch;
+        SFart.clip = soundMainScript.s.GetClip(soundenum.shit, clipIndex);
         SFart.Play();
         if (syncScript.IsConnected())
         {
-            syncScript.s.SendSound(SFart.transform.position, soundenum.shit, num, num2, num3, SFart.priority);
+            syncScript.s.SendSound(SFart.transform.position, soundenum.shit, clipIndex, soundVolume, soundPitch, SFart.priority);
         }
     }
 
@@ -110,16 +110,16 @@ public partial class fpscontroller : MonoBehaviour
         {
             return;
         }
-        int num = UnityEngine.Random.Range(0, soundMainScript.s.GetLength(soundenum.fart));
-        float num2 = UnityEngine.Random.Range(minFartVolume, maxFartVolume);
-        float num3 = UnityEngine.Random.Range(minFartPitch, maxFartPitch);
-        SFart.volume = num2;
-        SFart.pitch = num3;
-        SFart.clip = soundMainScript.s.GetClip(soundenum.fart, num);
+        int clipIndex = UnityEngine.Random.Range(0, soundMainScript.s.GetLength(soundenum.fart));
+        float soundVolume = UnityEngine.Random.Range(minFartVolume, maxFartVolume);
+        float soundPitch = UnityEngine.Random.Range(minFartPitch, maxFartPitch);
+        SFart.volume = soundVolume;
+        SFart.pitch = soundPitch;
+        SFart.clip = soundMainScript.s.GetClip(soundenum.fart, clipIndex);
         SFart.Play();
         if (syncScript.IsConnected())
         {
-            syncScript.s.SendSound(SFart.transform.position, soundenum.fart, num, num2, num3, SFart.priority);
+            syncScript.s.SendSound(SFart.transform.position, soundenum.fart, clipIndex, soundVolume, soundPitch, SFart.priority);
         }
     }
 
@@ -129,57 +129,57 @@ public partial class fpscontroller : MonoBehaviour
         {
             return;
         }
-        int num = UnityEngine.Random.Range(0, soundMainScript.s.GetLength(soundenum.burp));
-        float num2 = UnityEngine.Random.Range(minBurpVolume, maxBurpVolume);
-        float num3 = UnityEngine.Random.Range(minBurpPitch, maxBurpPitch);
-        SBurp.volume = num2;
-        SBurp.pitch = num3;
-        SBurp.clip = soundMainScript.s.GetClip(soundenum.burp, num);
+        int clipIndex = UnityEngine.Random.Range(0, soundMainScript.s.GetLength(soundenum.burp));
+        float soundVolume = UnityEngine.Random.Range(minBurpVolume, maxBurpVolume);
+        float soundPitch = UnityEngine.Random.Range(minBurpPitch, maxBurpPitch);
+        SBurp.volume = soundVolume;
+        SBurp.pitch = soundPitch;
+        SBurp.clip = soundMainScript.s.GetClip(soundenum.burp, clipIndex);
         SBurp.Play();
         if (syncScript.IsConnected())
         {
-            syncScript.s.SendSound(SBurp.transform.position, soundenum.burp, num, num2, num3, SBurp.priority);
+            syncScript.s.SendSound(SBurp.transform.position, soundenum.burp, clipIndex, soundVolume, soundPitch, SBurp.priority);
         }
     }
 
     public Vector3 GetClosestAxis(Transform T, Vector3 pV)
     {
         Vector3 result = pV;
-        float num = float.MaxValue;
-        float num2 = Vector3.Angle(result, T.right);
-        float num3 = Vector3.Angle(result, T.up);
-        float num4 = Vector3.Angle(result, T.forward);
-        float num5 = Vector3.Angle(result, -T.right);
-        float num6 = Vector3.Angle(result, -T.up);
-        float num7 = Vector3.Angle(result, -T.forward);
-        if (num2 < num)
+        float bestAngle = float.MaxValue;
+        float angleRight = Vector3.Angle(result, T.right);
+        float angleUp = Vector3.Angle(result, T.up);
+        float angleForward = Vector3.Angle(result, T.forward);
+        float angleLeft = Vector3.Angle(result, -T.right);
+        float angleDown = Vector3.Angle(result, -T.up);
+        float angleBack = Vector3.Angle(result, -T.forward);
+        if (angleRight < bestAngle)
         {
-            num = num2;
+            bestAngle = angleRight;
             result = T.right;
         }
-        if (num3 < num)
+        if (angleUp < bestAngle)
         {
-            num = num3;
+            bestAngle = angleUp;
             result = T.up;
         }
-        if (num4 < num)
+        if (angleForward < bestAngle)
         {
-            num = num4;
+            bestAngle = angleForward;
             result = T.forward;
         }
-        if (num5 < num)
+        if (angleLeft < bestAngle)
         {
-            num = num5;
+            bestAngle = angleLeft;
             result = -T.right;
         }
-        if (num6 < num)
+        if (angleDown < bestAngle)
         {
-            num = num6;
+            bestAngle = angleDown;
             result = -T.up;
         }
-        if (num7 < num)
+        if (angleBack < bestAngle)
         {
-            num = num7;
+            bestAngle = angleBack;
             result = -T.forward;
         }
         return result;
@@ -479,8 +479,8 @@ public partial class fpscontroller : MonoBehaviour
 
     public void LadderMove()
     {
-        float num = Vector3.Angle(Th.forward, TLadder.T.up);
-        if ((num > 70f && grounded.sensed) || !releasedJump)
+        float ladderAngle = Vector3.Angle(Th.forward, TLadder.T.up);
+        if ((ladderAngle > 70f && grounded.sensed) || !releasedJump)
         {
             GetDir();
             GetM();
@@ -492,7 +492,7 @@ public partial class fpscontroller : MonoBehaviour
         if (input.forward > 0f)
         {
             a += Th.forward;
-            if (num < 120f)
+            if (ladderAngle < 120f)
             {
                 a2 = TLadder.T.up;
             }
@@ -507,7 +507,7 @@ public partial class fpscontroller : MonoBehaviour
         }
         if (input.backward > 0f)
         {
-            if (num < 120f)
+            if (ladderAngle < 120f)
             {
                 a2 = -TLadder.T.up;
             }

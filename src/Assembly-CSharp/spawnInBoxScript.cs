@@ -51,21 +51,21 @@ public class spawnInBoxScript : MonoBehaviour
 				this.pos += UnityEngine.Random.onUnitSphere * this.spawnPos.localScale.x * 0.15f;
 			}
 			this.go = UnityEngine.Object.Instantiate<GameObject>(this.spawnObj, this.pos, this.spawnPos.rotation);
-			massScript component = this.go.GetComponent<massScript>();
-			if (component != null && this.spawnedcount == 0 && component.maxCountIfSpawnedInBox > 0)
+			massScript mass = this.go.GetComponent<massScript>();
+			if (mass != null && this.spawnedcount == 0 && mass.maxCountIfSpawnedInBox > 0)
 			{
-				this.currentCount = UnityEngine.Random.Range(1, component.maxCountIfSpawnedInBox + 1);
+				this.currentCount = UnityEngine.Random.Range(1, mass.maxCountIfSpawnedInBox + 1);
 			}
-			tosaveitemscript component2 = this.go.GetComponent<tosaveitemscript>();
-			pickupable component3 = this.go.GetComponent<pickupable>();
-			if (component3 != null)
+			tosaveitemscript tosave = this.go.GetComponent<tosaveitemscript>();
+			pickupable pickup = this.go.GetComponent<pickupable>();
+			if (pickup != null)
 			{
-				component3.cantPickupWhileMount = true;
+				pickup.cantPickupWhileMount = true;
 			}
-			if (component2 != null)
+			if (tosave != null)
 			{
-				component2.FStart();
-				component2.RandomSpawned();
+				tosave.FStart();
+				tosave.RandomSpawned();
 			}
 			this.pos = UnityEngine.Random.onUnitSphere;
 			this.spawnedcount++;

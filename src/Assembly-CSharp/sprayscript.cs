@@ -113,34 +113,34 @@ public class sprayscript : MonoBehaviour
 
 	public void SelectRandomColor()
 	{
-		int num = -1;
-		int num2 = -1;
-		int num3 = -1;
-		int num4 = -1;
+		int colorSource = -1;
+		int colorIndex = -1;
+		int typeIndex = -1;
+		int typeColorIndex = -1;
 		if (this.colorTypes.Length != 0)
 		{
 			if (this.colors.Length != 0)
 			{
 				if (UnityEngine.Random.Range(0, 10) <= 1)
 				{
-					num = 1;
+					colorSource = 1;
 				}
 				else
 				{
-					num = 0;
+					colorSource = 0;
 				}
 			}
 			else
 			{
-				num = 0;
+				colorSource = 0;
 			}
-			num3 = UnityEngine.Random.Range(0, this.colorTypes.Length);
+			typeIndex = UnityEngine.Random.Range(0, this.colorTypes.Length);
 			for (int i = 0; i < mainscript.s.conditionmaterials.Count; i++)
 			{
-				if (mainscript.s.conditionmaterials[i].tipus == this.colorTypes[num3])
+				if (mainscript.s.conditionmaterials[i].tipus == this.colorTypes[typeIndex])
 				{
-					num3 = i;
-					num4 = UnityEngine.Random.Range(0, mainscript.s.conditionmaterials[i].colors.Count);
+					typeIndex = i;
+					typeColorIndex = UnityEngine.Random.Range(0, mainscript.s.conditionmaterials[i].colors.Count);
 					break;
 				}
 			}
@@ -149,20 +149,20 @@ public class sprayscript : MonoBehaviour
 		{
 			if (this.colorTypes.Length == 0)
 			{
-				num = 1;
+				colorSource = 1;
 			}
-			num2 = UnityEngine.Random.Range(0, this.colors.Length);
+			colorIndex = UnityEngine.Random.Range(0, this.colors.Length);
 		}
-		if (num == 0)
+		if (colorSource == 0)
 		{
-			if (num3 != -1)
+			if (typeIndex != -1)
 			{
-				this.color.color = mainscript.s.conditionmaterials[num3].colors[num4];
+				this.color.color = mainscript.s.conditionmaterials[typeIndex].colors[typeColorIndex];
 			}
 		}
 		else
 		{
-			this.color.color = this.colors[num2];
+			this.color.color = this.colors[colorIndex];
 		}
 		this.color.color.a = 1f;
 		if (syncScript.IsConnected())

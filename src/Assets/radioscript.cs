@@ -159,62 +159,62 @@ public class radioscript : MonoBehaviour
 
     public void SetRadio()
     {
-        int num = -1;
-        int num2 = -1;
-        float num3 = float.MaxValue;
-        float num4 = float.MaxValue;
+        int nearest = -1;
+        int secondNearest = -1;
+        float nearestDist = float.MaxValue;
+        float secondDist = float.MaxValue;
         currentRadioCH = (amfm ? mainscript.s.radioChsAM : mainscript.s.radioChs);
         for (int i = 0; i < currentRadioCH.Count; i++)
         {
-            float num5 = Mathf.Abs(currentRadioCH[i].FR - FR);
-            if (num5 < num3)
+            float dist = Mathf.Abs(currentRadioCH[i].FR - FR);
+            if (dist < nearestDist)
             {
-                if (num != -1)
+                if (nearest != -1)
                 {
-                    num4 = num3;
-                    num2 = num;
+                    secondDist = nearestDist;
+                    secondNearest = nearest;
                 }
-                num3 = num5;
-                num = i;
+                nearestDist = dist;
+                nearest = i;
             }
         }
-        if (SC.clip != currentRadioCH[num].currentClip)
+        if (SC.clip != currentRadioCH[nearest].currentClip)
         {
-            SC.clip = currentRadioCH[num].currentClip;
+            SC.clip = currentRadioCH[nearest].currentClip;
             SC.time = 0f;
         }
-        if (Mathf.Abs(SC.time - currentRadioCH[num].cTime) > 0.5f && SC.clip != null)
+        if (Mathf.Abs(SC.time - currentRadioCH[nearest].cTime) > 0.5f && SC.clip != null)
         {
-            if (currentRadioCH[num].cTime < SC.clip.length)
-                SC.time = currentRadioCH[num].cTime;
+            if (currentRadioCH[nearest].cTime < SC.clip.length)
+                SC.time = currentRadioCH[nearest].cTime;
             else
                 SC.time = SC.clip.length - 0.1f;
         }
-        channelVolume = Mathf.InverseLerp(amfm ? mainscript.s.FRTAM : mainscript.s.FRTFM, 0f, num3) * electronics.output;
+        channelVolume = Mathf.InverseLerp(amfm ? mainscript.s.FRTAM : mainscript.s.FRTFM, 0f, nearestDist) * electronics.output;
         staticVolume = 1f - channelVolume;
-        channelVolume2 = Mathf.InverseLerp(amfm ? mainscript.s.FRTAM : mainscript.s.FRTFM, 0f, num4) * electronics.output;
+        channelVolume2 = Mathf.InverseLerp(amfm ? mainscript.s.FRTAM : mainscript.s.FRTFM, 0f, secondDist) * electronics.output;
         SS.volume = Mathf.Lerp(0f, staticVolume, v);
-        if (currentRadioCH[num].custom)
+        if (currentRadioCH[nearest].custom)
             SC.volume = Mathf.Lerp(0f, channelVolume * 0.5f, v);
         else
-            SC.volume = Mathf.Lerp(0f, channelVolume, v) * currentRadioCH[num].currentVolume;
-        if (num2 != -1)
+            SC.volume = Mathf.Lerp(0f, channelVolume, v) * currentRadioCH[nearest].currentVolume;
+        if (secondNearest != -1)
         {
-            if (SC2.clip != currentRadioCH[num2].currentClip)
+            if (SC2.clip != currentRadioCH[secondNearest].currentClip)
             {
-                SC2.clip = currentRadioCH[num2].currentClip;
+                SC2.clip = currentRadioCH[secondNearest].currentClip;
                 SC2.time = 0f;
             }
             if ((bool)SC2.clip)
             {
-                if (Mathf.Abs(SC2.time - currentRadioCH[num2].cTime) > 0.5f)
+                if (Mathf.Abs(SC2.time - currentRadioCH[secondNearest].cTime) > 0.5f)
                 {
-                    if (currentRadioCH[num2].cTime < SC2.clip.length)
-                        SC2.time = currentRadioCH[num2].cTime;
+                    if (currentRadioCH[secondNearest].cTime < SC2.clip.length)
+                        SC2.time = currentRadioCH[secondNearest].cTime;
                     else
                         SC2.time = SC2.clip.length - 0.1f;
                 }
-                if (currentRadioCH[num2].custom)
+                if (currentRadioCH[secondNearest].custom)
                     SC2.volume = Mathf.Lerp(0f, channelVolume2 * 0.5f, v);
                 else
                     SC2.volume = Mathf.Lerp(0f, channelVolume2, v);

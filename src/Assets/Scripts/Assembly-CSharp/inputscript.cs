@@ -558,65 +558,65 @@ public class inputscript : MonoBehaviour
     public void DriveStuff()
     {
         bclutch = GetKey(IN.clutch);
-        float num = (Input.GetAxis(settingsscript.s.S.CSSteer) + settingsscript.s.S.CFSteerMiddle) * (settingsscript.s.S.CBinvertSteer ? -1f : 1f);
-        float num2 = Input.GetAxis(settingsscript.s.S.CSGas) * (settingsscript.s.S.CBinvertGas ? -1f : 1f);
-        float num3 = Input.GetAxis(settingsscript.s.S.CSBrake) * (settingsscript.s.S.CBinvertBrake ? -1f : 1f);
-        float num4 = Input.GetAxis(settingsscript.s.S.CSClutch) * (settingsscript.s.S.CBinvertClutch ? -1f : 1f);
-        float num5 = Input.GetAxis(settingsscript.s.S.CSHandBrake) * (settingsscript.s.S.CBinvertHandBrake ? -1f : 1f);
-        if (num > settingsscript.s.S.CFSteerMiddle)
+        float axisSteer = (Input.GetAxis(settingsscript.s.S.CSSteer) + settingsscript.s.S.CFSteerMiddle) * (settingsscript.s.S.CBinvertSteer ? -1f : 1f);
+        float axisGas = Input.GetAxis(settingsscript.s.S.CSGas) * (settingsscript.s.S.CBinvertGas ? -1f : 1f);
+        float axisBrake = Input.GetAxis(settingsscript.s.S.CSBrake) * (settingsscript.s.S.CBinvertBrake ? -1f : 1f);
+        float axisClutch = Input.GetAxis(settingsscript.s.S.CSClutch) * (settingsscript.s.S.CBinvertClutch ? -1f : 1f);
+        float axisHandBrake = Input.GetAxis(settingsscript.s.S.CSHandBrake) * (settingsscript.s.S.CBinvertHandBrake ? -1f : 1f);
+        if (axisSteer > settingsscript.s.S.CFSteerMiddle)
         {
-            num = Mathf.Lerp(settingsscript.s.S.CFSteerMiddle, 1f + settingsscript.s.S.CFSteerMiddle, Mathf.InverseLerp(settingsscript.s.S.CFSteerDead + settingsscript.s.S.CFSteerMiddle, 1f + settingsscript.s.S.CFSteerMiddle, num));
+            axisSteer = Mathf.Lerp(settingsscript.s.S.CFSteerMiddle, 1f + settingsscript.s.S.CFSteerMiddle, Mathf.InverseLerp(settingsscript.s.S.CFSteerDead + settingsscript.s.S.CFSteerMiddle, 1f + settingsscript.s.S.CFSteerMiddle, axisSteer));
         }
         else
         {
-            num = Mathf.Lerp(settingsscript.s.S.CFSteerMiddle, -1f + settingsscript.s.S.CFSteerMiddle, Mathf.InverseLerp(-settingsscript.s.S.CFSteerDead + settingsscript.s.S.CFSteerMiddle, -1f + settingsscript.s.S.CFSteerMiddle, num));
+            axisSteer = Mathf.Lerp(settingsscript.s.S.CFSteerMiddle, -1f + settingsscript.s.S.CFSteerMiddle, Mathf.InverseLerp(-settingsscript.s.S.CFSteerDead + settingsscript.s.S.CFSteerMiddle, -1f + settingsscript.s.S.CFSteerMiddle, axisSteer));
         }
-        float num6 = num - settingsscript.s.S.CFSteerMiddle;
-        num = Mathf.Clamp(num, -1f, 1f);
-        num2 = Mathf.Lerp(-1f, 1f, Mathf.InverseLerp(settingsscript.s.S.CFGasDead - 1f, 1f, num2));
-        num3 = Mathf.Lerp(-1f, 1f, Mathf.InverseLerp(settingsscript.s.S.CFBrakeDead - 1f, 1f, num3));
-        num4 = Mathf.Lerp(-1f, 1f, Mathf.InverseLerp(settingsscript.s.S.CFClutchDead - 1f, 1f, num4));
-        num5 = Mathf.Lerp(-1f, 1f, Mathf.InverseLerp(settingsscript.s.S.CFHandBrakeDead - 1f, 1f, num5));
-        float num7 = num2;
-        float num8 = num3;
-        float num9 = num4;
-        float num10 = num5;
-        num *= settingsscript.s.S.CFSteerSens;
-        num2 = (num2 + 1f) * settingsscript.s.S.CFGasSens - 1f;
-        num3 = (num3 + 1f) * settingsscript.s.S.CFBrakeSens - 1f;
-        num4 = (num4 + 1f) * settingsscript.s.S.CFClutchSens - 1f;
-        num5 = (num5 + 1f) * settingsscript.s.S.CFHandBrakeSens - 1f;
-        if (num6 > settingsscript.s.S.CFSteerMax)
+        float steerFromMiddle = axisSteer - settingsscript.s.S.CFSteerMiddle;
+        axisSteer = Mathf.Clamp(axisSteer, -1f, 1f);
+        axisGas = Mathf.Lerp(-1f, 1f, Mathf.InverseLerp(settingsscript.s.S.CFGasDead - 1f, 1f, axisGas));
+        axisBrake = Mathf.Lerp(-1f, 1f, Mathf.InverseLerp(settingsscript.s.S.CFBrakeDead - 1f, 1f, axisBrake));
+        axisClutch = Mathf.Lerp(-1f, 1f, Mathf.InverseLerp(settingsscript.s.S.CFClutchDead - 1f, 1f, axisClutch));
+        axisHandBrake = Mathf.Lerp(-1f, 1f, Mathf.InverseLerp(settingsscript.s.S.CFHandBrakeDead - 1f, 1f, axisHandBrake));
+        float rawGas = axisGas;
+        float rawBrake = axisBrake;
+        float rawClutch = axisClutch;
+        float rawHandBrake = axisHandBrake;
+        axisSteer *= settingsscript.s.S.CFSteerSens;
+        axisGas = (axisGas + 1f) * settingsscript.s.S.CFGasSens - 1f;
+        axisBrake = (axisBrake + 1f) * settingsscript.s.S.CFBrakeSens - 1f;
+        axisClutch = (axisClutch + 1f) * settingsscript.s.S.CFClutchSens - 1f;
+        axisHandBrake = (axisHandBrake + 1f) * settingsscript.s.S.CFHandBrakeSens - 1f;
+        if (steerFromMiddle > settingsscript.s.S.CFSteerMax)
         {
-            num = 1f;
+            axisSteer = 1f;
         }
-        else if (num6 < -settingsscript.s.S.CFSteerMax)
+        else if (steerFromMiddle < -settingsscript.s.S.CFSteerMax)
         {
-            num = -1f;
+            axisSteer = -1f;
         }
-        if (num7 > settingsscript.s.S.CFGasMax)
+        if (rawGas > settingsscript.s.S.CFGasMax)
         {
-            num2 = 1f;
+            axisGas = 1f;
         }
-        if (num8 > settingsscript.s.S.CFBrakeMax)
+        if (rawBrake > settingsscript.s.S.CFBrakeMax)
         {
-            num3 = 1f;
+            axisBrake = 1f;
         }
-        if (num9 > settingsscript.s.S.CFClutchMax)
+        if (rawClutch > settingsscript.s.S.CFClutchMax)
         {
-            num4 = 1f;
+            axisClutch = 1f;
         }
-        if (num10 > settingsscript.s.S.CFHandBrakeMax)
+        if (rawHandBrake > settingsscript.s.S.CFHandBrakeMax)
         {
-            num5 = 1f;
+            axisHandBrake = 1f;
         }
         if (mainscript.s != null)
         {
-            mainscript.s.menu.TSteer.text = string.Format("Steer: {0:0.00}", num);
-            mainscript.s.menu.TThrottle.text = string.Format("Throttle: {0:0.00}", num2);
-            mainscript.s.menu.TBrake.text = string.Format("Brake: {0:0.00}", num3);
-            mainscript.s.menu.TClutch.text = string.Format("Clutch: {0:0.00}", num4);
-            mainscript.s.menu.THandBrake.text = string.Format("HandBrake: {0:0.00}", num5);
+            mainscript.s.menu.TSteer.text = string.Format("Steer: {0:0.00}", axisSteer);
+            mainscript.s.menu.TThrottle.text = string.Format("Throttle: {0:0.00}", axisGas);
+            mainscript.s.menu.TBrake.text = string.Format("Brake: {0:0.00}", axisBrake);
+            mainscript.s.menu.TClutch.text = string.Format("Clutch: {0:0.00}", axisClutch);
+            mainscript.s.menu.THandBrake.text = string.Format("HandBrake: {0:0.00}", axisHandBrake);
         }
         BTSteer = GetAxis(IN.steerright) - GetAxis(IN.steerleft);
         BTGas = GetAxis(IN.gas);
@@ -663,7 +663,7 @@ public class inputscript : MonoBehaviour
         }
         if (settingsscript.s.S.CBenableSteer)
         {
-            steer = Mathf.Clamp(num + this.BSteer, -1f, 1f);
+            steer = Mathf.Clamp(axisSteer + this.BSteer, -1f, 1f);
         }
         else
         {
@@ -671,7 +671,7 @@ public class inputscript : MonoBehaviour
         }
         if (settingsscript.s.S.CBenableGas)
         {
-            throttle = Mathf.Clamp(Mathf.InverseLerp(-1f, 1f, num2) + this.BGas, 0f, 1f);
+            throttle = Mathf.Clamp(Mathf.InverseLerp(-1f, 1f, axisGas) + this.BGas, 0f, 1f);
         }
         else
         {
@@ -679,7 +679,7 @@ public class inputscript : MonoBehaviour
         }
         if (settingsscript.s.S.CBenableClutch)
         {
-            clutch = Mathf.Clamp(Mathf.InverseLerp(-1f, 1f, num4) + this.BClutch, 0f, 1f);
+            clutch = Mathf.Clamp(Mathf.InverseLerp(-1f, 1f, axisClutch) + this.BClutch, 0f, 1f);
         }
         else
         {
@@ -687,7 +687,7 @@ public class inputscript : MonoBehaviour
         }
         if (settingsscript.s.S.CBenableBrake)
         {
-            brake = Mathf.Clamp(Mathf.InverseLerp(-1f, 1f, num3) + this.BBrake, 0f, 1f);
+            brake = Mathf.Clamp(Mathf.InverseLerp(-1f, 1f, axisBrake) + this.BBrake, 0f, 1f);
         }
         else
         {
@@ -695,7 +695,7 @@ public class inputscript : MonoBehaviour
         }
         if (settingsscript.s.S.CBenableHandBrake)
         {
-            handbrake = Mathf.Clamp(Mathf.InverseLerp(-1f, 1f, num5), 0f, 1f);
+            handbrake = Mathf.Clamp(Mathf.InverseLerp(-1f, 1f, axisHandBrake), 0f, 1f);
         }
         handbrakeBDown = GetKeyDown(IN.handbrake);
         if (settingsscript.s.S.BAutoShift)
