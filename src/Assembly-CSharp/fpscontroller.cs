@@ -64,7 +64,7 @@ public partial class fpscontroller : MonoBehaviour
 				VRHR = RH.rotation * Quaternion.Euler(RHRotSnapHand);
 				VCurrentRHT = RH;
 			}
-			if (inHandP.doubleHand || (float)inHandP.mass.Mass() > onehandLimit)
+			if (inHandP.doubleHand || inHandP.mass.Mass() > onehandLimit)
 			{
 				if (inHandP.LeftHandPos != null)
 				{
@@ -96,7 +96,7 @@ public partial class fpscontroller : MonoBehaviour
 					VRHR = pickedUpPoint.rotation;
 					VCurrentRHT = pickedUpPoint;
 				}
-				if (pickedUp.doubleHand || (float)pickedUp.mass.Mass() > onehandLimit)
+				if (pickedUp.doubleHand || pickedUp.mass.Mass() > onehandLimit)
 				{
 					if (pickedUp.LeftHandPos != null)
 					{
