@@ -7,7 +7,7 @@ namespace Player
 {
     public static partial class SceneBuilder
     {
-        // Once, with the prefabs: survivalscript's numbers (per second: food lost, as much water turned to piss, half
+        // Once, with the prefabs: survivalscript's numbers (per second: food and water lost, the water to piss, half
         // the food to shit; faster in the cold and the heat; hunger and thirst hurt), the bladder's pour, the body's noises,
         // the turd (itemdatabase.gturd, item 84) and the ragdoll (itemdatabase.gragdoll, item 294) that Shit and Death
         // leave behind as saved items.
@@ -41,11 +41,11 @@ namespace Player
             ts.G = new[] { shape };
             ts.R = new Renderer[] { shape.AddComponent<MeshRenderer>() };
             ts.M = new[] { new Material { name = "turd" } };
-            turd.AddComponent<tosaveitemscript>().id = 84;
+            turd.AddComponent<tosaveitemscript>().id = (int)itemdatabase.i.turd;
             FillTree(turd);
 
             var ragdoll = fps.prefabRagdol;
-            ragdoll.AddComponent<tosaveitemscript>().id = 294;
+            ragdoll.AddComponent<tosaveitemscript>().id = (int)itemdatabase.i.ragdoll;
             // the ragdoll's bones follow the player's (fpscontroller.ragdolPos) when it falls: head and body
             var rp = ragdoll.GetComponent<ragdolPosScript>();
             rp.ragdolT = new[] { rp.head, PrefabChild(ragdoll, "Body").transform };
