@@ -423,7 +423,7 @@ namespace Player
         static void FillTree(GameObject root)
         {
             foreach (var mb in root.GetComponentsInChildren<MonoBehaviour>(true))
-                if (mb.GetType().Assembly != typeof(Object).Assembly) Fill(mb, mb.gameObject);
+                if (mb.GetType().Assembly != EngineAssembly) Fill(mb, mb.gameObject);
         }
 
         static readonly Assembly EngineAssembly = typeof(Object).Assembly;

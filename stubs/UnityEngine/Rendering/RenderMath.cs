@@ -1,4 +1,4 @@
-// Stand-in helper for Unity's camera math (no Unity counterpart): 4x4 matrices as float[4,4] rows/columns, a colour value as a byte.
+// Stand-in helper for Unity's camera math (no Unity counterpart): 4x4 matrices as float[4,4] rows/columns.
 using System;
 
 namespace UnityEngine
@@ -55,7 +55,5 @@ namespace UnityEngine
             for (int i = 0; i < 4; i++) r[i] = m[i, 0] * v[0] + m[i, 1] * v[1] + m[i, 2] * v[2] + m[i, 3] * v[3];
             return r;
         }
-
-        internal static byte ToByte(float f) => (byte)Math.Round(Math.Clamp(f, 0f, 1f) * 255f);
     }
 }

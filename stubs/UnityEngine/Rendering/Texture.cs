@@ -148,10 +148,10 @@ namespace UnityEngine
                 int y = h - 1 - row;
                 for (int x = 0; x < w; x++)
                 {
-                    Color c = m_Pixels[y * w + x];
+                    Color32 c = m_Pixels[y * w + x];
                     int d = (row * w + x) * comps;
-                    b[d] = RenderMath.ToByte(c.r); b[d + 1] = RenderMath.ToByte(c.g); b[d + 2] = RenderMath.ToByte(c.b);
-                    if (comps == 4) b[d + 3] = RenderMath.ToByte(c.a);
+                    b[d] = c.r; b[d + 1] = c.g; b[d + 2] = c.b;
+                    if (comps == 4) b[d + 3] = c.a;
                 }
             }
             return b;
