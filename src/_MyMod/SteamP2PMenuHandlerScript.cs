@@ -482,11 +482,7 @@ public class SteamP2PMenuHandlerScript : MonoBehaviour {
 	
 	public void APressedCreate() {
 		PressedAnything();
-		int maxPlayers;
-		if (!int.TryParse(IFMaxPlayers.text, out maxPlayers)) {
-			maxPlayers = 4;
-		}
-		SteamMatchmaking.CreateLobby(ELobbyType.k_ELobbyTypePublic, maxPlayers);
+		SteamMatchmaking.CreateLobby(ELobbyType.k_ELobbyTypePublic, MaxPlayersTyped());
 	}
 
     public void APressedPasswordCancel() {
@@ -619,13 +615,14 @@ public class SteamP2PMenuHandlerScript : MonoBehaviour {
 		}
 	}
 
+	int MaxPlayersTyped() {
+		int maxPlayers;
+		return int.TryParse(IFMaxPlayers.text, out maxPlayers) ? maxPlayers : 4; // not a number: the field's start value
+	}
+
 	public void AChangedMaxPlayers() {
 		ChangedAnything();
-		int maxPlayers;
-		if (!int.TryParse(IFMaxPlayers.text, out maxPlayers)) {
-			maxPlayers = 4;
-		}
-		IFMaxPlayers.SetTextWithoutNotify(Mathf.Clamp(maxPlayers, 2, 250).ToString());
+		IFMaxPlayers.SetTextWithoutNotify(Mathf.Clamp(MaxPlayersTyped(), 2, 250).ToString());
 		if (SteamP2PNetworkingUnderTheHoodScript.IsHost()) {
 			SteamMatchmaking.SetLobbyMemberLimit(networkingScript.s.hood.ConnectedLobbyID, int.Parse(IFMaxPlayers.text));
 		}
