@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -142,5 +144,15 @@ public class SaveLoadTests : GameTest
         save.saveScreen.ReadSaveProperties("trip");
         var shown = save.saveScreen.tempPropertiesDisplay;
         Assert.Equal(("4242", "The Long Drive", "v" + Application.version), (shown.seed, shown.mapName, shown.version));
+    }
+
+    // A save file from someone else that holds other types than a save's is refused before any of them is made.
+    [Fact]
+    public void ASaveHoldingAnotherTypeIsRefused()
+    {
+        BuildScene();
+        var file = Path.Combine(Home, "other.tlds");
+        using (var stream = File.Create(file)) new BinaryFormatter().Serialize(stream, new System.Version(1, 2));
+        Assert.Throws<SerializationException>(() => save.saveScreen.ReadSave(file));
     }
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using TMPro;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using static ls;
 using UnityEngine.UI;
@@ -103,7 +104,7 @@ public class newSaveScreenScript: MonoBehaviour {
 	
 	public List<savereference> LSaveReferences = new List<savereference>();
 	
-	BinaryFormatter binaryFormatter = new BinaryFormatter();
+	BinaryFormatter binaryFormatter = new BinaryFormatter { Binder = new SaveBinder() };
 	
 	string path;
 	string currentDate;
@@ -702,4 +703,25 @@ public class newSaveScreenScript: MonoBehaviour {
 	public Sprite tempSprite;
 	public string tempPath;
 	FileStream fileStream;
+}
+
+// A save file names the types to make: only the game's own, and the numbers and dictionaries that hold them.
+class SaveBinder : SerializationBinder {
+	static readonly Type[] collections = { typeof(Dictionary<,>), typeof(KeyValuePair<,>), EqualityComparer<int>.Default.GetType().GetGenericTypeDefinition() };
+	public override Type BindToType(string assemblyName, string typeName) {
+		Type type = Type.GetType(typeName+", "+assemblyName);
+		if (type == null || !Allowed(type)) {
+			throw new SerializationException("A save can't hold "+typeName);
+		}
+		return type;
+	}
+	static bool Allowed(Type type) {
+		if (type.IsArray) {
+			return Allowed(type.GetElementType());
+		}
+		if (type.IsGenericType) {
+			return collections.Contains(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All(Allowed);
+		}
+		return type.Assembly == typeof(savedata).Assembly || type.IsPrimitive;
+	}
 }
