@@ -1369,7 +1369,23 @@ public partial class syncScript {
     public void RecTank(byte[] _bytes) {
         DataByteConverterScript.Receive(_bytes, out bool poi);
         if (poi) {
-            DataByteConverterScript.Receive(_bytes, out poi, out Vector3d poiid, out int tankid, out int[] ft, out float[] fa);
+            DataByteConverterScript.Receive(_bytes, out poi, out int _poigenid, out Vector3d poiid, out int tankid, out int[] ft, out float[] fa);
+            if (menuhandler.s.currentMainMap != null && menuhandler.s.currentMainMap.poiGens != null && _poigenid >= 0 && _poigenid < menuhandler.s.currentMainMap.poiGens.Count) {
+                Vector3d chunkPos = mainscript.GetChunkPos(poiid, menuhandler.s.currentMainMap.poiGens[_poigenid].chunkSize);
+                if (menuhandler.s.currentMainMap.poiGens[_poigenid].chunks.ContainsKey(chunkPos) &&
+                    menuhandler.s.currentMainMap.poiGens[_poigenid].chunks[chunkPos].pois.ContainsKey(poiid) &&
+                    menuhandler.s.currentMainMap.poiGens[_poigenid].chunks[chunkPos].pois[poiid].pobj != null &&
+                    menuhandler.s.currentMainMap.poiGens[_poigenid].chunks[chunkPos].pois[poiid].pobj.tanks != null
+                        && tankid >= 0 && tankid < menuhandler.s.currentMainMap.poiGens[_poigenid].chunks[chunkPos].pois[poiid].pobj.tanks.Count) {
+                    tankscript tank = menuhandler.s.currentMainMap.poiGens[_poigenid].chunks[chunkPos].pois[poiid].pobj.tanks[tankid];
+                    tank.F.fluids.Clear();
+                    for (int i = 0; i < ft.Length; i++) {
+                        tank.F.fluids.Add(new mainscript.fluid((mainscript.fluidenum)ft[i], fa[i]));
+                    }
+                    tank.Upd(true);
+                    tank.F.ResetSync();
+                }
+            }
         } else {
             DataByteConverterScript.Receive(_bytes, out poi, out uint itemid, out int tankid, out int[] ft, out float[] fa);
             if (savedatascript.s.items.ContainsKey(itemid)) {
