@@ -191,10 +191,6 @@ public class partslotscript : MonoBehaviour
 	}
 	public bool UnCraft(bool _fallOff, bool _sync)
 	{
-		if (part != null)
-		{
-			part.Crafted(false);
-		}
 		if (!_fallOff)
 		{
 			if (part.cover_CantCraftIfCovered != null)
@@ -211,6 +207,10 @@ public class partslotscript : MonoBehaviour
 			{
 				part.p.dontMountTillPickup = true;
 			}
+		}
+		if (part != null)
+		{
+			part.Crafted(false);
 		}
 		if (InstalledG != null)
 		{
